@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CameraChangeButton : BaseGameButton
+{
+    public override void OnClickBtn()
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public partial class DublicateColorSprite : MonoBehaviour
+{
+    void OnEnable()
+    {
+        this.aok = base.GetComponent<UIWidget>();
+        this.LateUpdate();
+    }
+
+    void LateUpdate()
+    {
+        if (this.dublicateColorWidget != null)
+        {
+            this.aok.ࢧ = this.dublicateColorWidget.ࢧ;
+        }
+    }
+}

@@ -1,0 +1,369 @@
+using UnityEngine;
+
+public class GameUnitInfo : Photon.MonoBehaviour
+{
+    public CharacterAnimation characterAnimation;
+    public BaseMOBAnimation mobAnimation;
+    public PetInfo petInfo;
+    public Transform visualRoot;
+    public GameUnit gameUnit;
+    public int maxHitPoints;
+    public int maxArmorPoints = 100;
+    public bool isVisible = true;
+    public int lastAttackerViewId;
+    public string displayName;
+    private int killCount;
+    private int armorPoints;
+    private int hitPoints = 1;
+    private int lastMobCount;
+    public ExpTableType expTableType;
+    private int previousLevel = -1;
+    private int level;
+
+    public static int CalcLevelParams(int baseValue, int unitLevel)
+    {
+        return Mathf.RoundToInt((float)baseValue * Mathf.Pow(1.1f, (float)(unitLevel - 1)));
+    }
+
+    private void Start()
+    {
+        if ((bool)mobAnimation && expTableType == ExpTableType.None)
+        {
+            expTableType = ExpTableType.Pet;
+            if (PhotonNetwork.offlineMode || photonView.isMine)
+            {
+                petInfo = PetManager.Instance.GetPetInfoByName(base.gameObject.name);
+                if ((bool)petInfo.indicatorHP)
+                {
+                    petInfo.indicatorHP.gameObject.SetActive(true);
+                    petInfo.petActiveSprite.spriteName = "pet_CallSelector";
+                }
+            }
+        }
+        if (photonView.isMine && (bool)characterAnimation)
+        {
+            LoadPlayerExp();
+        }
+    }
+
+    public void LoadPlayerExp()
+    {
+        previousLevel = GameUnitExp.GetLevelByExp(Settings.PlayerExp, expTableType);
+        level = GameUnitExp.GetLevelByExp(Settings.PlayerExp, expTableType);
+    }
+
+    private void OnDestroy()
+    {
+        if (expTableType == ExpTableType.Pet && (PhotonNetwork.offlineMode || photonView.isMine) && (bool)petInfo.indicatorHP)
+        {
+            petInfo.indicatorHP.gameObject.SetActive(false);
+            petInfo.petActiveSprite.spriteName = "healthShield";
+        }
+    }
+
+    private void Update()
+    {
+        int num = 0;
+        if (GameController.Mobs != null)
+        {
+            num = GameController.Mobs.Count;
+        }
+        if (lastMobCount != num)
+        {
+            lastMobCount = num;
+            if (photonView.isMine && GameController.Player.gameUnitInfo == this)
+            {
+                UpdateHitPoints(hitPoints, mustBeShown: false);
+            }
+        }
+    }
+
+    public int ArmorPoints
+    {
+        get
+        {
+            return armorPoints;
+        }
+        set
+        {
+            int num = Mathf.Clamp(value, 0, maxArmorPoints);
+            if (num != armorPoints)
+            {
+                UpdateArmorPoints(num, mustBeShown: true);
+            }
+        }
+    }
+
+    public void SetArmorPoints(int points)
+    {
+        UpdateArmorPoints(points, mustBeShown: false);
+    }
+
+    public int HitPoints
+    {
+        get
+        {
+            return hitPoints;
+        }
+        set
+        {
+            int num = Mathf.Clamp(value, 0, maxHitPoints);
+            if (num != hitPoints)
+            {
+                UpdateHitPoints(num, mustBeShown: true);
+            }
+        }
+    }
+
+    public void SetHitPoints(int points)
+    {
+        UpdateHitPoints(points, mustBeShown: false);
+    }
+
+    public float ArmorFraction
+    {
+        get
+        {
+            if (maxArmorPoints <= 0)
+            {
+                return 0f;
+            }
+            return (float)armorPoints / (float)maxArmorPoints;
+        }
+    }
+
+    public float HitPointsFraction => (float)hitPoints / (float)maxHitPoints;
+
+    public int Level => level;
+
+    private void ShowHealthChangeHUD(int change)
+    {
+        if (!(WorldHUD.Instance == null) && change < 0)
+        {
+            string text = ((change < 0) ? "[FF0000]" : "[00FF00]");
+            if (MainMenuController.Instance == null)
+            {
+                WorldHUD.Instance.AddPlayerFlyHUD(gameUnit, text + change, 0.5f);
+            }
+        }
+    }
+
+    public void AddExp(int exp)
+    {
+        Settings.PlayerExp = Mathf.Clamp(ProtectedPrefs.LoadInt("PlayerExp") + exp, 0, GameUnitExp.MaxExp[(int)expTableType]);
+        level = GameUnitExp.GetLevelByExp(Settings.PlayerExp, expTableType);
+        if (previousLevel < level)
+        {
+            GetNewLevel(level);
+        }
+        previousLevel = level;
+        if (!PhotonNetwork.offlineMode)
+        {
+            photonView.RPC("UpdateLevelRPC", PhotonTargets.Others, Settings.PlayerExp, level);
+        }
+    }
+
+    private void GetNewLevel(int newLevel)
+    {
+        LevelUpWindow.coinsReward = GameUnitExp.CoinRewardByLevel[level];
+        LevelUpWindow.crystalsReward = 10;
+        LevelUpWindow.level = newLevel;
+        Settings.CoinsCount = ProtectedPrefs.LoadInt("CoinsCount_") + GameUnitExp.CoinRewardByLevel[level];
+        Settings.CrystalCount = ProtectedPrefs.LoadInt("CrystalCount_") + 10;
+        WindowManager.Instance.ShowWindow(typeof(LevelUpWindow), false);
+    }
+
+    [RPC]
+    private void UpdateLevelRPC(int exp, int newLevel)
+    {
+        level = newLevel;
+    }
+
+    public void SetVisible(bool visible)
+    {
+        if (isVisible != visible)
+        {
+            isVisible = visible;
+            if (visualRoot != null)
+            {
+                visualRoot.gameObject.SetActive(isVisible);
+            }
+            photonView.RPC("SetVisibleRPC", PhotonTargets.Others, visible);
+        }
+    }
+
+    [RPC]
+    public void SetVisibleRPC(bool visible)
+    {
+        isVisible = visible;
+        if (visualRoot != null)
+        {
+            visualRoot.gameObject.SetActive(isVisible);
+        }
+    }
+
+    public void ResetHitPoints()
+    {
+        HitPoints = maxHitPoints;
+        ArmorPoints = maxArmorPoints;
+    }
+
+    private void UpdateArmorPoints(int points, bool mustBeShown)
+    {
+        if (photonView.isMine && !PhotonNetwork.offlineMode)
+        {
+            photonView.RPC("UpdateArmorPointsRPC", PhotonTargets.All, points, mustBeShown);
+        }
+        else
+        {
+            UpdateArmorPointsRPC(points, mustBeShown);
+        }
+    }
+
+    [RPC]
+    public void UpdateArmorPointsRPC(int points, bool showChange)
+    {
+        if (armorPoints == points)
+        {
+            return;
+        }
+        int num = points - armorPoints;
+        if (showChange && num != 0)
+        {
+            ShowHealthChangeHUD(num);
+        }
+        armorPoints = points;
+    }
+
+    private void UpdateHitPoints(int points, bool mustBeShown)
+    {
+        if (photonView.isMine && !PhotonNetwork.offlineMode)
+        {
+            photonView.RPC("UpdateHitPointsRPC", PhotonTargets.All, points, maxHitPoints, mustBeShown);
+        }
+        else
+        {
+            UpdateHitPointsRPC(points, maxHitPoints, mustBeShown);
+        }
+    }
+
+    [RPC]
+    public void UpdateHitPointsRPC(int points, int maxPoints, bool showChange)
+    {
+        maxHitPoints = maxPoints;
+        if (hitPoints == points)
+        {
+            return;
+        }
+        int num = points - hitPoints;
+        if (showChange && num != 0)
+        {
+            ShowHealthChangeHUD(num);
+        }
+        hitPoints = points;
+        if (expTableType == ExpTableType.Pet && photonView.isMine && (bool)petInfo.indicatorHP && !gameUnit.parentGameUnit.characterMotor.isBot)
+        {
+            petInfo.indicatorHP.value = (float)hitPoints / (1f * (float)maxHitPoints);
+        }
+        if (hitPoints <= 0)
+        {
+            OnDead();
+            if (gameUnit.parentGameUnit != null && gameUnit.parentGameUnit.gameUnitInfo != null && gameUnit.parentGameUnit.gameUnitInfo.lastAttackerViewId == photonView.viewID)
+            {
+                gameUnit.parentGameUnit.gameUnitInfo.lastAttackerViewId = 0;
+            }
+        }
+    }
+
+    public void OnDead()
+    {
+        if (photonView.isMine && gameUnit.characterMotor != null)
+        {
+            PhotonView attackerView = PhotonView.Find(lastAttackerViewId);
+            if (!gameUnit.characterMotor.isBot)
+            {
+                GameWindow.Instance.lastPetIdx = -1;
+            }
+            if (attackerView != null)
+            {
+                GameUnit gu = FindParentByPhotonView(attackerView);
+                if (gu != null)
+                {
+                    if (!PhotonNetwork.offlineMode)
+                    {
+                        gu.photonView.RPC("UpKillCount", gu.photonView.owner);
+                    }
+                    else
+                    {
+                        gu.gameUnitInfo.UpKillCount();
+                    }
+                }
+            }
+        }
+    }
+
+    private GameUnit FindParentByPhotonView(PhotonView view)
+    {
+        if (GameController.Player != null && GameController.Player.photonView == view)
+        {
+            return GameController.Player;
+        }
+        if (GameController.Companion != null && GameController.Companion.photonView == view)
+        {
+            return GameController.Player;
+        }
+        if (GameController.Mobs != null)
+        {
+            foreach (GameUnit rareMob in GameController.Mobs)
+            {
+                if (rareMob.photonView == view)
+                {
+                    return (rareMob.parentGameUnit != null) ? rareMob.parentGameUnit : rareMob;
+                }
+            }
+        }
+        if (GameController.Pets != null)
+        {
+            foreach (GameUnit pet in GameController.Pets)
+            {
+                if (pet.photonView == view)
+                {
+                    return (pet.parentGameUnit != null) ? pet.parentGameUnit : pet;
+                }
+            }
+        }
+        return null;
+    }
+
+    public int KillCount
+    {
+        get
+        {
+            return killCount;
+        }
+        set
+        {
+            killCount = value;
+            if (photonView.isMine)
+            {
+                gameUnit.photonView.RPC("UpKillCountOtherPlayer", PhotonTargets.OthersBuffered, killCount);
+            }
+            if (expTableType == ExpTableType.None && photonView.isMine && !gameUnit.characterMotor.isBot && GameWindow.Instance != null)
+            {
+                GameWindow.Instance.lbCountOurKill.text = killCount.ToString();
+            }
+        }
+    }
+
+    [RPC]
+    private void UpKillCountOtherPlayer(int count)
+    {
+        KillCount = count;
+    }
+
+    [RPC]
+    private void UpKillCount()
+    {
+        KillCount++;
+    }
+}

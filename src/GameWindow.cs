@@ -1,0 +1,603 @@
+using UnityEngine;
+
+public class GameWindow : BaseWindow
+{
+
+    public static void AddFinger(int fingerId)
+    {
+        if(fingers == null)
+        {
+            fingers = new System.Collections.Generic.List<int>();
+        }
+
+        if(!fingers.Contains(fingerId)) fingers.Add(fingerId);
+    }
+
+    private bool[] petButtonsIsReady = new bool[] { true,true,true,true,true};
+    
+    private const float petReloadTimePerButton = 30.0f;
+
+    public static GameWindow instance;
+
+    public UIButton btnMenu;
+
+    public UIButton btnPetDefenseMode;
+    public UIButton btnPetAttackMode;
+
+    public StateBar ourPlayerStateBar;
+    public StateBar ourPetStateBar;
+    public StateBar[] enemyStateBars;
+
+    public Animator animatorAim;
+
+    public UIButton[] PetButtons;
+
+    private static System.Collections.Generic.List<int> fingers;
+
+    public int lastPetIdx = -1;
+
+    private int petIdxToSummon;
+
+    public double timerEndTime;
+
+    private float timerAnimFromRed;
+
+    public static bool isRedFromTimer;
+
+    int disableKeyboardControlsTimer;
+    bool isGameTutorialDone;
+
+    private bool isProgressAnimated;
+    private float progressAnimTimer;
+
+    public void sadfasf() 
+    {
+        WindowManager.Instance.ShowWindow(typeof(RewardWindow), false);
+    }
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void OnDestroy()
+    {
+        instance = null;
+    }
+
+    void OnEnable()
+    {
+        disableKeyboardControlsTimer = 5;
+        isGameTutorialDone = Settings.isGameTutorialDone();
+    }
+
+    void Update()
+    {
+        if (isProgressAnimated)
+        {
+            progressAnimTimer += Time.deltaTime;
+            if (progressAnimTimer >= 1.0f)
+            {
+                isProgressAnimated = false;
+            }
+        }
+
+        if (Settings.isUIHPBarEnabled)
+        {
+            int forceVisible = 1;
+            HealthWidget.alpha = forceVisible;
+            EnemyHealthWidget.alpha = forceVisible;
+        }
+        else
+        {
+            int forceVisible = 0;
+            HealthWidget.alpha = forceVisible;
+            EnemyHealthWidget.alpha = forceVisible;
+        }
+
+        if (Settings.isUIChatEnabled)
+        {
+            if (ChatWidget.alpha < 0.95f)
+                ChatWidget.alpha = 1.0f;
+        }
+        else
+        {
+            if (ChatWidget.alpha > 0.05f)
+                ChatWidget.alpha = 0.0f;
+        }
+
+        UpdateHelthBars();
+        UpdatePetModButtons();
+        UpdatePetAttackButtons();
+
+        UpdateLevelTimer(180.0f);
+
+        UpdateSummonButtonsState();
+    }
+
+    void UpdateSummonButtonsState()
+    {
+        for (int i = 0; i < PetManager.petButtonCount; i++)
+        {
+            if (PetButtons[i].state != UIButtonColor.State.Disabled &&
+                PetManager.Instance.petInfos[i].hitPoints == 0 &&
+                PetManager.Instance.petInfos[i].lifeCount == 0)
+            {
+                PetButtons[i].state = UIButtonColor.State.Disabled;
+            }
+            else
+            {
+                if (PetButtons[i].state == UIButtonColor.State.Disabled)
+                {
+                    if (PetManager.Instance.petInfos[i].hitPoints > 0 ||
+                        PetManager.Instance.petInfos[i].lifeCount > 0)
+                    {
+                        PetButtons[i].state = UIButtonColor.State.Normal;
+                    }
+                }
+            }
+        }
+    }
+
+    public override void Hide()
+    {
+        timerEndTime = 0.0d;
+        timerLabel.alpha = 0.0f;
+        base.Hide();
+    }
+
+    System.Collections.IEnumerator UpdatePetChangeButtons(int petIdx, float maxDeltaTime)
+    {
+        petButtonsIsReady[petIdx] = false;
+        float deltaTime = maxDeltaTime;
+
+        while (deltaTime > 0.0f)
+        {
+            if (GameController.currentPlayerPetObject != null &&
+                GameController.currentPlayerPetObject.gameUnitInfo.hitPoint > 0.0f)
+            {
+                deltaTime -= Time.deltaTime;
+            }
+            else
+            {
+                // pet is dead. update time regular.
+                deltaTime -= Time.deltaTime;
+            }
+            if (deltaTime <= 0.0f)
+            {
+                deltaTime = 0.0f;
+            }
+
+            PetButtonFill[petIdx].fillAmount = (maxDeltaTime - deltaTime) / maxDeltaTime;
+            yield return null;
+        }
+
+        petButtonsIsReady[petIdx] = true;
+    }
+
+    public void SetAimState(bool isRed)
+    {
+        if (isRed == false)
+        {
+            if (isRedFromTimer == false)
+                animatorAim.SetBool("IsAim", false);
+            else
+                animatorAim.SetBool("IsAim", true);
+
+            isRedFromTimer = false;
+
+            if (aimSprite.spriteName != "aimcenter")
+                aimSprite.spriteName = "aimcenter";
+            if (aimGalo1.spriteName != "galo")
+                aimGalo1.spriteName = "galo";
+            if (aimGalo2.spriteName != "galo")
+                aimGalo2.spriteName = "galo";
+
+            if (aimLeftDown.spriteName != "aim")
+                aimLeftDown.spriteName = "aim";
+            if (aimLeftUp.spriteName != "aim")
+                aimLeftUp.spriteName = "aim";
+            if (aimRightDown.spriteName != "aim")
+                aimRightDown.spriteName = "aim";
+            if (aimRightUp.spriteName != "aim")
+                aimRightUp.spriteName = "aim";
+        }
+        else
+        {
+            if (isRedFromTimer == false)
+            {
+                animatorAim.SetBool("IsAim", false);
+                isRedFromTimer = false;
+            }
+            else
+            {
+                animatorAim.SetBool("IsAim", true);
+                isRedFromTimer = false;
+            }
+            if (aimSprite.spriteName != "aimcenterRed")
+                aimSprite.spriteName = "aimcenterRed";
+            if (aimGalo1.spriteName != "galoRed")
+                aimGalo1.spriteName = "galoRed";
+            if (aimGalo2.spriteName != "galoRed")
+                aimGalo2.spriteName = "galoRed";
+
+            if (aimLeftDown.spriteName != "aimred")
+                aimLeftDown.spriteName = "aimred";
+            if (aimLeftUp.spriteName != "aimred")
+                aimLeftUp.spriteName = "aimred";
+            if (aimRightDown.spriteName != "aimred")
+                aimRightDown.spriteName = "aimred";
+            if (aimRightUp.spriteName != "aimred")
+                aimRightUp.spriteName = "aimred";
+        }
+    }
+
+    void UpdateLevelTimer(float limitTime)
+    {
+        if (Settings.isRunningWithIntegratedLocalHost || isGameTutorialDone)
+        {
+            if (timerEndTime > 0.0d)
+            {
+                double actualTime;
+                if (!PhotonNetwork.offlineMode)
+                    actualTime = PhotonNetwork.time - timerEndTime - 1.0;
+                else
+                    actualTime = Time.time - timerEndTime - 1.0;
+                
+                if (actualTime >= limitTime)
+                {
+                    actualTime = limitTime;
+
+                    if(GameController.Instance != null ) GameController.Instance.isGameOver = true;
+
+                    WindowManager.Instance.ShowWindow(typeof(StatisticsWindow));
+                    this.gameObject.SetActive(false);
+                    
+                    return;
+                }
+                else if (actualTime >= limitTime - 5)
+                {
+                    if (!PhotonNetwork.offlineMode)
+                    {
+                        if (disableKeyboardControlsTimer == 5)
+                        {
+                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            {
+                                StatisticsPlayers.statisticsBehaviour.StatisticsUpdate();
+                                disableKeyboardControlsTimer--;
+                            }
+                        }
+                        if (disableKeyboardControlsTimer == 4 && actualTime >= limitTime - 4)
+                        {
+                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            {
+                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                disableKeyboardControlsTimer--;
+                            }
+                        }
+                        if (disableKeyboardControlsTimer == 3 && actualTime >= limitTime - 3)
+                        {
+                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            {
+                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                disableKeyboardControlsTimer--;
+                            }
+                        }
+                        if (disableKeyboardControlsTimer == 2 && actualTime >= limitTime - 2)
+                        {
+                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            {
+                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                disableKeyboardControlsTimer--;
+                            }
+                        }
+                        if (disableKeyboardControlsTimer == 1 && actualTime >= limitTime - 1)
+                        {
+                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            {
+                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                disableKeyboardControlsTimer--;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        StatisticsPlayers.statisticsBehaviour.StatisticsUpdate();
+                    }
+                }
+                
+                int mins = ((int)(limitTime - actualTime)) / 60;
+                int secs = ((int)(limitTime - actualTime)) - mins * 60;
+
+                timerLabel.alpha = 1.0f;
+                timerLabel.text = mins.ToString().PadLeft(2, '0') + ":" + secs.ToString().PadLeft(2, '0');
+            }
+            else
+            {
+                timerLabel.alpha = 0.0f;
+            }
+        }
+    }
+
+    void UpdateHelthBars()
+    {
+        // player state bar
+        if (GameController.currentPlayerObject == null || GameController.Instance.isBattleStarted == false)
+        {
+            ourPlayerStateBar.SetHealthProgress(0.0f);
+        }
+        else
+        {
+            ourPlayerStateBar.SetHealthProgress(GameController.currentPlayerObject.gameUnitInfo.hitPoint);
+            ourPlayerStateBar.SetArmorProgress(GameController.currentPlayerObject.gameUnitInfo.armorAmount);
+            ourPlayerStateBar.SetLevelProgress(GameController.currentPlayerObject.gameUnitInfo.levelProgress);
+            ourPlayerStateBar.SetIcon(GameController.currentPlayerObject.gameUnitInfo.iconName);
+            if (ourPlayerStateBar != null && GameController.currentPlayerObject.gameUnitInfo.fullPlayerInfo.profile != null)
+            {
+                ourPlayerStateBar.SetName(GameController.currentPlayerObject.gameUnitInfo.fullPlayerInfo.profile.nickName);
+            }
+        }
+
+        // player pet state bar
+        if (GameController.currentPlayerPetObject == null ||
+        GameController.currentPlayerPetObject.gameObject == null ||
+        GameController.Instance.isBattleStarted == false)
+        {
+            ourPetStateBar.SetHealthProgress(0.0f);
+        }
+        else
+        {
+            ourPetStateBar.SetHealthProgress(GameController.currentPlayerPetObject.gameUnitInfo.hitPoint);
+            ourPetStateBar.SetArmorProgress(GameController.currentPlayerPetObject.gameUnitInfo.armorAmount);
+            ourPetStateBar.SetLevelProgress(GameController.currentPlayerPetObject.gameUnitInfo.levelProgress);
+            ourPetStateBar.SetIcon(GameController.currentPlayerPetObject.gameUnitInfo.iconName);
+            string petName = ShopPreloader.petNameByKey[GameController.currentPlayerPetObject.gameObject.name];
+            ourPetStateBar.SetName(petName);
+        }
+
+        // find current enemies
+        GameUnitInfo enemyInfo = null;
+        if (GameController.currentPlayerObject != null &&
+            GameController.currentPlayerObject.characterMotor != null &&
+            GameController.currentPlayerObject.characterMotor.currentTarget != null)
+        {
+            enemyInfo = GameController.currentPlayerObject.characterMotor.currentTarget.gameUnitInfo;
+        }
+
+        GameUnitInfo enemyPet = GameController.currentPlayerPetObject != null ? GameController.currentPlayerPetObject.baseMOBAI.aiTargetGunit : null;
+
+        if (enemyInfo == null || GameController.Instance.isBattleStarted == false)
+        {
+            enemyStateBars[0].SetHealthProgress(0.0f);
+        }
+        else
+        {
+            enemyStateBars[0].SetHealthProgress(enemyInfo.hitPoint);
+            enemyStateBars[0].SetArmorProgress(enemyInfo.armorAmount);
+            enemyStateBars[0].SetIcon(enemyInfo.iconName);
+            enemyStateBars[0].SetLevelProgress(enemyInfo.levelProgress);
+            string enemyName;
+            if (enemyInfo.ownerUnit.baseMOBMotor != null)
+            {
+                enemyName = ShopPreloader.petNameByKey[enemyInfo.gameObject.name];
+            }
+            else if (PhotonNetwork.offlineMode)
+            {
+                enemyName = enemyInfo.ownerUnit.offlineName;
+            }
+            else
+            {
+                enemyName = enemyInfo.fullPlayerInfo.profile.nickName;
+            }
+            enemyStateBars[0].SetName(enemyName);
+        }
+
+        if (enemyPet == null || GameController.Instance.isBattleStarted == false)
+        {
+            enemyStateBars[1].SetHealthProgress(0.0f);
+        }
+        else
+        {
+            enemyStateBars[1].SetHealthProgress(enemyPet.hitPoint);
+            enemyStateBars[1].SetArmorProgress(enemyPet.armorAmount);
+            enemyStateBars[1].SetIcon(enemyPet.iconName);
+            enemyStateBars[1].SetLevelProgress(enemyPet.levelProgress);
+            string enemyName;
+            if (enemyPet.ownerUnit.baseMOBMotor != null)
+            {
+                enemyName = ShopPreloader.petNameByKey[enemyPet.gameObject.name];
+            }
+            else if (PhotonNetwork.offlineMode)
+            {
+                enemyName = enemyPet.ownerUnit.offlineName;
+            }
+            else
+            {
+                enemyName = enemyPet.fullPlayerInfo.profile.nickName;
+            }
+            enemyStateBars[1].SetName(enemyName);
+        }
+    }
+
+    public void OpenChat()
+    {
+        if (ChatController.Instance == null)
+        {
+            return;
+        }
+        ChatController.Instance.OpenKeyboard();
+    }
+
+    public static bool IsFingerBusy(int fingerId)
+    {
+        if (fingers == null)
+        {
+            return false;
+        }
+        return fingers.Contains(fingerId);
+    }
+
+    public static void RemoveFinger(int fingerId)
+    {
+        if (fingers == null)
+        {
+            return;
+        }
+        fingers.Remove(fingerId);
+    }
+
+    public void SetAimEnabled(bool enable)
+    {
+        this.aimSprite.enabled = enable;
+    }
+
+    public override void OnShow(object parametr)
+    {
+        this.btnMenu.enabled = true;
+        this.gameObject.SetActive(true);
+    }
+
+    public void OnBtnMenuClick()
+    {
+        this.btnMenu.enabled = false;
+        WindowManager.Instance.ShowWindow(typeof(PauseWindow));
+    }
+
+    public void OnBtnPetDefenseModeClick()
+    {
+        Debug.Log("Pet Defense Mode");
+        PetsWindow.instance.camera1.SetActive(false);
+        PetsWindow.instance.camera2.SetActive(true);
+
+        if (GameController.currentPlayerObject != null)
+            GameController.currentPlayerObject.characterMotor.SetMONDefensiveMode();
+    }
+
+    public void OnBtnPetAttackModeClick()
+    {
+
+    }
+
+    public void OnBtnPetRespawnClick()
+    {
+        if (isProgressAnimated)
+            return;
+
+        isProgressAnimated = true;
+
+        progressAnimTimer = 0.0f;
+
+        GameController.currentPlayerObject.characterMotor.CreateMON(-1);
+    }
+
+    System.Collections.IEnumerator DeactivateDamageAbility()
+    {
+        // wait!
+        yield return new WaitForSeconds(0.3f);
+    }
+
+    void SummonPet(int petIdx)
+    {
+        if (lastPetIdx == petIdx || 
+            petButtonsIsReady[petIdx] == false ||
+            (PetManager.Instance.petInfos[petIdx].hitPoints == 0 && PetManager.Instance.petInfos[petIdx].lifeCount == 0) ||
+            PetButtonFill[petIdx].fillAmount < 1.0f) return;
+        
+        lastPetIdx = petIdx;
+        PetManager.Instance.StartSummon(petIdx, GameController.currentPlayerObject.characterMotor);
+        StartCoroutine(UpdatePetChangeButtons(petIdx, petReloadTimePerButton));
+    }
+
+    public static float Berp(float start, float end, float t)
+    {
+        t = Mathf.Clamp01(t);
+        t = (Mathf.Sin(t * Mathf.PI * (0.2f + 2.5f * t * t * t)) * Mathf.Pow(1 - t, 2.2f) + t) * (1 + (1.2f * (1 - t)));
+        return start + (end - start) * t;
+    }
+
+    public static float Hermite(float start, float end, float value)
+    {
+        return Mathf.Lerp(start, end, value * value * (3.0f - 2.0f * value));
+    }
+
+    void UpdatePetModButtons()
+    {
+    }
+
+    void UpdatePetAttackButtons()
+    {
+        if (GameController.currentPlayerPetObject != null && 
+            GameController.currentPlayerPetObject.gameUnitInfo.attackModCount > 0)
+        {
+            btnPetAttackMode.gameObject.SetActive(true);
+        }
+        else
+        {
+            btnPetAttackMode.gameObject.SetActive(false);
+        }
+    }
+
+    public void OnBtnSummonPet1()
+    {
+        SummonPet(0);
+    }
+    public void OnBtnSummonPet2()
+    {
+        SummonPet(1);
+    }
+    public void OnBtnSummonPet3()
+    {
+        SummonPet(2);
+    }
+    public void OnBtnSummonPet4()
+    {
+        SummonPet(3);
+    }
+    public void OnBtnSummonPet5()
+    {
+        SummonPet(4);
+    }
+    
+    System.Collections.IEnumerator SetPositionForPetButton(int petID, float newVertical, float speed)
+    {
+        yield return null;
+        yield return null;
+
+        float defaultVertical = PetButtons[petID].transform.localPosition.y;
+        float time = 0.0f;
+        while (time < 1.0f)
+        {
+            time += Time.deltaTime * speed;
+            float y = Berp(defaultVertical, newVertical, time);
+            PetButtons[petID].transform.localPosition = 
+                new Vector3(PetButtons[petID].transform.localPosition.x, y, 
+                    PetButtons[petID].transform.localPosition.z);
+
+            yield return null;
+        }
+    }
+
+    public void RotatePlayerToPet()
+    {
+        if( GameController.currentPlayerPetObject != null && GameController.currentPlayerObject != null)
+            GameController.currentPlayerObject.characterMotor.LookAt(GameController.currentPlayerPetObject.gameObject.transform.position);
+    }
+
+    public void RotatePlayerToEnemy()
+    {
+        GameUnitInfo enemy = GameController.GetEnemyByNum(0);
+        if (enemy != null)
+        {
+            GameController.currentPlayerObject.characterMotor.LookAt(enemy.gameObject.transform.position);
+        }
+    }
+
+    public void RotatePlayerToEnemyPet()
+    {
+        GameUnitInfo petInfo = GameController.GetEnemyPetByNum(0);
+        if (petInfo != null)
+        {
+            GameController.currentPlayerObject.characterMotor.LookAt(petInfo.gameObject.transform.position);
+        }
+    }
+}

@@ -1,0 +1,103 @@
+public class IndicatorsMoneyWindow : BaseWindow
+{
+
+    public static IndicatorsMoneyWindow instance;
+
+    public UIButton btnShowBank;
+    bool forceHideMoneyWindow;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+        if (btnShowBank == null)
+        {
+            return;
+        }
+
+        if (WindowManager.Instance == null)
+        {
+            return;
+        }
+
+        BaseWindow wnd = WindowManager.Instance.GetTopWindow();
+
+        if (wnd != null && !(wnd is BankWindow))
+        {
+            btnShowBank.state = UIButtonColor.State.Normal;
+            forceHideMoneyWindow = false;
+        }
+        else
+        {
+            forceHideMoneyWindow = true;
+            btnShowBank.state = UIButtonColor.State.Disabled;
+        }
+    }
+
+    void OnDestroy()
+    {
+        instance = null;
+    }
+
+    public override void OnInit()
+    {
+
+    }
+
+    public override void OnPreShow(object parametr = null)
+    {
+        UpdateLabelCoinsAndCrystal();
+    }
+
+    public override void OnShow(object parametr = null)
+    {
+
+    }
+
+    public override void OnHide()
+    {
+
+    }
+
+    public void UpdateLabelCoinsAndCrystal()
+    {
+        coinValueLabel.text = ((int)(Settings.playerCoins)).ToString();
+        crystalValueLabel.text = Settings.playerTotalCrystals.ToString();
+    }
+
+    public void ShowBank()
+    {
+        if (forceHideMoneyWindow)
+        {
+            return;
+        }
+
+        BaseWindow wnd = WindowManager.Instance.GetTopWindow();
+
+        if (wnd != null)
+        {
+            if (wnd is WindowShopCategory)
+            {
+                WindowShopCategory.Instance.BackToMenu();
+            }
+            else if (wnd is WindowShopGun)
+            {
+                WindowShopGun.Instance.BackToMenu();
+            }
+            else if (wnd is ChangeSceneWindow)
+            {
+                ChangeSceneWindow.Instance.OnBtnBackClick();
+            }
+        }
+
+        MainMenuController.Instance.HideLobby3D();
+        WindowManager.Instance.ShowWindow(typeof(BankWindow), new WindowShowParams(true));
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RoomButtonPlayer : MonoBehaviour
+{
+    public void Init()
+    {
+
+    }
+}
