@@ -201,7 +201,7 @@ public class BankController : MonoBehaviour
         Debug.Log("BuySuccess");
         Settings.CoinsCount = ProtectedPrefs.LoadInt("CoinsCount_") + _goldToAdd;
         Settings.CrystalCount = ProtectedPrefs.LoadInt("CrystalCount_") + _crystalsToAdd;
-        IndicatorsMoneyWindow.s_Instance.UpdateLabelCoinsAndCrystal();
+        IndicatorsMoneyWindow.instance.UpdateLabelCoinsAndCrystal();
     }
 
 

@@ -76,7 +76,7 @@ public partial class BankWindow : BaseWindow
 
 	public void BackToMenu()
 	{
-		MainMenuController.sharedController.ShowLobby3D();
+		MainMenuController.instance.ShowLobby3D();
 		WindowShowParams showParams = new WindowShowParams(true);
 		WindowManager.instance.ShowWindow(typeof(StartGameWindow), showParams);
 	}

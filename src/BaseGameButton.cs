@@ -7,6 +7,9 @@ public class BaseGameButton : MonoBehaviour
 	public bool IsContinuesClick;
 	
 	public static bool move_hin, bagClick; //info about is touch start on move joystick
+	public static bool isDrugToAimSprite;
+
+	public UIWidget OuterSprite;
 
     int fingerId;
     float outer, outerSq;
@@ -20,7 +23,7 @@ public class BaseGameButton : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-        outer = OuterSprite.maxPixelSz.x * 0.5f;
+        outer = OuterSprite.localSize.x * 0.5f;
         outerSq = outer * outer;
 
 		this.fingerId = -1;

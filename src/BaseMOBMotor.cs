@@ -87,18 +87,18 @@ public class BaseMOBMotor : Photon.MonoBehaviour
         {
             if (!PhotonNetwork.offlineMode)
             {
-                if (GameController.myPlayerGO.photonView.viewID == masterPhotonViewId)
+                if (GameController.player.photonView.viewID == masterPhotonViewId)
                 {
                     //Мой пет
-                    GameController.myPokemonGameUnit = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.myPlayerGO);
+                    GameController.player2 = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
                 }
-                else if (IsAddToOtherPokemonList && GameController.otherPlayersGO != null)
+                else if (IsAddToOtherPokemonList && GameController.enemyGameUnits != null)
                 {
-                    for (int i = 0; i < GameController.otherPlayersGO.Count; i++)
+                    for (int i = 0; i < GameController.enemyGameUnits.Count; i++)
                     {
-                        if (GameController.otherPlayersGO[i].photonView.viewID == masterPhotonViewId)
+                        if (GameController.enemyGameUnits[i].photonView.viewID == masterPhotonViewId)
                         {
-                            GameController.AddOtherPokemon(gameObject, GameController.otherPlayersGO[i]);
+                            GameController.AddOtherPokemon(gameObject, GameController.enemyGameUnits[i]);
 
                             break;
                         }
@@ -128,17 +128,17 @@ public class BaseMOBMotor : Photon.MonoBehaviour
     {
         masterPhotonViewId = masterPVG;
 
-        if (GameController.myPlayerGO != null && GameController.myPlayerGO.photonView.viewID == masterPhotonViewId)
+        if (GameController.player != null && GameController.player.photonView.viewID == masterPhotonViewId)
         {
-            GameController.myPokemonGameUnit = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.myPlayerGO);
+            GameController.player2 = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
         }
-        else if (IsAddToOtherPokemonList && GameController.otherPlayersGO != null)
+        else if (IsAddToOtherPokemonList && GameController.enemyGameUnits != null)
         {
-            for (int i = 0; i < GameController.otherPlayersGO.Count; i++)
+            for (int i = 0; i < GameController.enemyGameUnits.Count; i++)
             {
-                if (GameController.otherPlayersGO[i].photonView.viewID == masterPhotonViewId)
+                if (GameController.enemyGameUnits[i].photonView.viewID == masterPhotonViewId)
                 {
-                    GameController.AddOtherPokemon(gameObject, GameController.otherPlayersGO[i]);
+                    GameController.AddOtherPokemon(gameObject, GameController.enemyGameUnits[i]);
 
                     break;
                 }
@@ -148,17 +148,17 @@ public class BaseMOBMotor : Photon.MonoBehaviour
 
     void ConnectPetOffline()
     {
-        if (GameController.myPlayerGO != null && GameController.myPlayerGO.gameUnitInfo.nameUnit == masterGameUnit)
+        if (GameController.player != null && GameController.player.gameUnitInfo.gameUnit == masterGameUnit)
         {
-            GameController.myPokemonGameUnit = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.myPlayerGO);
+            GameController.player2 = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
         }
-        else if (IsAddToOtherPokemonList && GameController.otherPlayersGO != null)
+        else if (IsAddToOtherPokemonList && GameController.enemyGameUnits != null)
         {
-            for (int i = 0; i < GameController.otherPlayersGO.Count; i++)
+            for (int i = 0; i < GameController.enemyGameUnits.Count; i++)
             {
-                if (GameController.otherPlayersGO[i].gameUnitInfo.nameUnit == masterGameUnit)
+                if (GameController.enemyGameUnits[i].gameUnitInfo.gameUnit == masterGameUnit)
                 {
-                    GameController.AddOtherPokemon(gameObject, GameController.otherPlayersGO[i]);
+                    GameController.AddOtherPokemon(gameObject, GameController.enemyGameUnits[i]);
 
                     break;
                 }
@@ -177,10 +177,10 @@ public class BaseMOBMotor : Photon.MonoBehaviour
         GameController.RemoveOtherPokemon(gameObject);
 
         // если это пэт игрока, то необходимо запомнить его HP
-        if (photonView.isMine && GameController.myPlayerGO != null && masterPhotonViewId == GameController.myPlayerGO.photonView.viewID)
+        if (photonView.isMine && GameController.player != null && masterPhotonViewId == GameController.player.photonView.viewID)
         {
             if (PetManager.instance != null)
-                PetManager.instance.GetPetInfoByName(gameObject.name).hitPoints = gameUnitInfo.currentHP;
+                PetManager.instance.GetPetInfoByName(gameObject.name).hitPoints = gameUnitInfo.HitPoints;
         }
 
     }
@@ -199,7 +199,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
             curFlyHeight = transform.position.y;
         }
 
-        gameUnitInfo.hud.transform.position = new Vector3(gameUnitInfo.hud.transform.position.x, curFlyHeight + hudOffsetYForFlying, gameUnitInfo.hud.transform.position.z);
+        gameUnitInfo.topTransform.transform.position = new Vector3(gameUnitInfo.topTransform.transform.position.x, curFlyHeight + hudOffsetYForFlying, gameUnitInfo.topTransform.transform.position.z);
     }
 
     void Update()
@@ -219,7 +219,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
                 navMeshAgent.SetDestination(destinationPoint);
             }
 
-            if (gameUnitInfo.currentHP > 0 && navMeshAgent != null)
+            if (gameUnitInfo.HitPoints > 0 && navMeshAgent != null)
             {
                 if (navMeshAgent.velocity.sqrMagnitude > 0f)
                 {
@@ -327,11 +327,11 @@ public class BaseMOBMotor : Photon.MonoBehaviour
         foreach (AddSettingsWeaponMod weap in weapons)
         {
             weap.weapon = WeaponManager.instance.CreateWeapon(weap.weaponPref, gameObject);
-            weap.weapon.damageTimeDelay = (PetManager.instance.GetPetInfoByName(gameObject.name).speedAttack * 0.5f);
+            weap.weapon.timeBetweenAttack = (PetManager.instance.GetPetInfoByName(gameObject.name).speedAttack * 0.5f);
 
             if (PointForShoot != null)
             {
-                weap.weapon.PointForShoot = PointForShoot;
+                weap.weapon.transformPosForProjectile = PointForShoot;
             }
 
             randomAttackType += weap.applyProbability;
@@ -340,7 +340,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
 
     void UpdateDamageReciver()
     {
-        if (gameUnitInfo.currentHP <= 0)
+        if (gameUnitInfo.HitPoints <= 0)
         {
             navMeshAgent.Stop();
             baseMOBAnimation.Death();
@@ -423,7 +423,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
         curTargetGameUnit = targetGameUnit;
         curWeaponMod = GetAddSettingsWeapon();
 
-        if (curWeaponMod != null && curWeaponMod.weapon != null && curWeaponMod.weapon.CanAttack)
+        if (curWeaponMod != null && curWeaponMod.weapon != null && curWeaponMod.weapon.isCanPressToAttack)
         {
             baseMOBAnimation.lastAttackedUnitID = targetGameUnit.photonView.viewID;
             for (int i = 0; i < weapons.Length; i++)
@@ -494,7 +494,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
             weaponMod.weapon.StartCoolDown();
             weaponMod.weapon.ShootTo(targetGameUnitGO, photonView.viewID, applyLevel);
 
-            if (weaponMod.weapon.TypeAttack == 0)
+            if (weaponMod.weapon.howUse == HowUseWeapon.DirectStrike)
             {
                 baseMOBAnimation.ShowStrikeFX(targetGameUnitGO.transform.position, positionWeapon.transform.position);
             }

@@ -59,45 +59,45 @@ public class BaseStoredItem : MonoBehaviour
     {
     new ShopCategorySettings
     {
-    any = "MELEE",
-    anz = "Shop/WeaponMelee",
-    aoa = "Melee",
-    ࢼ = true
+    title = "MELEE",
+    resourcePatch = "Shop/WeaponMelee",
+    targetTypeName = "Melee",
+    isWeapon = true
     },
     new ShopCategorySettings
     {
-    any = "STAFFS",
-    anz = "Shop/WeaponRange",
-    aoa = "Range",
-    ࢼ = true
+    title = "STAFFS",
+    resourcePatch = "Shop/WeaponRange",
+    targetTypeName = "Range",
+    isWeapon = true
     },
     new ShopCategorySettings
     {
-    any = "GUNS",
-    anz = "Shop/WeaponPremium",
-    aoa = "Range",
-    ࢼ = true
+    title = "GUNS",
+    resourcePatch = "Shop/WeaponPremium",
+    targetTypeName = "Range",
+    isWeapon = true
     },
     new ShopCategorySettings
     {
-    any = "Armors",
-    anz = "Shop/Armor"
+    title = "Armors",
+    resourcePatch = "Shop/Armor"
     },
     new ShopCategorySettings
     {
-    any = "Skins",
-    anz = "Shop/Skin"
+    title = "Skins",
+    resourcePatch = "Shop/Skin"
     },
     new ShopCategorySettings
     {
-    any = "Pets",
-    anz = "Shop/Pet",
-    ࠑ = true
+    title = "Pets",
+    resourcePatch = "Shop/Pet",
+    isPet = true
     },
     new ShopCategorySettings
     {
-    any = "All",
-    anz = "Shop"
+    title = "All",
+    resourcePatch = "Shop"
     }
     };
 
@@ -120,18 +120,18 @@ public class BaseStoredItem : MonoBehaviour
 
         if (needShopItemType != ShopItemTypes.Pet)
         {
-            if (string.IsNullOrEmpty(Settings.aps[(int)needShopItemType]))
+            if (string.IsNullOrEmpty(Settings.selectedItems[(int)needShopItemType]))
             {
-                Settings.aps[(int)needShopItemType] = itemKey;
+                Settings.selectedItems[(int)needShopItemType] = itemKey;
                 ProtectedPrefs.SaveString("SlotNumber" + (int)needShopItemType, itemKey);
             }
 
             return;
         }
 
-        if (string.IsNullOrEmpty(Settings.ࠇ[0]))
+        if (string.IsNullOrEmpty(Settings.selectedPets[0]))
         {
-            Settings.ࠇ[0] = itemKey;
+            Settings.selectedPets[0] = itemKey;
             ProtectedPrefs.SaveString("PetSlotNumber" + 0, itemKey);
         }
     }

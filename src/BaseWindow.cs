@@ -25,8 +25,8 @@ public class BaseWindow : MonoBehaviour
 
 	public bool isVisible
 	{
-	    get { return !Mathf.Approximately(myPanel.alpha, 0.0f); }
-	    set { myPanel.alpha = value ? 1.0f : 0.0f; }
+	    get { return !Mathf.Approximately(GetComponent<UIPanel>().alpha, 0.0f); }
+	    set { GetComponent<UIPanel>().alpha = value ? 1.0f : 0.0f; }
 
 	}
 

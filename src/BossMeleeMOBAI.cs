@@ -15,7 +15,7 @@ public class BossMeleeMOBAI : MeleeMOBAI
     protected override void SelectTarget(float detectionRadius, Vector3 position)
     {
         bool isTargetNullOrDead = attackedEnemy == null;
-        isTargetNullOrDead = isTargetNullOrDead || attackedGameObject != null && attackedGameObject.gameUnitInfo.currentHP == 0;
+        isTargetNullOrDead = isTargetNullOrDead || attackedGameObject != null && attackedGameObject.gameUnitInfo.HitPoints == 0;
 
         if (isTargetNullOrDead)
         {

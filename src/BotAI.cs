@@ -18,23 +18,23 @@ public class BotAI : Photon.MonoBehaviour
 
 	private void Start()
 	{
-		if (!AppManager.bee || !this.motor.isBot)
+		if (!AppManager.botsMayAct || !this.motor.isBot)
 		{
 			UnityEngine.Object.Destroy(this);
 			return;
 		}
 		this.SelectRandomPetAndWeapon();
 		this.mode = BotAIModes.LookingForTarget;
-		this.previousHealth = this.unitInfo.ࠋ;
+		this.previousHealth = this.unitInfo.HitPoints;
 		this.lastPetCommandTime = Time.time;
 	}
 	
 	private void SelectRandomPetAndWeapon()
 	{
-		int index = UnityEngine.Random.Range(0, ShopPreloader.anw.Count);
+		int index = UnityEngine.Random.Range(0, ShopPreloader.primaryList.Count);
 		for (int i = 0; i < 3; i++)
 		{
-			this.weaponPlayer.CreateWeapon(ShopPreloader.anw[index], (ShopItemTypes)i);
+			this.weaponPlayer.CreateWeapon(ShopPreloader.primaryList[index], (ShopItemTypes)i);
 			if (this.motor.curWeaponPlayer != null)
 			{
 				break;
@@ -42,12 +42,12 @@ public class BotAI : Photon.MonoBehaviour
 		}
 		if (this.motor.curWeaponPlayer == null)
 		{
-			Debug.LogError("Weapon problem=" + ShopPreloader.anw[index]);
+			Debug.LogError("Weapon problem=" + ShopPreloader.primaryList[index]);
 		}
 		this.petInfo = null;
 		this.summonsLeft = 1;
-		index = UnityEngine.Random.Range(0, ShopPreloader.anx.Count);
-		this.petInfo = PetManager.afo.GetPetInfoByName(ShopPreloader.ࠎ[ShopPreloader.anx[index]] + "(Clone)");
+		index = UnityEngine.Random.Range(0, ShopPreloader.secondaryList.Count);
+		this.petInfo = PetManager.instance.GetPetInfoByName(ShopPreloader.primaryLookup[ShopPreloader.secondaryList[index]] + "(Clone)");
 	}
 	
 	private void OnDestroy()
@@ -57,11 +57,11 @@ public class BotAI : Photon.MonoBehaviour
 	
 	private void Update()
 	{
-		if (!AppManager.bee)
+		if (!AppManager.botsMayAct)
 		{
 			return;
 		}
-		if (GameController.ael != null && GameController.ael.isGameOver)
+		if (GameController.instance != null && GameController.instance.isGameOver)
 		{
 			return;
 		}
@@ -82,11 +82,11 @@ public class BotAI : Photon.MonoBehaviour
 	
 	private void CheckForPetChange()
 	{
-		if (this.previousHealth == 0 && this.unitInfo.ࠋ > 0)
+		if (this.previousHealth == 0 && this.unitInfo.HitPoints > 0)
 		{
 			this.SelectRandomPetAndWeapon();
 		}
-		this.previousHealth = this.unitInfo.ࠋ;
+		this.previousHealth = this.unitInfo.HitPoints;
 	}
 	
 	private void CheckForPetState()
@@ -95,11 +95,11 @@ public class BotAI : Photon.MonoBehaviour
 		{
 			return;
 		}
-		if (this.motor.gameUnitInfo.ࢱ.childGameUnit == null || this.motor.gameUnitInfo.ࢱ.childGameUnit.gameObject == null)
+		if (this.motor.gameUnitInfo.gameUnit.childGameUnit == null || this.motor.gameUnitInfo.gameUnit.childGameUnit.gameObject == null)
 		{
 			if (this.summonsLeft > 0)
 			{
-				PetManager.afo.StartSummon(this.petInfo, this.motor);
+				PetManager.instance.StartSummon(this.petInfo, this.motor);
 				this.summonsLeft--;
 			}
 		}
@@ -111,47 +111,47 @@ public class BotAI : Photon.MonoBehaviour
 	
 	private void SendPetToAttack()
 	{
-		if (this.target == null || this.target.gameUnitInfo.ࠋ == 0)
+		if (this.target == null || this.target.gameUnitInfo.HitPoints == 0)
 		{
 			return;
 		}
-		if (this.motor.gameUnitInfo.ࢱ.childGameUnit.baseMOBAI.akd != this.target.gameObject && this.lastPetCommandTime + 15f < Time.time)
+		if (this.motor.gameUnitInfo.gameUnit.childGameUnit.baseMOBAI.attackedEnemy != this.target.gameObject && this.lastPetCommandTime + 15f < Time.time)
 		{
 			this.lastPetCommandTime = Time.time;
-			this.motor.gameUnitInfo.ࢱ.childGameUnit.baseMOBAI.SetTarget(this.target);
+			this.motor.gameUnitInfo.gameUnit.childGameUnit.baseMOBAI.SetTarget(this.target);
 		}
 	}
 	
 	private void LookingForTarget()
 	{
-		if (this.unitInfo.ࠋ == 0)
+		if (this.unitInfo.HitPoints == 0)
 		{
 			return;
 		}
 		int count = 0;
-		if (GameController.aem != null)
+		if (GameController.player != null)
 		{
 			count++;
 		}
-		if (GameController.aen != null)
+		if (GameController.enemyGameUnits != null)
 		{
-			count += GameController.aen.Count;
+			count += GameController.enemyGameUnits.Count;
 		}
 		if (count == 0)
 		{
 			return;
 		}
 		GameUnit[] candidates = new GameUnit[count];
-		if (GameController.aen != null)
+		if (GameController.enemyGameUnits != null)
 		{
-			for (int i = 0; i < GameController.aen.Count; i++)
+			for (int i = 0; i < GameController.enemyGameUnits.Count; i++)
 			{
-				candidates[i] = GameController.aen[i];
+				candidates[i] = GameController.enemyGameUnits[i];
 			}
 		}
-		if (GameController.aem != null)
+		if (GameController.player != null)
 		{
-			candidates[candidates.Length - 1] = GameController.aem;
+			candidates[candidates.Length - 1] = GameController.player;
 		}
 		int startIndex = UnityEngine.Random.Range(0, candidates.Length);
 		this.target = null;
@@ -162,7 +162,7 @@ public class BotAI : Photon.MonoBehaviour
 			{
 				candidateIndex -= candidates.Length;
 			}
-			if (candidates[candidateIndex] != this.unitInfo.ࢱ && candidates[candidateIndex].gameUnitInfo.ࠋ > 0)
+			if (candidates[candidateIndex] != this.unitInfo.gameUnit && candidates[candidateIndex].gameUnitInfo.HitPoints > 0)
 			{
 				this.target = candidates[candidateIndex];
 				break;
@@ -176,19 +176,19 @@ public class BotAI : Photon.MonoBehaviour
 	
 	private void MovingToTarget()
 	{
-		if (this.target == null || this.target.gameObject == null || this.target.gameUnitInfo.ࠋ == 0)
+		if (this.target == null || this.target.gameObject == null || this.target.gameUnitInfo.HitPoints == 0)
 		{
 			this.mode = BotAIModes.LookingForTarget;
 			this.target = null;
 			return;
 		}
-		if (this.unitInfo.ࠋ == 0)
+		if (this.unitInfo.HitPoints == 0)
 		{
 			this.navAgent.Stop();
 			return;
 		}
 		float sqrMagnitude = (this.target.gameObject.transform.position - base.transform.position).sqrMagnitude;
-		if (sqrMagnitude <= this.motor.curWeaponPlayer.ࡿ * this.motor.curWeaponPlayer.ࡿ && this.motor.IsRayCast(this.target.gameObject, sqrMagnitude + 1f))
+		if (sqrMagnitude <= this.motor.curWeaponPlayer.maxRaduisAttack * this.motor.curWeaponPlayer.maxRaduisAttack && this.motor.IsRayCast(this.target.gameObject, sqrMagnitude + 1f))
 		{
 			this.mode = BotAIModes.AttackingTarget;
 			this.navAgent.Stop();
@@ -205,31 +205,31 @@ public class BotAI : Photon.MonoBehaviour
 	
 	private void AttackingTarget()
 	{
-		if (this.lastPathTime + 30f < Time.time || this.target == null || this.target.gameObject == null || this.target.gameUnitInfo.ࠋ == 0)
+		if (this.lastPathTime + 30f < Time.time || this.target == null || this.target.gameObject == null || this.target.gameUnitInfo.HitPoints == 0)
 		{
 			this.mode = BotAIModes.LookingForTarget;
 			this.target = null;
 			return;
 		}
-		if (this.unitInfo.ࠋ == 0)
+		if (this.unitInfo.HitPoints == 0)
 		{
 			this.mode = BotAIModes.LookingForTarget;
 			return;
 		}
 		float sqrMagnitude = (this.target.gameObject.transform.position - base.transform.position).sqrMagnitude;
-		if (sqrMagnitude > this.motor.curWeaponPlayer.ࡿ * this.motor.curWeaponPlayer.ࡿ || !this.motor.IsRayCast(this.target.gameObject, sqrMagnitude + 1f))
+		if (sqrMagnitude > this.motor.curWeaponPlayer.maxRaduisAttack * this.motor.curWeaponPlayer.maxRaduisAttack || !this.motor.IsRayCast(this.target.gameObject, sqrMagnitude + 1f))
 		{
 			this.mode = BotAIModes.MovingToTarget;
 			return;
 		}
 		this.CheckForPetState();
-		if (this.lastFireTime + this.motor.curWeaponPlayer.aqe * 3f > Time.time)
+		if (this.lastFireTime + this.motor.curWeaponPlayer.timeBetweenAttack * 3f > Time.time)
 		{
 			return;
 		}
 		this.lastFireTime = Time.time;
 		this.motor.LookAt(this.target.gameObject.transform.position);
-		this.motor.ࡒ = this.target;
+		this.motor.lastTargetProp = this.target;
 		this.motor.Fire();
 	}
 }

@@ -26,7 +26,7 @@ public class BtnEvents : MonoBehaviour
   void UpdateButtons()
   {
     ButtonsDisable();
-    for (int i = 0; i < PetManager.MaxPets; i++)
+    for (int i = 0; i < PetManager.LengthPetInfo; i++)
     {
       Positionary(i);
     }
@@ -38,7 +38,7 @@ public class BtnEvents : MonoBehaviour
   void UpdateIcons()
   {
     // ペットアイコンを変更
-    for (int i = 0; i < PetManager.MaxPets; i++)
+    for (int i = 0; i < PetManager.LengthPetInfo; i++)
     {
       ChangeIcons(i);
     }
@@ -61,15 +61,15 @@ public class BtnEvents : MonoBehaviour
   /// <param name="num"></param>
   void ChangeIcons(int num)
   {
-    if (PetManager.Instance == null || PetManager.Instance.petInfos[num] == null)
+    if (PetManager.instance == null || PetManager.instance.petInfos[num] == null)
       return;
 
-    UISprite petBtnIcon = GameWindow.self.PetButtons[num].GetComponent<UISprite>();
-    UISprite gray = GameWindow.self.PetButtonIconBg[num].GetComponent<UISprite>();
+    UISprite petBtnIcon = GameWindow.instance.PetButtons[num].GetComponent<UISprite>();
+    UISprite gray = GameWindow.instance.PetButtonIconBg[num].GetComponent<UISprite>();
     if (petBtnIcon == null || gray == null) return;
 
-    string str = "Icon_" + PetManager.Instance.petInfos[num].unitName;
-    GameWindow.self.PetButtons[num].normalSprite = str;
+    string str = "Icon_" + PetManager.instance.petInfos[num].unitName;
+    GameWindow.instance.PetButtons[num].normalSprite = str;
     petBtnIcon.spriteName = str;
     gray.spriteName = str + "_gray";
   }
@@ -83,9 +83,9 @@ public class BtnEvents : MonoBehaviour
     // アクティブを戻す
     Btns[num].SetActive(true);
 
-    UIButton uiBtn = GameWindow.self.PetButtons[0];
+    UIButton uiBtn = GameWindow.instance.PetButtons[0];
     float _interval = uiBtn.GetComponent<UIWidget>().localSize.x * uiBtn.transform.localScale.x + 10;
-    float _xpos = ((float)num + 0.5f) * _interval - _interval * PetManager.MaxPets * 0.5f;
+    float _xpos = ((float)num + 0.5f) * _interval - _interval * PetManager.LengthPetInfo * 0.5f;
     Btns[num].transform.localPosition = new Vector3(_xpos, 0, 0);
   }
 }

@@ -8,7 +8,7 @@ public partial class CategoryButton : MonoBehaviour {
 
     void OnEnable()
     {   
-        bool isCustomState = !string.IsNullOrEmpty(Settings.StateIconCategory[(int)shopItemType]);
+        bool isCustomState = !string.IsNullOrEmpty(Settings.selectedItems[(int)shopItemType]);
         defaultIcon.SetActive(!isCustomState);
         if (isCustomState)
         {
@@ -18,7 +18,7 @@ public partial class CategoryButton : MonoBehaviour {
 
     private IEnumerator LoadIcon()
     {
-        string fullPath = "UI/" + BaseStoredItem.GetShopCatagorySettings(shopItemType).resourcePatch + "/" + Settings.StateIconCategory[(int)shopItemType];
+        string fullPath = "UI/" + BaseStoredItem.GetShopCatagorySettings(shopItemType).resourcePatch + "/" + Settings.selectedItems[(int)shopItemType];
         ResourceRequest request = Resources.LoadAsync<Texture2D>(fullPath);
         yield return request;
 

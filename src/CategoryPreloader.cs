@@ -14,8 +14,8 @@ public class CategoryPreloader : MonoBehaviour
         baseStoredItems = Resources.LoadAll<BaseStoredItem>(resourcePath);
         for (int i = 0; i < baseStoredItems.Length; i++)
         {
-            ShopPreloader.dictItemIdPrefabName.Add(baseStoredItems[i].idItem, baseStoredItems[i].prefab.name);
-            ShopPreloader.dictionaryPrefabNameItemName.Add(baseStoredItems[i].prefab.name + "(Clone)", baseStoredItems[i].titleName);
+            ShopPreloader.primaryLookup.Add(baseStoredItems[i].idItem, baseStoredItems[i].prefab.name);
+            ShopPreloader.secondaryLookup.Add(baseStoredItems[i].prefab.name + "(Clone)", baseStoredItems[i].titleName);
             StartCoroutine(CheckItem(i));
 
             if (baseStoredItems[i].isGiveOnFirstStart == true)
@@ -27,13 +27,13 @@ public class CategoryPreloader : MonoBehaviour
     IEnumerator CheckItem(int i)
     {
         yield return null;
-        int level = GameUnitExp.GetLevelByExp(Settings.CurrentExp, ExpTableType.Player);
+        int level = GameUnitExp.GetLevelByExp(Settings.PlayerExp, ExpTableType.Player);
         if (level >= baseStoredItems[i].playerMinimumLevel) //Если уровень игрока недостаточен, то скипаем предмет
         {  
             if (baseStoredItems[i].shopItemType != ShopItemTypes.Pet)
-                ShopPreloader.allStoreItemIds.Add(baseStoredItems[i].idItem);
+                ShopPreloader.primaryList.Add(baseStoredItems[i].idItem);
             else
-                ShopPreloader.allStorePetItemIds.Add(baseStoredItems[i].idItem);
+                ShopPreloader.secondaryList.Add(baseStoredItems[i].idItem);
         }
     }
 }

@@ -47,7 +47,7 @@ public class CharacterAnimation : Photon.MonoBehaviour {
 			
 			if (photonView.isMine)
 			{
-				if (GameController.Instance.IsPresentPhotonViewId(value) || value == -1)
+				if (GameController.instance.IsPresentPhotonViewId(value) || value == -1)
 				{
 					if (PhotonNetwork.offlineMode)
 					{
@@ -110,15 +110,15 @@ public class CharacterAnimation : Photon.MonoBehaviour {
 		AnimatorController.SetFloat ("StrafeDirection", Mathf.MoveTowards(AnimatorController.GetFloat("StrafeDirection"), movementDirection.x, Time.deltaTime * 10));
 		AnimatorController.SetFloat ("ActionId", Mathf.MoveTowards(AnimatorController.GetFloat("ActionId"), (characterMotor.VerticalSpeed < -3)?0:actionId, Time.deltaTime * 10));
 		
-		if (GameController.Instance != null)
+		if (GameController.instance != null)
 		{
 			var isPlayerHasPet = IsPlayerHasAlivePet();
 			
-			if (GameController.Instance.shieldSkillActive && isPlayerHasPet && !shieldSphere.activeSelf)
+			if (GameController.instance.isInvul && isPlayerHasPet && !shieldSphere.activeSelf)
 			{
 				shieldSphere.SetActive(true);
 			}
-			else if (!GameController.Instance.shieldSkillActive || !isPlayerHasPet)
+			else if (!GameController.instance.isInvul || !isPlayerHasPet)
 			{
 				if (shieldSphere.activeSelf)
 				{
@@ -132,18 +132,18 @@ public class CharacterAnimation : Photon.MonoBehaviour {
 	{
 		if (photonView.isMine)
 		{
-			return GameController.localPlayerPet != null && GameController.localPlayerPet.gameUnitInfo.CurHP > 0;
+			return GameController.player2 != null && GameController.player2.gameUnitInfo.HitPoints > 0;
 		}
 		else
 		{
-			if (GameController.players == null)
+			if (GameController.enemyPokemonGameUnits == null)
 				return false;
 			
-			for(int i=0; i < GameController.players.Count; i++)
+			for(int i=0; i < GameController.enemyPokemonGameUnits.Count; i++)
 			{
-				if (GameController.players[i].photonView.ownerId == photonView.ownerId)
+				if (GameController.enemyPokemonGameUnits[i].photonView.ownerId == photonView.ownerId)
 				{
-					return GameController.players[i] != null && GameController.players[i].gameUnitInfo.CurHP > 0;
+					return GameController.enemyPokemonGameUnits[i] != null && GameController.enemyPokemonGameUnits[i].gameUnitInfo.HitPoints > 0;
 				}
 			}
 		}
@@ -161,7 +161,7 @@ public class CharacterAnimation : Photon.MonoBehaviour {
 				{
 					drawLineUnit.DestroyLine(true);
 				}
-				drawLineUnit = new DrawLineUnit("line_" + photonView.viewID, this.transform, drawLinePhotonView.transform, GameController.Instance.lineMOBMaterial);
+				drawLineUnit = new DrawLineUnit("line_" + photonView.viewID, this.transform, drawLinePhotonView.transform, GameController.instance.lineMOBMaterial);
 			}
 		}
 		else if (drawLineUnit != null)

@@ -28,9 +28,9 @@ public class CharacterInputController : Photon.MonoBehaviour {
 
 		CheckChangeCamera();
 
-		if (JoystickController.localJoystick != null)
+		if (JoystickController.instance != null)
 		{
-			aMotor.HorizontalMove = JoystickController.localJoystick.Value;
+			aMotor.HorizontalMove = JoystickController.instance.Value;
 		}
 		
 		if (Input.GetKeyDown(KeyCode.Space))
@@ -45,23 +45,23 @@ public class CharacterInputController : Photon.MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.Alpha0)
 		    )
 		{
-			GameController.myPlayer.characterMotor.CreateMON();
+			GameController.player.characterMotor.CreateMON();
 		}
 
 		if (Input.GetKeyDown(KeyCode.Alpha9))
 		{
-			GameController.myPlayer.characterMotor.SetMONDefensiveMode();
+			GameController.player.characterMotor.SetMONDefensiveMode();
 		}
 
 		if (Input.GetKeyDown(KeyCode.Alpha8))
 		{
-			if (GameController.myMOBs.Count > 0)
+			if (GameController.enemyPokemonGameUnits.Count > 0)
 			{
-				GameController.myPlayer.characterMotor.SetMONOffensiveMode();
+				GameController.player.characterMotor.SetMONOffensiveMode();
 			}
 			else
 			{
-				GameController.myPlayer.characterMotor.SetMONDefensiveMode();
+				GameController.player.characterMotor.SetMONDefensiveMode();
 			}
 		}
 	}

@@ -97,8 +97,8 @@ public class CharacterModeTPS : CharacterModeBase
 		float distanceToHit = Mathf.Infinity;
 		for (int i = 0; i < hits.Length; ++i)
 		{
-			if(hits[i].collider.gameObject == GameController.myPlayer.gameObject
-			   || (GameController.localPlayerPet != null && hits[i].collider.gameObject == GameController.localPlayerPet.gameObject)
+			if(hits[i].collider.gameObject == GameController.player.gameObject
+			   || (GameController.player2 != null && hits[i].collider.gameObject == GameController.player2.gameObject)
 			   || hits[i].collider.gameObject.CompareTag("Projectile"))
 			{
 				continue;

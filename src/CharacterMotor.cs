@@ -183,10 +183,10 @@ public class CharacterMotor : Photon.MonoBehaviour
         }
         else
         {
-            GameController._my = null;
+            GameController.player2 = null;
             
             resurrectPoint = transform.position;
-            if (!PhotonNetwork.isOfflineMode)
+            if (!PhotonNetwork.offlineMode)
             {
                 photonView.RPC("UpdateResurrectPoint", PhotonTargets.All, resurrectPoint);
             }
@@ -197,7 +197,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
             gameUnitInfo.ResetHitPoints();
 
-            GameController._Me = new GameUnit(gameObject, GameUnitType.Player, null);
+            GameController.player = new GameUnit(gameObject, GameUnitType.Player, null);
 
             // Activate TPS camera
             _tpsCharacterMode = new CharacterModeTPS(this, CharacterAnimation);
@@ -205,7 +205,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
             StartCoroutine(WaitForPhotonTime());
 
-            PetManager.Instance.SetNewPet();
+            PetManager.instance.SetNewPet();
         }
     }
 
@@ -219,23 +219,23 @@ public class CharacterMotor : Photon.MonoBehaviour
             yield return null;
         }
 
-        if (!PhotonNetwork.isOfflineMode)
+        if (!PhotonNetwork.offlineMode)
         {
-            GameWindow.Instance.levelStartTime = PhotonNetwork.time;
+            GameWindow.instance.timerEndTime = PhotonNetwork.time;
         }
         else
         {
-            GameWindow.Instance.levelStartTime = Time.time;
+            GameWindow.instance.timerEndTime = Time.time;
         }
-        if (PhotonNetwork.isMasterClient || PhotonNetwork.isOfflineMode)
+        if (PhotonNetwork.isMasterClient || PhotonNetwork.offlineMode)
         {
-            if (!PhotonNetwork.isOfflineMode)
+            if (!PhotonNetwork.offlineMode)
             {
-                photonView.RPC("SetLevelStartTime", PhotonTargets.All, GameWindow.Instance.levelStartTime);
+                photonView.RPC("SetLevelStartTime", PhotonTargets.All, GameWindow.instance.timerEndTime);
             }
             else
             {
-                SetLevelStartTime(GameWindow.Instance.levelStartTime);
+                SetLevelStartTime(GameWindow.instance.timerEndTime);
             }
         }
         else
@@ -250,15 +250,15 @@ public class CharacterMotor : Photon.MonoBehaviour
     [RPC]
     private void GetLevelStartTime()
     {
-        if (GameWindow.Instance == null)
+        if (GameWindow.instance == null)
         {
             return;
         }
 
-        if (GameWindow.Instance.levelStartTime > 0)
+        if (GameWindow.instance.timerEndTime > 0)
         {
             photonView.RPC("SetLevelStartTime", photonView.owner,
-                GameWindow.Instance.levelStartTime);
+                GameWindow.instance.timerEndTime);
         }
     }
 
@@ -268,7 +268,8 @@ public class CharacterMotor : Photon.MonoBehaviour
     [RPC]
     private void SetLevelStartTime(double time)
     {
-        GameWindow.Instance.levelStartTime = time;
+        GameWindow.instance.timerEndTime = time;
+        GameController.instance.isBattleStarted = true;
     }
 
     private void OnDestroy()
@@ -279,7 +280,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
             if (isBot && baseMOBAI != null)
             {
-                baseMOBAI._BaseMobScript.InstantDestroyMOB();
+                baseMOBAI.baseMOBMotor.InstantDestroyMOB();
             }
         }
     }
@@ -297,11 +298,11 @@ public class CharacterMotor : Photon.MonoBehaviour
     /// </summary>
     private void UpdateRoomTime()
     {
-        if (PhotonNetwork.isOfflineMode)
+        if (PhotonNetwork.offlineMode)
         {
             if (!_setGameStartTime)
             {
-                GameWindow.Instance.levelStartTime = Time.time;
+                GameWindow.instance.timerEndTime = Time.time;
                 _setGameStartTime = true;
             }
 
@@ -317,10 +318,10 @@ public class CharacterMotor : Photon.MonoBehaviour
             PhotonNetwork.time > 0 &&
             !_setGameStartTime)
         {
-            if (GameController._gameUnitList == null ||
-                       GameController._gameUnitList.Count == 0)
+            if (GameController.enemyGameUnits == null ||
+                       GameController.enemyGameUnits.Count == 0)
             {
-                GameWindow.Instance.levelStartTime = PhotonNetwork.time;
+                GameWindow.instance.timerEndTime = PhotonNetwork.time;
 
                 if (!(_tmpTime + 30 >= Time.time))
                 {
@@ -333,7 +334,7 @@ public class CharacterMotor : Photon.MonoBehaviour
             else
             {
                 _setGameStartTime = true;
-                GameWindow.Instance.levelStartTime = PhotonNetwork.time;
+                GameWindow.instance.timerEndTime = PhotonNetwork.time;
 
                 ExitGames.Client.Photon.Hashtable h = PhotonNetwork.room.customProperties;
                 h["C1"] = (double)h["C1"] + (Time.time - _tmpTime);
@@ -385,7 +386,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
         if (isTargetWasAttacked)
         {
-            if (lastAttackedTarget == null || lastAttackedTarget._hitPoints == 0)
+            if (lastAttackedTarget == null || lastAttackedTarget.HitPoints == 0)
             {
                 isTargetWasAttacked = false;
             }
@@ -466,7 +467,7 @@ public class CharacterMotor : Photon.MonoBehaviour
         if (lastAttackedTarget == null || !isTargetWasAttacked ||
             Time.time - tmpLastAttackedTargetTime > 10.0f)
         {
-            CharacterAnimation._attackedUnitId = -1;
+            CharacterAnimation.DrawLineToPhotonViewId = -1;
             tmpLastAttackedTarget = null;
             return;
         }
@@ -477,7 +478,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
             if (lastAttackedTarget.gameUnit.photonView != null)
             {
-                CharacterAnimation._attackedUnitId = lastAttackedTarget.gameUnit.photonView.viewID;
+                CharacterAnimation.DrawLineToPhotonViewId = lastAttackedTarget.gameUnit.photonView.viewID;
             }
         }
     }
@@ -487,18 +488,18 @@ public class CharacterMotor : Photon.MonoBehaviour
     /// </summary>
     private void UpdatePetMode()
     {
-        if (GameController._my == null)
+        if (GameController.player2 == null)
         {
             return;
         }
 
-        if (GameController._my.baseMOBAI.isOffensiveMode)
+        if (GameController.player2.baseMOBAI.isOffensiveMode)
         {
-            GameController._my.baseMOBAI.modeRadius = offensivePetRadius * offensivePetRadius;
+            GameController.player2.baseMOBAI.modeRadius = offensivePetRadius * offensivePetRadius;
         }
         else
         {
-            GameController._my.baseMOBAI.modeRadius = defensivePetRadius * defensivePetRadius;
+            GameController.player2.baseMOBAI.modeRadius = defensivePetRadius * defensivePetRadius;
         }
     }
 
@@ -507,16 +508,16 @@ public class CharacterMotor : Photon.MonoBehaviour
     /// </summary>
     private void UpdateDamageReciver()
     {
-        if (gameUnitInfo._hitPoints <= 0 && photonView.isMine)
+        if (gameUnitInfo.HitPoints <= 0 && photonView.isMine)
         {
             _isDead = true;
         }
-        if (gameUnitInfo._hitPoints <= 0)
+        if (gameUnitInfo.HitPoints <= 0)
         {
             _invulnerabilityRestartTime = 0.5f;
         }
 
-        damageReciver._isInvincible = _isDead || _invulnerabilityRestartTime > 0;
+        damageReciver.ignoreDamage = _isDead || _invulnerabilityRestartTime > 0;
     }
 
     /// <summary>
@@ -554,14 +555,14 @@ public class CharacterMotor : Photon.MonoBehaviour
     /// </summary>
     public void CreateMON(int monId = -1)
     {
-        if (MainMenuController.Instance != null)
+        if (MainMenuController.instance != null)
         {
             return;
         }
 
         if (baseMOBAI != null)
         {
-            baseMOBAI._BaseMobScript.InstantDestroyMOB();
+            baseMOBAI.baseMOBMotor.InstantDestroyMOB();
         }
 
         if (monId == -1)
@@ -606,14 +607,14 @@ public class CharacterMotor : Photon.MonoBehaviour
 
     public GameObject CreateMON(string mon, Vector3 spawnPos)
     {
-        if (MainMenuController.Instance != null)
+        if (MainMenuController.instance != null)
         {
             return null;
         }
 
         if (baseMOBAI != null)
         {
-            baseMOBAI._BaseMobScript.InstantDestroyMOB();
+            baseMOBAI.baseMOBMotor.InstantDestroyMOB();
         }
 
         if (spawnPos == Vector3.zero)
@@ -627,7 +628,7 @@ public class CharacterMotor : Photon.MonoBehaviour
         }
 
         GameObject go;
-        if (!PhotonNetwork.isOfflineMode)
+        if (!PhotonNetwork.offlineMode)
         {
             go = PhotonNetwork.Instantiate(mon, spawnPos, Quaternion.identity, 0);
         }
@@ -644,8 +645,8 @@ public class CharacterMotor : Photon.MonoBehaviour
 
         baseMOBAI = go.GetComponent<BaseMOBAI>();
         baseMOBAI.motor = this;
-        baseMOBAI._BaseMobScript.masterPhotonViewId = photonView.viewID;
-        baseMOBAI._BaseMobScript.masterGameUnit = gameUnitInfo.gameUnit;
+        baseMOBAI.baseMOBMotor.masterPhotonViewId = photonView.viewID;
+        baseMOBAI.baseMOBMotor.masterGameUnit = gameUnitInfo.gameUnit;
         SetMONDefensiveMode();
 
         return go;
@@ -667,7 +668,7 @@ public class CharacterMotor : Photon.MonoBehaviour
             return Vector3.zero;
         }
 
-        if (GameController._my != null && hit.collider.gameObject == GameController._my.gameObject)
+        if (GameController.player2 != null && hit.collider.gameObject == GameController.player2.gameObject)
         {
             origin = hit.collider.gameObject.transform.position;
         }
@@ -716,7 +717,7 @@ public class CharacterMotor : Photon.MonoBehaviour
     /// </summary>
     private void UpdateInvisibleFullBody()
     {
-        if (gameUnitInfo._hitPoints == 0)
+        if (gameUnitInfo.HitPoints == 0)
         {
             _invisiblePartBodyTimeout += Time.deltaTime;
             CharacterAnimation.SetVisibleFullBody(_invisiblePartBodyTimeout < 4.0f);
@@ -759,7 +760,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
     private void UpdateAction()
     {
-        if (gameUnitInfo._hitPoints == 0)
+        if (gameUnitInfo.HitPoints == 0)
         {
             return;
         }
@@ -809,7 +810,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
     private void CheckHitPoints()
     {
-        if (gameUnitInfo._hitPoints == 0 && !_isRestarting)
+        if (gameUnitInfo.HitPoints == 0 && !_isRestarting)
         {
             CharacterAnimation.Death();
 
@@ -817,7 +818,7 @@ public class CharacterMotor : Photon.MonoBehaviour
             {
                 resurrectPoint = GameController.instance.GetResurrectPoint();
 
-                if (!PhotonNetwork.isOfflineMode)
+                if (!PhotonNetwork.offlineMode)
                 {
                     photonView.RPC("UpdateResurrectPoint", PhotonTargets.All, resurrectPoint);
                 }
@@ -829,13 +830,13 @@ public class CharacterMotor : Photon.MonoBehaviour
                 // Note: Destroy also ChildGameUnit
                 if (gameUnitInfo.gameUnit.childGameUnit != null)
                 {
-                    gameUnitInfo.gameUnit.childGameUnit.gameUnitInfo._hitPoints = 0;
+                    gameUnitInfo.gameUnit.childGameUnit.gameUnitInfo.HitPoints = 0;
                 }
 
-                int killmePhotonViewId = gameUnitInfo.lastDamageViewId;
-                if (GameController._mobList != null)
+                int killmePhotonViewId = gameUnitInfo.lastAttackerViewId;
+                if (GameController.enemyPokemonGameUnits != null)
                 {
-                    var ggg = GameController._mobList.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
+                    var ggg = GameController.enemyPokemonGameUnits.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
                     if (ggg != null)
                     {
                         killmePhotonViewId = ggg.parentGameUnit.photonView.viewID;
@@ -844,7 +845,7 @@ public class CharacterMotor : Photon.MonoBehaviour
                 GameController.instance.killMeViewId = killmePhotonViewId;
                 if (ChatController.instance.playerChatColors.ContainsKey(killmePhotonViewId))
                 {
-                    if (!PhotonNetwork.isOfflineMode)
+                    if (!PhotonNetwork.offlineMode)
                     {
                         ChatController.instance.AddSimpleMessage("[FF0000]" +
                                                                  "[" +
@@ -864,9 +865,9 @@ public class CharacterMotor : Photon.MonoBehaviour
                             ? "Player"
                             : gameUnitInfo.gameUnit.offlineName;
 
-                        if (GameController._gameUnitList != null)
+                        if (GameController.enemyGameUnits != null)
                         {
-                            var ggg = GameController._gameUnitList.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
+                            var ggg = GameController.enemyGameUnits.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
                             if (ggg != null)
                             {
                                 actorName = ggg.offlineName;
@@ -954,8 +955,8 @@ public class CharacterMotor : Photon.MonoBehaviour
 
         if (!isBot)
         {
-            PetManager.Instance.SetNewPet();
-            BtnEvents.Instance.UpdatePanelIcons();
+            PetManager.instance.SetNewPet();
+            BtnEvents.self.UpdatePanelIcons();
         }
     }
 
@@ -1117,8 +1118,8 @@ public class CharacterMotor : Photon.MonoBehaviour
 
         if (!isAim)
         {
-            distance = Vector3.Cross(_tpsCharacterMode.mainRay.direction,
-                   targetToCheck.gameObject.transform.position - _tpsCharacterMode.mainRay.origin + Vector3.up)
+            distance = Vector3.Cross(_tpsCharacterMode.aimRay.direction,
+                   targetToCheck.gameObject.transform.position - _tpsCharacterMode.aimRay.origin + Vector3.up)
                    .sqrMagnitude;
             if (distance <= targetToCheckDistance)
             {
@@ -1126,7 +1127,7 @@ public class CharacterMotor : Photon.MonoBehaviour
             }
         }
 
-        if (isAim && targetToCheck.gameUnitInfo._hitPoints > 0 && targetToCheck.gameUnitInfo.isAttackable)
+        if (isAim && targetToCheck.gameUnitInfo.HitPoints > 0 && targetToCheck.gameUnitInfo.isAttackable)
         {
             Vector3 posA = targetToCheck.gameObject.transform.position - transform.position - Vector3.up * 0.7f;
             float dist = Mathf.Clamp(posA.magnitude, 0, AimRayDistance);
@@ -1146,38 +1147,38 @@ public class CharacterMotor : Photon.MonoBehaviour
         GameUnit target = null;
         float targetDist = 60 * 60;
 
-        if (GameController._gameUnitList != null)
+        if (GameController.enemyGameUnits != null)
         {
-            var length = GameController._gameUnitList.Count;
+            var length = GameController.enemyGameUnits.Count;
             for (int i = 0; i < length; i++)
             {
-                float res = CheckGameUnit(GameController._gameUnitList[i], targetDist);
+                float res = CheckGameUnit(GameController.enemyGameUnits[i], targetDist);
 
                 if (res >= 0)
                 {
                     targetDist = res;
-                    target = GameController._gameUnitList[i];
+                    target = GameController.enemyGameUnits[i];
                 }
             }
         }
 
-        if (GameController._mobList != null)
+        if (GameController.enemyPokemonGameUnits != null)
         {
-            var countMobs = GameController._mobList.Count;
+            var countMobs = GameController.enemyPokemonGameUnits.Count;
             for (int i = 0; i < countMobs; i++)
             {
-                float res = CheckGameUnit(GameController._mobList[i], targetDist);
+                float res = CheckGameUnit(GameController.enemyPokemonGameUnits[i], targetDist);
                 if (res >= 0)
                 {
                     targetDist = res;
-                    target = GameController._mobList[i];
+                    target = GameController.enemyPokemonGameUnits[i];
                 }
             }
         }
 
-        if (GameWindow.Instance != null)
+        if (GameWindow.instance != null)
         {
-            GameWindow.Instance.SetAimState(target != null);
+            GameWindow.instance.SetAimState(target != null);
         }
 
         return target;
@@ -1228,7 +1229,7 @@ public class CharacterMotor : Photon.MonoBehaviour
     {
         isShoot = true;
 
-        if (curWeaponPlayer.isReady && gameUnitInfo._hitPoints > 0)
+        if (curWeaponPlayer.isCanPressToAttack && gameUnitInfo.HitPoints > 0)
         {
             curWeaponPlayer.StartCoolDown();
 
@@ -1253,7 +1254,7 @@ public class CharacterMotor : Photon.MonoBehaviour
         if (lastTarget != null)
         {
             if ((lastTarget.gameObject.transform.position - transform.position).sqrMagnitude <=
-                curWeaponPlayer.self_objectDamageRadius * curWeaponPlayer.self_objectDamageRadius)
+                curWeaponPlayer.maxRaduisAttack * curWeaponPlayer.maxRaduisAttack)
             {
                 curWeaponPlayer.ShowStrikeFX(lastTarget.gameObject.transform.position);
             }
@@ -1270,7 +1271,7 @@ public class CharacterMotor : Photon.MonoBehaviour
         if (lastTarget != null)
         {
             if ((lastTarget.gameObject.transform.position - transform.position).sqrMagnitude <=
-                curWeaponPlayer.self_objectDamageRadius * curWeaponPlayer.self_objectDamageRadius)
+                curWeaponPlayer.maxRaduisAttack * curWeaponPlayer.maxRaduisAttack)
             {
                 DamageReciver damageReciver = lastTarget.gameObject.GetComponent<DamageReciver>();
                 if (damageReciver != null && damageReciver != this.damageReciver)

@@ -6,7 +6,7 @@ public class ContentTracker : MonoBehaviour
 
     void Awake()
     {
-        if (!Settings.apt)
+        if (!Settings.isWeakDevice)
         {
             return;
         }

@@ -11,7 +11,7 @@ public class DamageReciver : Photon.MonoBehaviour
 
     private void Start()
     {
-        if (MainMenuController.Instance != null)
+        if (MainMenuController.instance != null)
         {
             base.enabled = false;
         }
@@ -29,9 +29,9 @@ public class DamageReciver : Photon.MonoBehaviour
     public void ApplyDamage(int damage, int attackerViewId)
     {
         int finalDamage = damage;
-        if (gameUnitInfo.gameUnit.childGameUnit != null && gameUnitInfo.gameUnit.childGameUnit.gameUnitInfo.HitPoints > 0 && GameController.Instance.isInvul)
+        if (gameUnitInfo.gameUnit.childGameUnit != null && gameUnitInfo.gameUnit.childGameUnit.gameUnitInfo.HitPoints > 0 && GameController.instance.isInvul)
         {
-            finalDamage = (int)((float)damage * GameController.Instance.valueInvul);
+            finalDamage = (int)((float)damage * GameController.instance.valueInvul);
         }
         if (gameUnitInfo.HitPoints > 0)
         {

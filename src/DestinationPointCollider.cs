@@ -6,9 +6,9 @@ public class DestinationPointCollider : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (!(other.gameObject != GameController.Player.gameObject) && !(GameTutorialController.Instance == null))
+        if (!(other.gameObject != GameController.player.gameObject) && !(GameTutorialController.instance == null))
         {
-            GameTutorialController.Instance.DestinationPointDone();
+            GameTutorialController.instance.DestinationPointDone();
             base.enabled = false;
         }
     }

@@ -12,7 +12,7 @@ public partial class DublicateColorSprite : MonoBehaviour
     {
         if (this.dublicateColorWidget != null)
         {
-            this.aok.ࢧ = this.dublicateColorWidget.ࢧ;
+            this.aok.color = this.dublicateColorWidget.color;
         }
     }
 }

@@ -7,9 +7,9 @@ public class FireButton : BaseGameButton
     
 	public override void  OnClickBtn()
 	{
-		if (GameController.instance.characterInputController != null)
+		if (GameController.player != null)
 		{
-			GameController.instance.characterInputController.Fire();
+			GameController.player.characterInputController.Fire();
             
             FireAnimator.SetBool("start", true);
             StartCoroutine(WaiteOneFrame());

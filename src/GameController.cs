@@ -40,6 +40,8 @@ public class GameController : MonoBehaviour
 	private LevelManager levelManager;
 
 	public bool isGameOver;
+	public bool isBattleStarted;
+	public bool isInvul;
 	public bool isCanCrit = true;
 	public bool isCanParried = true;
 
@@ -431,6 +433,7 @@ public partial class LevelLoader : MonoBehaviour
 	{
 		if (level == LevelLoader.loadedLevel)
 		{
+			isLoading = false;
 			Destroy(this.gameObject);
 
 			if (isReconnectingToPhoton)
@@ -443,6 +446,7 @@ public partial class LevelLoader : MonoBehaviour
 	public static void LoadLevel(int level, bool isReconPhoton = false)
 	{
 		LevelLoader.loadedLevel = level;
+		isLoading = true;
 
 		isReconnectingToPhoton = isReconPhoton;
 		Resources.UnloadUnusedAssets();
@@ -453,7 +457,7 @@ public partial class LevelLoader : MonoBehaviour
 	{
 		if (this.progressLoading != null)
 		{
-			this.progressLoading.progressValue = progress;
+			this.progressLoading.value = progress;
 			Debug.Log("progress=" + progress);
 		}
 	}

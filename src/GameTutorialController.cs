@@ -118,7 +118,7 @@ public partial class GameTutorialController : MonoBehaviour
             }
 
             // отключаем кнопки
-			buttonMenu.State = UIButtonColor.State.Disabled;
+			buttonMenu.state = UIButtonColor.State.Disabled;
             petChangeWidget.SetActive(false);
             buttonFire.SetActive(false);
             buttonPetAttack.SetActive(false);
@@ -126,9 +126,9 @@ public partial class GameTutorialController : MonoBehaviour
             // дополнительные параметры UI
             arrowTexture = Resources.Load("UI/Tutor/Tutor_arrow") as Texture2D;
             fingerTexture = Resources.Load("UI/Tutor/Tutor_finger") as Texture2D;
-            arrowUITexture.texture = arrowTexture;
-            arrowRedUITexture.texture = arrowTexture;
-            fingerUITexture.texture = fingerTexture;
+            arrowUITexture.mainTexture = arrowTexture;
+            arrowRedUITexture.mainTexture = arrowTexture;
+            fingerUITexture.mainTexture = fingerTexture;
 			
             StartCoroutine(SetPlayerWeapon());
         }
@@ -144,11 +144,11 @@ public partial class GameTutorialController : MonoBehaviour
 		yield return null;
 		yield return null;
 		yield return null;
-		while (WeaponManager.instance.currentWeapon == null)
+		while (WeaponManager.instance.testObjectWeaponPlayer == null)
 		{
 			yield return null;
 		}
-		ScrollEvents.instance.Next();
+		ScrollEvents.Instance.Next();
 		yield return null;
 		
         scrollWeapon.SetActive(false);
@@ -212,7 +212,7 @@ public partial class GameTutorialController : MonoBehaviour
         // запускаем арену
 		Settings.isTutorialJustCompleted = true;
         ProtectedPrefs.SaveBool("IsGameTutotialDone", true);
-		PhotonNetwork.isOfflineMode = false;
+		PhotonNetwork.offlineMode = false;
 		
         LevelLoader.LoadLevel(1, false);
     }
@@ -419,10 +419,10 @@ public partial class GameTutorialController : MonoBehaviour
         else
         {
             // вычисляем координату головы бота
-            if (UICamera.camera != null && RPG_Camera.instance != null)
+            if (UICamera.mainCamera != null && RPG_Camera.instance != null)
             {
                 Vector3 scrBotHeadPosition = RPG_Camera.instance.cam.WorldToScreenPoint(current.transform.position + Vector3.up * 2.2f);
-                scrBotHeadPosition = UICamera.camera.ScreenToWorldPoint(scrBotHeadPosition);
+                scrBotHeadPosition = UICamera.mainCamera.ScreenToWorldPoint(scrBotHeadPosition);
 
                 if (scrBotHeadPosition.z >= 0f)
                 {
@@ -566,7 +566,7 @@ public partial class GameTutorialController : MonoBehaviour
             ShowMessage(messages[messageIdx], "Tutorial");
         }
         // вызвали питомца
-        if (GameController.localPlayer != null && GameController.localPlayer.photonView != null)
+        if (GameController.player2 != null && GameController.player2.photonView != null)
         {
             stepDone[tutorialCurrentStep] = true;
         }
@@ -618,11 +618,11 @@ public partial class GameTutorialController : MonoBehaviour
         }
         else
         {
-            if (UICamera.camera != null && RPG_Camera.instance != null)
+            if (UICamera.mainCamera != null && RPG_Camera.instance != null)
             {
                 // вычисляем координату головы бота
                 Vector3 scrBotHeadPosition = RPG_Camera.instance.cam.WorldToScreenPoint(current.transform.position + Vector3.up * 2.2f);
-                scrBotHeadPosition = UICamera.camera.ScreenToWorldPoint(scrBotHeadPosition);
+                scrBotHeadPosition = UICamera.mainCamera.ScreenToWorldPoint(scrBotHeadPosition);
 
                 if (scrBotHeadPosition.z >= 0f)
                 {
@@ -694,8 +694,8 @@ public partial class GameTutorialController : MonoBehaviour
 	private void ShowMessage(string message, string sound)
     {
         tutorialWidget.gameObject.SetActive(true);
-        tutorialWidget.Anim = 0f;
-        tutorialMessageLabel.Text = message.ToUpper();
+        tutorialWidget.alpha = 0f;
+        tutorialMessageLabel.text = message.ToUpper();
         StartCoroutine(ShowWindowsWithDelay(0.5f));
         messageIdx++;
 	}
@@ -707,10 +707,10 @@ public partial class GameTutorialController : MonoBehaviour
 		while (time1 > 0)
         {
 			time1 -= Time.deltaTime;
-			tutorialWidget.Anim = Mathf.Clamp01(1f - time1 / speedTime1);
+			tutorialWidget.alpha = Mathf.Clamp01(1f - time1 / speedTime1);
 			yield return null;
 		}
-		tutorialWidget.Anim = 1f;
+		tutorialWidget.alpha = 1f;
 	}
 
     /// <summary>

@@ -113,7 +113,7 @@ public class GameUnit
 			Ray ray = new Ray(this.gameObject.transform.position + new Vector3(0, 0.1f, 0), Vector3.down);
 			RaycastHit hit;
 
-			if (Physics.Raycast(ray, out hit, 10, RPG_Camera.DefaultCamera.LayerCast))
+			if (Physics.Raycast(ray, out hit, 10, RPG_Camera.instance.LayerCast))
 			{
 				(GameController.instance.ObjHighlighter).transform.position = hit.point + new Vector3(0, 0.1f, 0);
 
@@ -138,15 +138,15 @@ public class GameUnit
 
 		if (this == GameController.player2)
 		{
-			playerInfoHUD.healthBar.mFG = "healthBar_2";
+			playerInfoHUD.healthBar.spriteName = "healthBar_2";
 		}
 		else if (this == GameController.player)
 		{
-			playerInfoHUD.healthBar.mFG = "healthBar_1";
+			playerInfoHUD.healthBar.spriteName = "healthBar_1";
 		}
 		else
 		{
-			playerInfoHUD.healthBar.mFG = "healthbarEnemi";
+			playerInfoHUD.healthBar.spriteName = "healthbarEnemi";
 		}
 	}
 }

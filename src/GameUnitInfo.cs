@@ -12,6 +12,10 @@ public class GameUnitInfo : Photon.MonoBehaviour
     public bool isVisible = true;
     public int lastAttackerViewId;
     public string displayName;
+    public Transform topTransform;
+    public bool isPokemon;
+    public bool isAttackable = true;
+    public int PlayerId;
     private int killCount;
     private int armorPoints;
     private int hitPoints = 1;
@@ -27,12 +31,12 @@ public class GameUnitInfo : Photon.MonoBehaviour
 
     private void Start()
     {
-        if ((bool)mobAnimation && expTableType == ExpTableType.None)
+        if ((bool)mobAnimation && expTableType == ExpTableType.Player)
         {
             expTableType = ExpTableType.Pet;
             if (PhotonNetwork.offlineMode || photonView.isMine)
             {
-                petInfo = PetManager.Instance.GetPetInfoByName(base.gameObject.name);
+                petInfo = PetManager.instance.GetPetInfoByName(base.gameObject.name);
                 if ((bool)petInfo.indicatorHP)
                 {
                     petInfo.indicatorHP.gameObject.SetActive(true);
@@ -64,14 +68,14 @@ public class GameUnitInfo : Photon.MonoBehaviour
     private void Update()
     {
         int num = 0;
-        if (GameController.Mobs != null)
+        if (GameController.enemyGameUnits != null)
         {
-            num = GameController.Mobs.Count;
+            num = GameController.enemyGameUnits.Count;
         }
         if (lastMobCount != num)
         {
             lastMobCount = num;
-            if (photonView.isMine && GameController.Player.gameUnitInfo == this)
+            if (photonView.isMine && GameController.player.gameUnitInfo == this)
             {
                 UpdateHitPoints(hitPoints, mustBeShown: false);
             }
@@ -136,14 +140,20 @@ public class GameUnitInfo : Photon.MonoBehaviour
 
     public int Level => level;
 
+    // portrait sprite, named as the pet buttons name theirs
+    public string iconName => "Icon_" + displayName;
+
+    // only the local player's experience is known here
+    public float levelProgress => gameUnit != null && gameUnit == GameController.player ? GameUnitExp.GetProgressToNextLevel(Settings.PlayerExp, expTableType) : 0f;
+
     private void ShowHealthChangeHUD(int change)
     {
-        if (!(WorldHUD.Instance == null) && change < 0)
+        if (!(WorldHUD.instance == null) && change < 0)
         {
             string text = ((change < 0) ? "[FF0000]" : "[00FF00]");
-            if (MainMenuController.Instance == null)
+            if (MainMenuController.instance == null)
             {
-                WorldHUD.Instance.AddPlayerFlyHUD(gameUnit, text + change, 0.5f);
+                WorldHUD.instance.AddPlayerFlyHUD(gameUnit, text + change, 0.5f);
             }
         }
     }
@@ -170,7 +180,7 @@ public class GameUnitInfo : Photon.MonoBehaviour
         LevelUpWindow.level = newLevel;
         Settings.CoinsCount = ProtectedPrefs.LoadInt("CoinsCount_") + GameUnitExp.CoinRewardByLevel[level];
         Settings.CrystalCount = ProtectedPrefs.LoadInt("CrystalCount_") + 10;
-        WindowManager.Instance.ShowWindow(typeof(LevelUpWindow), false);
+        WindowManager.instance.ShowWindow(typeof(LevelUpWindow), false);
     }
 
     [RPC]
@@ -282,7 +292,7 @@ public class GameUnitInfo : Photon.MonoBehaviour
             PhotonView attackerView = PhotonView.Find(lastAttackerViewId);
             if (!gameUnit.characterMotor.isBot)
             {
-                GameWindow.Instance.lastPetIdx = -1;
+                GameWindow.instance.lastPetIdx = -1;
             }
             if (attackerView != null)
             {
@@ -304,17 +314,17 @@ public class GameUnitInfo : Photon.MonoBehaviour
 
     private GameUnit FindParentByPhotonView(PhotonView view)
     {
-        if (GameController.Player != null && GameController.Player.photonView == view)
+        if (GameController.player != null && GameController.player.photonView == view)
         {
-            return GameController.Player;
+            return GameController.player;
         }
-        if (GameController.Companion != null && GameController.Companion.photonView == view)
+        if (GameController.player2 != null && GameController.player2.photonView == view)
         {
-            return GameController.Player;
+            return GameController.player;
         }
-        if (GameController.Mobs != null)
+        if (GameController.enemyGameUnits != null)
         {
-            foreach (GameUnit rareMob in GameController.Mobs)
+            foreach (GameUnit rareMob in GameController.enemyGameUnits)
             {
                 if (rareMob.photonView == view)
                 {
@@ -322,9 +332,9 @@ public class GameUnitInfo : Photon.MonoBehaviour
                 }
             }
         }
-        if (GameController.Pets != null)
+        if (GameController.enemyPokemonGameUnits != null)
         {
-            foreach (GameUnit pet in GameController.Pets)
+            foreach (GameUnit pet in GameController.enemyPokemonGameUnits)
             {
                 if (pet.photonView == view)
                 {
@@ -348,9 +358,9 @@ public class GameUnitInfo : Photon.MonoBehaviour
             {
                 gameUnit.photonView.RPC("UpKillCountOtherPlayer", PhotonTargets.OthersBuffered, killCount);
             }
-            if (expTableType == ExpTableType.None && photonView.isMine && !gameUnit.characterMotor.isBot && GameWindow.Instance != null)
+            if (expTableType == ExpTableType.Player && photonView.isMine && !gameUnit.characterMotor.isBot && GameWindow.instance != null)
             {
-                GameWindow.Instance.lbCountOurKill.text = killCount.ToString();
+                GameWindow.instance.lbCountOurKill.text = killCount.ToString();
             }
         }
     }

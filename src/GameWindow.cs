@@ -31,6 +31,12 @@ public class GameWindow : BaseWindow
     public Animator animatorAim;
 
     public UIButton[] PetButtons;
+    public UISprite[] PetButtonFill, PetButtonIconBg, PetButtonBg;
+    public UISlider[] PetHPBacks;
+    public UIWidget HealthWidget, EnemyHealthWidget, ChatWidget;
+    public UILabel timerLabel, lbCountOurKill;
+    public UISprite aimSprite, aimGalo1, aimGalo2, aimLeftDown, aimLeftUp, aimRightDown, aimRightUp;
+    public static bool isAttackMode;
 
     private static System.Collections.Generic.List<int> fingers;
 
@@ -52,7 +58,7 @@ public class GameWindow : BaseWindow
 
     public void sadfasf() 
     {
-        WindowManager.Instance.ShowWindow(typeof(RewardWindow), false);
+        WindowManager.instance.ShowWindow(typeof(RewardWindow), false);
     }
 
     void Awake()
@@ -117,11 +123,11 @@ public class GameWindow : BaseWindow
 
     void UpdateSummonButtonsState()
     {
-        for (int i = 0; i < PetManager.petButtonCount; i++)
+        for (int i = 0; i < PetManager.LengthPetInfo; i++)
         {
             if (PetButtons[i].state != UIButtonColor.State.Disabled &&
-                PetManager.Instance.petInfos[i].hitPoints == 0 &&
-                PetManager.Instance.petInfos[i].lifeCount == 0)
+                PetManager.instance.petInfos[i].hitPoints == 0 &&
+                PetManager.instance.petInfos[i].lifeCount == 0)
             {
                 PetButtons[i].state = UIButtonColor.State.Disabled;
             }
@@ -129,8 +135,8 @@ public class GameWindow : BaseWindow
             {
                 if (PetButtons[i].state == UIButtonColor.State.Disabled)
                 {
-                    if (PetManager.Instance.petInfos[i].hitPoints > 0 ||
-                        PetManager.Instance.petInfos[i].lifeCount > 0)
+                    if (PetManager.instance.petInfos[i].hitPoints > 0 ||
+                        PetManager.instance.petInfos[i].lifeCount > 0)
                     {
                         PetButtons[i].state = UIButtonColor.State.Normal;
                     }
@@ -153,8 +159,8 @@ public class GameWindow : BaseWindow
 
         while (deltaTime > 0.0f)
         {
-            if (GameController.currentPlayerPetObject != null &&
-                GameController.currentPlayerPetObject.gameUnitInfo.hitPoint > 0.0f)
+            if (GameController.player2 != null &&
+                GameController.player2.gameUnitInfo.HitPointsFraction > 0.0f)
             {
                 deltaTime -= Time.deltaTime;
             }
@@ -248,9 +254,9 @@ public class GameWindow : BaseWindow
                 {
                     actualTime = limitTime;
 
-                    if(GameController.Instance != null ) GameController.Instance.isGameOver = true;
+                    if(GameController.instance != null ) GameController.instance.isGameOver = true;
 
-                    WindowManager.Instance.ShowWindow(typeof(StatisticsWindow));
+                    WindowManager.instance.ShowWindow(typeof(StatisticsWindow));
                     this.gameObject.SetActive(false);
                     
                     return;
@@ -261,48 +267,48 @@ public class GameWindow : BaseWindow
                     {
                         if (disableKeyboardControlsTimer == 5)
                         {
-                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            if (StatisticsPlayers.instance != null)
                             {
-                                StatisticsPlayers.statisticsBehaviour.StatisticsUpdate();
+                                StatisticsPlayers.instance.StatisticsUpdate();
                                 disableKeyboardControlsTimer--;
                             }
                         }
                         if (disableKeyboardControlsTimer == 4 && actualTime >= limitTime - 4)
                         {
-                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            if (StatisticsPlayers.instance != null)
                             {
-                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                StatisticsPlayers.instance.FinalStatistics();
                                 disableKeyboardControlsTimer--;
                             }
                         }
                         if (disableKeyboardControlsTimer == 3 && actualTime >= limitTime - 3)
                         {
-                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            if (StatisticsPlayers.instance != null)
                             {
-                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                StatisticsPlayers.instance.FinalStatistics();
                                 disableKeyboardControlsTimer--;
                             }
                         }
                         if (disableKeyboardControlsTimer == 2 && actualTime >= limitTime - 2)
                         {
-                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            if (StatisticsPlayers.instance != null)
                             {
-                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                StatisticsPlayers.instance.FinalStatistics();
                                 disableKeyboardControlsTimer--;
                             }
                         }
                         if (disableKeyboardControlsTimer == 1 && actualTime >= limitTime - 1)
                         {
-                            if (StatisticsPlayers.statisticsBehaviour != null)
+                            if (StatisticsPlayers.instance != null)
                             {
-                                StatisticsPlayers.statisticsBehaviour.FinalStatistics();
+                                StatisticsPlayers.instance.FinalStatistics();
                                 disableKeyboardControlsTimer--;
                             }
                         }
                     }
                     else
                     {
-                        StatisticsPlayers.statisticsBehaviour.StatisticsUpdate();
+                        StatisticsPlayers.instance.StatisticsUpdate();
                     }
                 }
                 
@@ -322,98 +328,98 @@ public class GameWindow : BaseWindow
     void UpdateHelthBars()
     {
         // player state bar
-        if (GameController.currentPlayerObject == null || GameController.Instance.isBattleStarted == false)
+        if (GameController.player == null || GameController.instance.isBattleStarted == false)
         {
             ourPlayerStateBar.SetHealthProgress(0.0f);
         }
         else
         {
-            ourPlayerStateBar.SetHealthProgress(GameController.currentPlayerObject.gameUnitInfo.hitPoint);
-            ourPlayerStateBar.SetArmorProgress(GameController.currentPlayerObject.gameUnitInfo.armorAmount);
-            ourPlayerStateBar.SetLevelProgress(GameController.currentPlayerObject.gameUnitInfo.levelProgress);
-            ourPlayerStateBar.SetIcon(GameController.currentPlayerObject.gameUnitInfo.iconName);
-            if (ourPlayerStateBar != null && GameController.currentPlayerObject.gameUnitInfo.fullPlayerInfo.profile != null)
+            ourPlayerStateBar.SetHealthProgress(GameController.player.gameUnitInfo.HitPointsFraction);
+            ourPlayerStateBar.SetArmorProgress(GameController.player.gameUnitInfo.ArmorFraction);
+            ourPlayerStateBar.SetLevelProgress(GameController.player.gameUnitInfo.levelProgress);
+            ourPlayerStateBar.SetIcon(GameController.player.gameUnitInfo.iconName);
+            if (ourPlayerStateBar != null && GameController.player.gameUnitInfo.photonView.owner != null)
             {
-                ourPlayerStateBar.SetName(GameController.currentPlayerObject.gameUnitInfo.fullPlayerInfo.profile.nickName);
+                ourPlayerStateBar.SetName(GameController.player.gameUnitInfo.photonView.owner.name);
             }
         }
 
         // player pet state bar
-        if (GameController.currentPlayerPetObject == null ||
-        GameController.currentPlayerPetObject.gameObject == null ||
-        GameController.Instance.isBattleStarted == false)
+        if (GameController.player2 == null ||
+        GameController.player2.gameObject == null ||
+        GameController.instance.isBattleStarted == false)
         {
             ourPetStateBar.SetHealthProgress(0.0f);
         }
         else
         {
-            ourPetStateBar.SetHealthProgress(GameController.currentPlayerPetObject.gameUnitInfo.hitPoint);
-            ourPetStateBar.SetArmorProgress(GameController.currentPlayerPetObject.gameUnitInfo.armorAmount);
-            ourPetStateBar.SetLevelProgress(GameController.currentPlayerPetObject.gameUnitInfo.levelProgress);
-            ourPetStateBar.SetIcon(GameController.currentPlayerPetObject.gameUnitInfo.iconName);
-            string petName = ShopPreloader.petNameByKey[GameController.currentPlayerPetObject.gameObject.name];
+            ourPetStateBar.SetHealthProgress(GameController.player2.gameUnitInfo.HitPointsFraction);
+            ourPetStateBar.SetArmorProgress(GameController.player2.gameUnitInfo.ArmorFraction);
+            ourPetStateBar.SetLevelProgress(GameController.player2.gameUnitInfo.levelProgress);
+            ourPetStateBar.SetIcon(GameController.player2.gameUnitInfo.iconName);
+            string petName = ShopPreloader.secondaryLookup[GameController.player2.gameObject.name];
             ourPetStateBar.SetName(petName);
         }
 
         // find current enemies
         GameUnitInfo enemyInfo = null;
-        if (GameController.currentPlayerObject != null &&
-            GameController.currentPlayerObject.characterMotor != null &&
-            GameController.currentPlayerObject.characterMotor.currentTarget != null)
+        if (GameController.player != null &&
+            GameController.player.characterMotor != null &&
+            GameController.player.characterMotor.lastTargetProp != null)
         {
-            enemyInfo = GameController.currentPlayerObject.characterMotor.currentTarget.gameUnitInfo;
+            enemyInfo = GameController.player.characterMotor.lastTargetProp.gameUnitInfo;
         }
 
-        GameUnitInfo enemyPet = GameController.currentPlayerPetObject != null ? GameController.currentPlayerPetObject.baseMOBAI.aiTargetGunit : null;
+        GameUnitInfo enemyPet = GameController.player2 != null ? GameController.player2.baseMOBAI.attackedGameUnitInfo : null;
 
-        if (enemyInfo == null || GameController.Instance.isBattleStarted == false)
+        if (enemyInfo == null || GameController.instance.isBattleStarted == false)
         {
             enemyStateBars[0].SetHealthProgress(0.0f);
         }
         else
         {
-            enemyStateBars[0].SetHealthProgress(enemyInfo.hitPoint);
-            enemyStateBars[0].SetArmorProgress(enemyInfo.armorAmount);
+            enemyStateBars[0].SetHealthProgress(enemyInfo.HitPointsFraction);
+            enemyStateBars[0].SetArmorProgress(enemyInfo.ArmorFraction);
             enemyStateBars[0].SetIcon(enemyInfo.iconName);
             enemyStateBars[0].SetLevelProgress(enemyInfo.levelProgress);
             string enemyName;
-            if (enemyInfo.ownerUnit.baseMOBMotor != null)
+            if (enemyInfo.gameUnit.baseMOBMotor != null)
             {
-                enemyName = ShopPreloader.petNameByKey[enemyInfo.gameObject.name];
+                enemyName = ShopPreloader.secondaryLookup[enemyInfo.gameObject.name];
             }
             else if (PhotonNetwork.offlineMode)
             {
-                enemyName = enemyInfo.ownerUnit.offlineName;
+                enemyName = enemyInfo.gameUnit.offlineName;
             }
             else
             {
-                enemyName = enemyInfo.fullPlayerInfo.profile.nickName;
+                enemyName = enemyInfo.photonView.owner.name;
             }
             enemyStateBars[0].SetName(enemyName);
         }
 
-        if (enemyPet == null || GameController.Instance.isBattleStarted == false)
+        if (enemyPet == null || GameController.instance.isBattleStarted == false)
         {
             enemyStateBars[1].SetHealthProgress(0.0f);
         }
         else
         {
-            enemyStateBars[1].SetHealthProgress(enemyPet.hitPoint);
-            enemyStateBars[1].SetArmorProgress(enemyPet.armorAmount);
+            enemyStateBars[1].SetHealthProgress(enemyPet.HitPointsFraction);
+            enemyStateBars[1].SetArmorProgress(enemyPet.ArmorFraction);
             enemyStateBars[1].SetIcon(enemyPet.iconName);
             enemyStateBars[1].SetLevelProgress(enemyPet.levelProgress);
             string enemyName;
-            if (enemyPet.ownerUnit.baseMOBMotor != null)
+            if (enemyPet.gameUnit.baseMOBMotor != null)
             {
-                enemyName = ShopPreloader.petNameByKey[enemyPet.gameObject.name];
+                enemyName = ShopPreloader.secondaryLookup[enemyPet.gameObject.name];
             }
             else if (PhotonNetwork.offlineMode)
             {
-                enemyName = enemyPet.ownerUnit.offlineName;
+                enemyName = enemyPet.gameUnit.offlineName;
             }
             else
             {
-                enemyName = enemyPet.fullPlayerInfo.profile.nickName;
+                enemyName = enemyPet.photonView.owner.name;
             }
             enemyStateBars[1].SetName(enemyName);
         }
@@ -421,11 +427,11 @@ public class GameWindow : BaseWindow
 
     public void OpenChat()
     {
-        if (ChatController.Instance == null)
+        if (ChatController.instance == null)
         {
             return;
         }
-        ChatController.Instance.OpenKeyboard();
+        ChatController.instance.OpenKeyboard();
     }
 
     public static bool IsFingerBusy(int fingerId)
@@ -460,7 +466,7 @@ public class GameWindow : BaseWindow
     public void OnBtnMenuClick()
     {
         this.btnMenu.enabled = false;
-        WindowManager.Instance.ShowWindow(typeof(PauseWindow));
+        WindowManager.instance.ShowWindow(typeof(PauseWindow));
     }
 
     public void OnBtnPetDefenseModeClick()
@@ -469,8 +475,8 @@ public class GameWindow : BaseWindow
         PetsWindow.instance.camera1.SetActive(false);
         PetsWindow.instance.camera2.SetActive(true);
 
-        if (GameController.currentPlayerObject != null)
-            GameController.currentPlayerObject.characterMotor.SetMONDefensiveMode();
+        if (GameController.player != null)
+            GameController.player.characterMotor.SetMONDefensiveMode();
     }
 
     public void OnBtnPetAttackModeClick()
@@ -487,7 +493,7 @@ public class GameWindow : BaseWindow
 
         progressAnimTimer = 0.0f;
 
-        GameController.currentPlayerObject.characterMotor.CreateMON(-1);
+        GameController.player.characterMotor.CreateMON(-1);
     }
 
     System.Collections.IEnumerator DeactivateDamageAbility()
@@ -500,11 +506,11 @@ public class GameWindow : BaseWindow
     {
         if (lastPetIdx == petIdx || 
             petButtonsIsReady[petIdx] == false ||
-            (PetManager.Instance.petInfos[petIdx].hitPoints == 0 && PetManager.Instance.petInfos[petIdx].lifeCount == 0) ||
+            (PetManager.instance.petInfos[petIdx].hitPoints == 0 && PetManager.instance.petInfos[petIdx].lifeCount == 0) ||
             PetButtonFill[petIdx].fillAmount < 1.0f) return;
         
         lastPetIdx = petIdx;
-        PetManager.Instance.StartSummon(petIdx, GameController.currentPlayerObject.characterMotor);
+        PetManager.instance.StartSummon(petIdx, GameController.player.characterMotor);
         StartCoroutine(UpdatePetChangeButtons(petIdx, petReloadTimePerButton));
     }
 
@@ -526,8 +532,8 @@ public class GameWindow : BaseWindow
 
     void UpdatePetAttackButtons()
     {
-        if (GameController.currentPlayerPetObject != null && 
-            GameController.currentPlayerPetObject.gameUnitInfo.attackModCount > 0)
+        if (GameController.player2 != null && 
+            GameController.player2.baseMOBMotor.weapons.Length > 0)
         {
             btnPetAttackMode.gameObject.SetActive(true);
         }
@@ -579,8 +585,8 @@ public class GameWindow : BaseWindow
 
     public void RotatePlayerToPet()
     {
-        if( GameController.currentPlayerPetObject != null && GameController.currentPlayerObject != null)
-            GameController.currentPlayerObject.characterMotor.LookAt(GameController.currentPlayerPetObject.gameObject.transform.position);
+        if( GameController.player2 != null && GameController.player != null)
+            GameController.player.characterMotor.LookAt(GameController.player2.gameObject.transform.position);
     }
 
     public void RotatePlayerToEnemy()
@@ -588,7 +594,7 @@ public class GameWindow : BaseWindow
         GameUnitInfo enemy = GameController.GetEnemyByNum(0);
         if (enemy != null)
         {
-            GameController.currentPlayerObject.characterMotor.LookAt(enemy.gameObject.transform.position);
+            GameController.player.characterMotor.LookAt(enemy.gameObject.transform.position);
         }
     }
 
@@ -597,7 +603,7 @@ public class GameWindow : BaseWindow
         GameUnitInfo petInfo = GameController.GetEnemyPetByNum(0);
         if (petInfo != null)
         {
-            GameController.currentPlayerObject.characterMotor.LookAt(petInfo.gameObject.transform.position);
+            GameController.player.characterMotor.LookAt(petInfo.gameObject.transform.position);
         }
     }
 }

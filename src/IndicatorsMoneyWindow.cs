@@ -4,6 +4,7 @@ public class IndicatorsMoneyWindow : BaseWindow
     public static IndicatorsMoneyWindow instance;
 
     public UIButton btnShowBank;
+    public UILabel coinValueLabel, crystalValueLabel;
     bool forceHideMoneyWindow;
 
     void Awake()
@@ -22,12 +23,12 @@ public class IndicatorsMoneyWindow : BaseWindow
             return;
         }
 
-        if (WindowManager.Instance == null)
+        if (WindowManager.instance == null)
         {
             return;
         }
 
-        BaseWindow wnd = WindowManager.Instance.GetTopWindow();
+        BaseWindow wnd = WindowManager.instance.GetTopWindow();
 
         if (wnd != null && !(wnd is BankWindow))
         {
@@ -68,8 +69,8 @@ public class IndicatorsMoneyWindow : BaseWindow
 
     public void UpdateLabelCoinsAndCrystal()
     {
-        coinValueLabel.text = ((int)(Settings.playerCoins)).ToString();
-        crystalValueLabel.text = Settings.playerTotalCrystals.ToString();
+        coinValueLabel.text = ((int)(Settings.CoinsCount)).ToString();
+        crystalValueLabel.text = Settings.CrystalCount.ToString();
     }
 
     public void ShowBank()
@@ -79,7 +80,7 @@ public class IndicatorsMoneyWindow : BaseWindow
             return;
         }
 
-        BaseWindow wnd = WindowManager.Instance.GetTopWindow();
+        BaseWindow wnd = WindowManager.instance.GetTopWindow();
 
         if (wnd != null)
         {
@@ -89,7 +90,7 @@ public class IndicatorsMoneyWindow : BaseWindow
             }
             else if (wnd is WindowShopGun)
             {
-                WindowShopGun.Instance.BackToMenu();
+                WindowShopGun.instance.BackToMenu();
             }
             else if (wnd is ChangeSceneWindow)
             {
@@ -97,7 +98,7 @@ public class IndicatorsMoneyWindow : BaseWindow
             }
         }
 
-        MainMenuController.Instance.HideLobby3D();
-        WindowManager.Instance.ShowWindow(typeof(BankWindow), new WindowShowParams(true));
+        MainMenuController.instance.HideLobby3D();
+        WindowManager.instance.ShowWindow(typeof(BankWindow), new WindowShowParams(true));
     }
 }

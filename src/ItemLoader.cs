@@ -92,7 +92,7 @@ public class ItemLoader : MonoBehaviour
 	
 	public static BaseStoredItem FindByItemId(string itemId, ShopItemTypes t)
 	{
-		string set = BaseStoredItem.GetShopCatagorySettings(t).anz;
+		string set = BaseStoredItem.GetShopCatagorySettings(t).resourcePatch;
 		BaseStoredItem[] items = Resources.LoadAll<BaseStoredItem>(set);
 		BaseStoredItem storedItem = null;
 		for(int i = 0; i < items.Length; i++)

@@ -33,7 +33,7 @@ public partial class JoystickController : MonoBehaviour
     {
         instance = this;
 
-        outerRadius = OuterSprite.size.x * 0.5f;
+        outerRadius = OuterSprite.localSize.x * 0.5f;
         sqrOuterRadius = outerRadius * outerRadius;
         FingerId = -1;
 	}

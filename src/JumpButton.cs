@@ -7,12 +7,12 @@ public class JumpButton : BaseGameButton
 
 	public override void OnClickBtn()
 	{
-        if (GameController.instance == null)
+        if (GameController.player == null)
             return;
 
-        if (GameController.instance.characterInputController != null && GameController.instance.gameUnitInfo.HitPoints > 0)
+        if (GameController.player.characterInputController != null && GameController.player.gameUnitInfo.HitPoints > 0)
 		{
-			GameController.instance.characterInputController.Jump();
+			GameController.player.characterInputController.Jump();
 
             JumpAnimator.SetBool("start", true);
             StartCoroutine(WaiteOneFrame());

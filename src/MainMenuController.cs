@@ -88,8 +88,8 @@ public class MainMenuController : MonoBehaviour
 
         PhotonNetwork.offlineMode = true;
 
-        ChangeSceneWindow.selectedLevelId = 8;
-        LevelLoader.LoadLevel(ChangeSceneWindow.selectedLevelId, true);
+        ChangeSceneWindow.currentLocation = 8;
+        LevelLoader.LoadLevel(ChangeSceneWindow.currentLocation, true);
     }
 
 

@@ -151,7 +151,7 @@ public sealed class MultiplayerController : MonoBehaviour
 
         if (RoomCreateWindow.instance != null)
         {
-            RoomCreateWindow.instance.createButton.ButtonEnabled = true;
+            RoomCreateWindow.instance.createButton.isEnabled = true;
         }
     }
 
@@ -169,7 +169,7 @@ public sealed class MultiplayerController : MonoBehaviour
         string[] lobbyProperties = new string[] { "password", "C0", "C1", "C2" };
         ExitGames.Client.Photon.Hashtable roomProperties = new ExitGames.Client.Photon.Hashtable();
         roomProperties.Add("password", string.Empty);
-        int l = GameUnitExp.GetLevelByExp(Settings.exp, ExpTableType.Player);
+        int l = GameUnitExp.GetLevelByExp(Settings.PlayerExp, ExpTableType.Player);
 
         int lvl;
 
@@ -229,7 +229,7 @@ public sealed class MultiplayerController : MonoBehaviour
     {
         int lvl;
 
-        int l = GameUnitExp.GetLevelByExp(Settings.exp, ExpTableType.Player);
+        int l = GameUnitExp.GetLevelByExp(Settings.PlayerExp, ExpTableType.Player);
 
         if (l == 0)
         {
@@ -317,7 +317,7 @@ public sealed class MultiplayerController : MonoBehaviour
 
     void OnLevelWasLoaded(int levelId)
     {
-        if (levelId == LevelLoader.gameLevelIndex)
+        if (levelId == LevelLoader.LoadedLevel)
         {
             Debug.Log("OnLevelWasLoaded: " + Application.loadedLevelName);
             IndicatorLoading.isLoading = false;

@@ -19,8 +19,8 @@ public class PetAttackButton : BaseGameButton
 			Debug.Log("Pet Attack Mode");
 			
 			GameWindow.isAttackMode = true;
-			if(GameController.instance != null)
-				GameController.instance.characterMotor.SetMONOffensiveMode();
+			if(GameController.player != null)
+				GameController.player.characterMotor.SetMONOffensiveMode();
 		}
     }
 

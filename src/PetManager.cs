@@ -56,11 +56,11 @@ public class PetManager : MonoBehaviour
             }
 
             petInfo.namePet = curMon.gameObject.name + "(Clone)";
-            petInfo.unitName = curMon.unitName;
+            petInfo.unitName = curMon.displayName;
 
-            if (petInfo.typePet == TypeMON.closeDD)
+            if (petInfo.typePet == TypeMON.CloseDD)
             {
-                curMon.hitPoints = GameUnitInfo.CalcLevelParams(this.sCloseDD.HP, baseMotor.startLevel);
+                curMon.maxHitPoints = GameUnitInfo.CalcLevelParams(this.sCloseDD.HP, baseMotor.startLevel);
                 petInfo.maxHitPoints = GameUnitInfo.CalcLevelParams(this.sCloseDD.HP, baseMotor.startLevel);
                 petInfo.mobility = GameUnitInfo.CalcLevelParams((int)this.sCloseDD.mobility, baseMotor.startLevel);
                 petInfo.speedAttack = this.sCloseDD.speedAttack;
@@ -68,7 +68,7 @@ public class PetManager : MonoBehaviour
 
             if (petInfo.typePet == TypeMON.RangeDD)
             {
-                curMon.hitPoints = GameUnitInfo.CalcLevelParams(this.sRangeDD.HP, baseMotor.startLevel);
+                curMon.maxHitPoints = GameUnitInfo.CalcLevelParams(this.sRangeDD.HP, baseMotor.startLevel);
                 petInfo.maxHitPoints = GameUnitInfo.CalcLevelParams(this.sRangeDD.HP, baseMotor.startLevel);
                 petInfo.mobility = GameUnitInfo.CalcLevelParams((int)this.sRangeDD.mobility, baseMotor.startLevel);
                 petInfo.speedAttack = this.sRangeDD.speedAttack;
@@ -76,15 +76,15 @@ public class PetManager : MonoBehaviour
 
             if (petInfo.typePet == TypeMON.Tank)
             {
-                curMon.hitPoints = GameUnitInfo.CalcLevelParams(this.sTank.HP, baseMotor.startLevel);
+                curMon.maxHitPoints = GameUnitInfo.CalcLevelParams(this.sTank.HP, baseMotor.startLevel);
                 petInfo.maxHitPoints = GameUnitInfo.CalcLevelParams(this.sTank.HP, baseMotor.startLevel);
                 petInfo.mobility = GameUnitInfo.CalcLevelParams((int)this.sTank.mobility, baseMotor.startLevel);
                 petInfo.speedAttack = this.sTank.speedAttack;
             }
 
-            petInfo.hitPoints = curMon.hitPoints;
-            petInfo.armorPoints = curMon.Defence;
-            petInfo.height = Mathf.Max(1f, curMon.motor.animator.gameObject.transform.GetChild(0).GetChild(0).position.y);
+            petInfo.hitPoints = curMon.maxHitPoints;
+            petInfo.armorPoints = curMon.maxArmorPoints;
+            petInfo.height = Mathf.Max(1f, curMon.mobAnimation.animator.gameObject.transform.GetChild(0).GetChild(0).position.y);
 
             this.listPetInfoAll.Add(petInfo);
         }
@@ -98,11 +98,11 @@ public class PetManager : MonoBehaviour
     {
         List<string> items = new List<string>();
 
-        for (int i = 0; i < Settings.petPath.Length; i++)
+        for (int i = 0; i < Settings.selectedPets.Length; i++)
         {
-            if (string.IsNullOrEmpty(Settings.petPath[i])) continue;
+            if (string.IsNullOrEmpty(Settings.selectedPets[i])) continue;
 
-            items.Add(Settings.petPath[i]);
+            items.Add(Settings.selectedPets[i]);
         }
 
         LengthPetInfo = items.Count;
@@ -274,6 +274,6 @@ public class PetManager : MonoBehaviour
         petGameObject.GetComponent<BaseMOBMotor>().TimeBetweenAttacks = petInfo.speedAttack + 0.05f;
         petGameObject.GetComponent<BaseMOBMotor>().NormalSpeed = petInfo.mobility;
         petGameObject.GetComponent<NavMeshAgent>().speed = petInfo.mobility;
-        petGameObject.GetComponent<GameUnitInfo>().hitPoints = petInfo.maxHitPoints;
+        petGameObject.GetComponent<GameUnitInfo>().maxHitPoints = petInfo.maxHitPoints;
     }
 }

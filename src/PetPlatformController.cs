@@ -36,19 +36,19 @@ public class PetPlatformController : MonoBehaviour
 
         if (index != previousIndex && previousIndex == 0 && isShop)
         {
-            WindowShopGun.CreatePetOnPlatform(Settings.availableGamePets[startIndex], startIndex);
+            WindowShopGun.CreatePetOnPlatform(Settings.selectedPets[startIndex], startIndex);
         }
 
         if (index != previousIndex && index == 0 && isShop)
         {
-            int productIndex = ShopController.instance.listItemProducts.FindIndex(x => x.idItems == Settings.availableGamePets[startIndex]);
+            int productIndex = ShopController.instance.listItemProducts.FindIndex(x => x.idItems == Settings.selectedPets[startIndex]);
             //Свист не найден - создаем заново
             if (productIndex < 0)
             {
                 bool isFind = false;
-                for (int i = 0; i < Settings.availableGamePets.Length; i++)
+                for (int i = 0; i < Settings.selectedPets.Length; i++)
                 {
-                    if (WindowShopGun.instance.chooseProductItem.idItems == Settings.availableGamePets[i])
+                    if (WindowShopGun.instance.chooseProductItem.idItems == Settings.selectedPets[i])
                     {
                         isFind = true;
                         break;

@@ -65,11 +65,11 @@ public partial class PetSetButton : MonoBehaviour
 	
 	int GetCurrentPetSlot()
 	{
-		for(int i = 0; i < MainMenuController.mainMenu.petPlatforms.Length; i++)
+		for(int i = 0; i < MainMenuController.instance.petPlatforms.Length; i++)
 		{
-			if(MainMenuController.mainMenu.petPlatforms[i].index == 0)
+			if(MainMenuController.instance.petPlatforms[i].index == 0)
 			{
-				return MainMenuController.mainMenu.petPlatforms[i].startIndex;
+				return MainMenuController.instance.petPlatforms[i].startIndex;
 			}
 		}
 		return 0;

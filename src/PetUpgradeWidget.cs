@@ -20,12 +20,12 @@ public partial class PetUpgradeWidget : MonoBehaviour
 
 	void Update()
 	{
-		if(WindowShopGun.sWindowShopClass == null || WindowShopGun.sWindowShopClass.chooseProductItem == null)
+		if(WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
 		{
 			return;
 		}
 		
-		if(WindowShopGun.sWindowShopClass.chooseProductItem != curProdObject)
+		if(WindowShopGun.instance.chooseProductItem != curProdObject)
 		{
 			UpdateInfo();
 		}
@@ -33,12 +33,12 @@ public partial class PetUpgradeWidget : MonoBehaviour
 	
 	void UpdateInfo()
 	{
-		if(WindowShopGun.sWindowShopClass == null || WindowShopGun.sWindowShopClass.chooseProductItem == null)
+		if(WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
 		{
 			return;
 		}
 		
-		curProdObject = WindowShopGun.sWindowShopClass.chooseProductItem;
+		curProdObject = WindowShopGun.instance.chooseProductItem;
 		
 		BaseMOBMotor baseMOBMotor = curProdObject.prefabInstance.GetComponent<BaseMOBMotor>();
 		
@@ -65,7 +65,7 @@ public partial class PetUpgradeWidget : MonoBehaviour
 			flag = 0;
 		}
 		
-		if(weaponDrone.weaponType == WeaponType.Shooting)
+		if(weaponDrone.howUse == HowUseWeapon.SendProjectile)
 		{
 			float kf = AbilityModification.GetValueKf(weaponDrone.baseWeaponOption.arrConfigAbility[0],weaponDrone.upgradeLevel,flag);
 			dmgMin = Mathf.RoundToInt(weaponDrone.baseWeaponOption.arrConfigAbility[0].minValue * kf);
@@ -79,8 +79,8 @@ public partial class PetUpgradeWidget : MonoBehaviour
 		}
 		
 		labelDamage.text  = "DAMAGE: " + dmgMin.ToString() + "-" + dmgMax.ToString();
-		labelHealth.text = "HEALTH: " + curProdObject.prefabInstance.GetComponent<GameUnitInfo>().health.ToString();
-		labelType.text = "TYPE: " + BaseStoredItem.shopFireType[(int)baseMOBMotor.typeMON];
+		labelHealth.text = "HEALTH: " + curProdObject.prefabInstance.GetComponent<GameUnitInfo>().maxHitPoints.ToString();
+		labelType.text = "TYPE: " + BaseStoredItem.combatClassNames[(int)baseMOBMotor.typeMON];
 		
 		int mobilityValue = 0;
 		switch(baseMOBMotor.typeMON)

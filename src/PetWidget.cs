@@ -24,12 +24,12 @@ public partial class PetWidget : MonoBehaviour
 
 	void Update()
 	{
-		if(WindowShopGun.sWindowShopClass == null || WindowShopGun.sWindowShopClass.chooseProductItem == null)
+		if(WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
 		{
 			return;
 		}
 		
-		if(WindowShopGun.sWindowShopClass.chooseProductItem != curProdObject)
+		if(WindowShopGun.instance.chooseProductItem != curProdObject)
 		{
 			UpdateInfo();
 		}
@@ -37,12 +37,12 @@ public partial class PetWidget : MonoBehaviour
 	
 	void UpdateInfo()
 	{
-		if(WindowShopGun.sWindowShopClass == null || WindowShopGun.sWindowShopClass.chooseProductItem == null)
+		if(WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
 		{
 			return;
 		}
 		
-		curProdObject = WindowShopGun.sWindowShopClass.chooseProductItem;
+		curProdObject = WindowShopGun.instance.chooseProductItem;
 		
 		coinObject.SetActive(curProdObject.typePrice == TypePrice.Coins);
 		crystalObject.SetActive(curProdObject.typePrice == TypePrice.Crystal);
@@ -68,7 +68,7 @@ public partial class PetWidget : MonoBehaviour
 		int dmgMin = 0;
 		int dmgMax = 0;
 		
-		if(weaponDrone.weaponType == WeaponType.Shooting)
+		if(weaponDrone.howUse == HowUseWeapon.SendProjectile)
 		{
 			float kf = AbilityModification.GetValueKf(weaponDrone.baseWeaponOption.arrConfigAbility[0],weaponDrone.upgradeLevel,0);
 			dmgMin = Mathf.RoundToInt(weaponDrone.baseWeaponOption.arrConfigAbility[0].minValue * kf);
@@ -83,8 +83,8 @@ public partial class PetWidget : MonoBehaviour
 	
 		
 		labelDamage.text  = "DAMAGE: " + dmgMin.ToString() + "-" + dmgMax.ToString();
-		labelHealth.text = "HEALTH: " + curProdObject.prefabInstance.GetComponent<GameUnitInfo>().health.ToString();		
-		labelType.text = "TYPE: " + BaseStoredItem.shopFireType[(int)baseMOBMotor.typeMON];
+		labelHealth.text = "HEALTH: " + curProdObject.prefabInstance.GetComponent<GameUnitInfo>().maxHitPoints.ToString();		
+		labelType.text = "TYPE: " + BaseStoredItem.combatClassNames[(int)baseMOBMotor.typeMON];
 	
 		int mobilityValue = 0;
 		switch(baseMOBMotor.typeMON)

@@ -4,7 +4,7 @@ public partial class PlayerLevelWidget : MonoBehaviour
 {
 	void OnEnable()
 	{
-		fillSprite.fillAmount = GameUnitExp.GetProgressToNextLevel(Settings.currentExp, ExpTableType.Player);
-		labelLevel.text = "LEVEL " + GameUnitExp.GetLevelByExp(Settings.currentExp, ExpTableType.Player).ToString();
+		fillSprite.fillAmount = GameUnitExp.GetProgressToNextLevel(Settings.PlayerExp, ExpTableType.Player);
+		labelLevel.text = "LEVEL " + GameUnitExp.GetLevelByExp(Settings.PlayerExp, ExpTableType.Player).ToString();
 	}
 }

@@ -50,7 +50,7 @@ public partial class ProductItem : MonoBehaviour
 	
 	void Start()
 	{		
-		int level = GameUnitExp.GetLevelByExp(Settings.currentExp, ExpTableType.Player);
+		int level = GameUnitExp.GetLevelByExp(Settings.PlayerExp, ExpTableType.Player);
 		if(level < playerMinimumLevel)
 		{
 			lockSign.SetActive(true);
@@ -77,7 +77,7 @@ public partial class ProductItem : MonoBehaviour
 			namePreview = idItems;
 		}
 		
-		string path = "UI/" + BaseStoredItem.GetShopCatagorySettings(shopItemType).anz+"/"+namePreview;
+		string path = "UI/" + BaseStoredItem.GetShopCatagorySettings(shopItemType).resourcePatch+"/"+namePreview;
 		
 		ResourceRequest resR = Resources.LoadAsync<Texture2D>(path);
 		

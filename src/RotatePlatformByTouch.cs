@@ -23,10 +23,10 @@ public class RotatePlatformByTouch : MonoBehaviour {
 		UIWidget widget = (UIWidget) GetComponent<UIWidget>();	
 		Vector3 wndScreen = UICamera.currentCamera.WorldToScreenPoint(transform.position);
 
-		minX = wndScreen.x - widget.relativeSize.x/2;
-		minY = wndScreen.y - widget.relativeSize.y/2;
-		maxX = wndScreen.x + widget.relativeSize.x/2;
-		maxY = wndScreen.y + widget.relativeSize.y/2;
+		minX = wndScreen.x - widget.localSize.x/2;
+		minY = wndScreen.y - widget.localSize.y/2;
+		maxX = wndScreen.x + widget.localSize.x/2;
+		maxY = wndScreen.y + widget.localSize.y/2;
 	}
 	
 	void Update()
@@ -117,20 +117,20 @@ public class RotatePlatformByTouch : MonoBehaviour {
 		switch(rotateObjectType)
 		{
 			case RotateObjectTypes.PetPlatform:
-				for(int i = 0; i < MainMenuController.mainMenu.petPlatforms.Length; i++)
+				for(int i = 0; i < MainMenuController.instance.petPlatforms.Length; i++)
 				{
-					if(MainMenuController.mainMenu.petPlatforms[i].index == 0)
+					if(MainMenuController.instance.petPlatforms[i].index == 0)
 					{
-						MainMenuController.mainMenu.petPlatforms[i].transform.eulerAngles += new Vector3(0f, x, 0f);
-						activeObjectTransform = MainMenuController.mainMenu.petPlatforms[i].transform;
+						MainMenuController.instance.petPlatforms[i].transform.eulerAngles += new Vector3(0f, x, 0f);
+						activeObjectTransform = MainMenuController.instance.petPlatforms[i].transform;
 						break;
 					}
 				}
 				break;
 				
 			case RotateObjectTypes.PlayerPlatform:
-				MainMenuController.mainMenu.playerPlatform.transform.eulerAngles += new Vector3(0f, x, 0f);
-				activeObjectTransform = MainMenuController.mainMenu.playerPlatform.transform;
+				MainMenuController.instance.playerPlatform.transform.eulerAngles += new Vector3(0f, x, 0f);
+				activeObjectTransform = MainMenuController.instance.playerPlatform.transform;
 				break;
 
 			case RotateObjectTypes.WeaponPlatform:				

@@ -36,18 +36,18 @@ public partial class ScrollEvents : MonoBehaviour
 	{
 		ScrollEvents.Instance = this;
 		yield return null;
-		while (UICamera.qd == null)
+		while (UICamera.mainCamera == null)
 		{
 			yield return null;
 		}
 		this.activeFingerId = -1;
-		if (UICamera.qd != null)
+		if (UICamera.mainCamera != null)
 		{
 			this.isInitialized = true;
-			this.screenTopLeft = UICamera.qd.WorldToScreenPoint(this.TopLeft.position);
-			this.screenTopRight = UICamera.qd.WorldToScreenPoint(this.TopRight.position);
-			this.screenBottomLeft = UICamera.qd.WorldToScreenPoint(this.BottomLeft.position);
-			this.screenBottomRight = UICamera.qd.WorldToScreenPoint(this.BottomRight.position);
+			this.screenTopLeft = UICamera.mainCamera.WorldToScreenPoint(this.TopLeft.position);
+			this.screenTopRight = UICamera.mainCamera.WorldToScreenPoint(this.TopRight.position);
+			this.screenBottomLeft = UICamera.mainCamera.WorldToScreenPoint(this.BottomLeft.position);
+			this.screenBottomRight = UICamera.mainCamera.WorldToScreenPoint(this.BottomRight.position);
 			this.touchAreaSize = new Vector2(this.screenTopRight.x - this.screenTopLeft.x, this.screenTopRight.y - this.screenBottomRight.y);
 			this.buttonScreenPosition = (Vector2)((this.screenTopLeft + this.screenBottomRight) * 0.5f);
 			Debug.Log("_btnPosition" + this.buttonScreenPosition + "  center.position" + this.center.position);
@@ -64,27 +64,27 @@ public partial class ScrollEvents : MonoBehaviour
 	private IEnumerator WaitOneFraine()
 	{
 		yield return new WaitForEndOfFrame();
-		this.touchAreaSize = new Vector2((float)this.OuterSprite.ayj, (float)this.OuterSprite.ࡧ);
+		this.touchAreaSize = new Vector2((float)this.OuterSprite.width, (float)this.OuterSprite.height);
 		yield break;
 	}
 	
 	private void Update()
 	{
-		if (BaseGameButton.ࢹ)
+		if (BaseGameButton.bagClick)
 		{
 			return;
 		}
 		if (ScrollEvents.NeedsRefresh)
 		{
-			this.Buttons[this.currentIndex].bbw = WeaponPlayer.GetWeaponGameName();
+			this.Buttons[this.currentIndex].normalSprite = WeaponPlayer.GetWeaponGameName();
 			ScrollEvents.NeedsRefresh = false;
 		}
 		if (!this.isInitialized)
 		{
-			if (UICamera.qd != null)
+			if (UICamera.mainCamera != null)
 			{
 				this.isInitialized = true;
-				this.buttonScreenPosition = (Vector2)UICamera.qd.WorldToScreenPoint(base.transform.position);
+				this.buttonScreenPosition = (Vector2)UICamera.mainCamera.WorldToScreenPoint(base.transform.position);
 			}
 		}
 		if (!this.isSwitching)
@@ -159,20 +159,20 @@ public partial class ScrollEvents : MonoBehaviour
 	
 	public void Next()
 	{
-		if (WeaponManager.aqm.ࣁ != null)
+		if (WeaponManager.instance.testObjectWeaponPlayer != null)
 		{
-			WeaponManager.aqm.ࣁ.SetNextGameWeapon(3);
-			this.Buttons[this.currentIndex].bbw = WeaponPlayer.GetWeaponGameName();
+			WeaponManager.instance.testObjectWeaponPlayer.SetNextGameWeapon(3);
+			this.Buttons[this.currentIndex].normalSprite = WeaponPlayer.GetWeaponGameName();
 		}
 		Debug.Log(WeaponPlayer.GetWeaponGameName());
 	}
 	
 	private void Prev()
 	{
-		if (WeaponManager.aqm.ࣁ != null)
+		if (WeaponManager.instance.testObjectWeaponPlayer != null)
 		{
-			WeaponManager.aqm.ࣁ.SetPreviousGameWeapon(3);
-			this.Buttons[this.currentIndex].bbw = WeaponPlayer.GetWeaponGameName();
+			WeaponManager.instance.testObjectWeaponPlayer.SetPreviousGameWeapon(3);
+			this.Buttons[this.currentIndex].normalSprite = WeaponPlayer.GetWeaponGameName();
 		}
 		Debug.Log(WeaponPlayer.GetWeaponGameName());
 	}

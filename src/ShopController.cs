@@ -44,7 +44,7 @@ public class ShopController : MonoBehaviour
     public void InitShop(ShopItemTypes needShopItemType)
     {
         this.scrollPanel.transform.localPosition = new Vector3(167f, this.scrollPanel.transform.localPosition.y, 0f);
-        this.scrollPanel.ࢱ = new Vector2(-198f, 0f);
+        this.scrollPanel.clipOffset = new Vector2(-198f, 0f);
         this.listItemProducts.Clear();
         this.currentShopItemType = needShopItemType;
         this.itemLoader.Load(needShopItemType);
@@ -66,13 +66,13 @@ public class ShopController : MonoBehaviour
 
     public void BuyChooseProductItem()
     {
-        if (4 < TutorialMenu.aus)
+        if (4 < TutorialMenu.currentStepTutorial)
         {
-            TutorialMenu.aur = TutorialStates.ENTER_NEW_WEAPON_MELEE_STATE;
+            TutorialMenu.currentTypeTutorial = TutorialStates.ENTER_NEW_WEAPON_MELEE_STATE;
         }
         else
         {
-            TutorialMenu.aur = TutorialStates.CLICK_NEW_WEAPON_MELEE_STATE;
+            TutorialMenu.currentTypeTutorial = TutorialStates.CLICK_NEW_WEAPON_MELEE_STATE;
         }
 
         if (this.chooseProdObj != null)
@@ -145,15 +145,15 @@ public class ShopController : MonoBehaviour
 
     private void SaveCommonItem(ProductItem prodItem, int numButtonWeaponWidget)
     {
-        Settings.aps[numButtonWeaponWidget] = prodItem.idItems;
+        Settings.selectedItems[numButtonWeaponWidget] = prodItem.idItems;
         ProtectedPrefs.SaveString("SlotNumber" + numButtonWeaponWidget, prodItem.idItems);
     }
 
     private void SavePetItem(ProductItem prodItem, int petSlotNumber)
     {
-        Settings.ࠇ[petSlotNumber] = prodItem.idItems;
+        Settings.selectedPets[petSlotNumber] = prodItem.idItems;
         ProtectedPrefs.SaveString("PetSlotNumber" + petSlotNumber, prodItem.idItems);
-        PetManager.afo.UpdatePetInfos();
+        PetManager.instance.UpdatePetInfos();
     }
 
     private void OnProductItemBuySuccess(ProductItem buyedProductItem)
@@ -176,11 +176,11 @@ public class ShopController : MonoBehaviour
             else
             {
                 // Set pet number from index 0
-                for (int index = 0; index < MainMenuController.aln.petPlatforms.Length; ++index)
+                for (int index = 0; index < MainMenuController.instance.petPlatforms.Length; ++index)
                 {
-                    if (MainMenuController.aln.petPlatforms[index].index == 0)
+                    if (MainMenuController.instance.petPlatforms[index].index == 0)
                     {
-                        numButtonWeaponWidget = MainMenuController.aln.petPlatforms[index].startIndex;
+                        numButtonWeaponWidget = MainMenuController.instance.petPlatforms[index].startIndex;
                         break;
                     }
                 }
@@ -188,19 +188,19 @@ public class ShopController : MonoBehaviour
                 this.SaveItem(buyedProductItem, numButtonWeaponWidget);
             }
 
-            WindowShopGun.avo.ShowInfoProductItem(buyedProductItem, numButtonWeaponWidget);
+            WindowShopGun.instance.ShowInfoProductItem(buyedProductItem, numButtonWeaponWidget);
         }
 
         if (buyedProductItem.typePrice == TypePrice.Coins)
         {
-            Settings.ࢶ = ProtectedPrefs.LoadInt("CoinsCount_") - Mathf.Abs(buyedProductItem.price);
+            Settings.CoinsCount = ProtectedPrefs.LoadInt("CoinsCount_") - Mathf.Abs(buyedProductItem.price);
         }
         else
         {
-            Settings.bft = ProtectedPrefs.LoadInt("CrystalCount_") - Mathf.Abs(buyedProductItem.price);
+            Settings.CrystalCount = ProtectedPrefs.LoadInt("CrystalCount_") - Mathf.Abs(buyedProductItem.price);
         }
 
-        IndicatorsMoneyWindow.asf.UpdateLabelCoinsAndCrystal();
+        IndicatorsMoneyWindow.instance.UpdateLabelCoinsAndCrystal();
         Settings.UpdateAllKeychain();
     }
 

@@ -42,25 +42,25 @@ public class StatisticsPlayers : MonoBehaviour
     public void FinalStatistics()
     {
         this.isFinal = true;
-        if (GameController.aen == null)
+        if (GameController.enemyGameUnits == null)
         {
             return;
         }
 
-        foreach (GameUnit unit in GameController.aen)
+        foreach (GameUnit unit in GameController.enemyGameUnits)
         {
-            if (unit.photonView.ࢯ == null)
+            if (unit.photonView.owner == null)
             {
                 continue;
             }
 
             foreach (MyTypeInfo info in StatisticsPlayers.players)
             {
-                if (info.Id.ToString() == unit.photonView.ࢯ.bdy.ToString())
+                if (info.Id.ToString() == unit.photonView.owner.ID.ToString())
                 {
-                    if (unit.gameUnitInfo.bfg > 0)
+                    if (unit.gameUnitInfo.KillCount > 0)
                     {
-                        info.Points = unit.gameUnitInfo.bfg;
+                        info.Points = unit.gameUnitInfo.KillCount;
                     }
 
                     break;
@@ -71,26 +71,26 @@ public class StatisticsPlayers : MonoBehaviour
 
     public void StatisticsUpdate()
     {
-        if (PhotonNetwork.bdo)
+        if (PhotonNetwork.offlineMode)
         {
             this.isFinal = false;
             List<MyTypeInfo> list = new List<MyTypeInfo>();
             list.Add(new MyTypeInfo
             {
-                Name = (!string.IsNullOrEmpty(Settings.bfr)) ? Settings.bfr : "PLAYER",
-                Points = GameController.aem.gameUnitInfo.bfg,
+                Name = (!string.IsNullOrEmpty(Settings.playerName)) ? Settings.playerName : "PLAYER",
+                Points = GameController.player.gameUnitInfo.KillCount,
                 Id = list.Count.ToString()
             });
 
             StatisticsPlayers.ownPlayerIndex = list.Count - 1;
-            if (GameController.aen != null)
+            if (GameController.enemyGameUnits != null)
             {
-                foreach (GameUnit current in GameController.aen)
+                foreach (GameUnit current in GameController.enemyGameUnits)
                 {
                     list.Add(new MyTypeInfo
                     {
                         Name = "Bot " + list.Count,
-                        Points = current.gameUnitInfo.bfg,
+                        Points = current.gameUnitInfo.KillCount,
                         Id = list.Count.ToString()
                     });
                 }
@@ -108,37 +108,37 @@ public class StatisticsPlayers : MonoBehaviour
         }
         else
         {
-            if (GameController.aem.photonView.ࢯ == null)
+            if (GameController.player.photonView.owner == null)
             {
                 return;
             }
 
             this.isFinal = false;
             List<MyTypeInfo> list2 = new List<MyTypeInfo>();
-            if (GameController.aem == null)
+            if (GameController.player == null)
             {
                 return;
             }
 
             list2.Add(new MyTypeInfo
             {
-                Name = GameController.aem.photonView.ࢯ.ࡒ,
-                Points = GameController.aem.gameUnitInfo.bfg,
-                Id = GameController.aem.photonView.ࢯ.bdy.ToString()
+                Name = GameController.player.photonView.owner.name,
+                Points = GameController.player.gameUnitInfo.KillCount,
+                Id = GameController.player.photonView.owner.ID.ToString()
             });
 
             StatisticsPlayers.ownPlayerIndex = list2.Count - 1;
-            if (GameController.aen != null)
+            if (GameController.enemyGameUnits != null)
             {
-                foreach (GameUnit current2 in GameController.aen)
+                foreach (GameUnit current2 in GameController.enemyGameUnits)
                 {
-                    if (current2.photonView.ࢯ != null)
+                    if (current2.photonView.owner != null)
                     {
                         list2.Add(new MyTypeInfo
                         {
-                            Name = current2.photonView.ࢯ.ࡒ,
-                            Points = current2.gameUnitInfo.bfg,
-                            Id = current2.photonView.ࢯ.bdy.ToString()
+                            Name = current2.photonView.owner.name,
+                            Points = current2.gameUnitInfo.KillCount,
+                            Id = current2.photonView.owner.ID.ToString()
                         });
                     }
                 }
@@ -211,8 +211,8 @@ public class StatisticsPlayers : MonoBehaviour
         for (int i = 0; i < StatisticsPlayers.players.Count; i++)
         {
             this.PlayersName[i].gameObject.SetActive(true);
-            this.PlayersName[i].bar = StatisticsPlayers.players[i].Name;
-            this.PlayersPoint[i].bar = StatisticsPlayers.players[i].Points.ToString();
+            this.PlayersName[i].text = StatisticsPlayers.players[i].Name;
+            this.PlayersPoint[i].text = StatisticsPlayers.players[i].Points.ToString();
         }
 
         this.BgsPlayersEnable();

@@ -63,7 +63,7 @@ public class SyncPlayer : Photon.MonoBehaviour
 
     private void Start()
     {
-        if (MainMenuController.Instance != null)
+        if (MainMenuController.instance != null)
         {
             base.enabled = false;
         }

@@ -46,6 +46,9 @@ public class Weapon : Photon.MonoBehaviour {
 	public float timeBetweenAttack = 1f;
 	public float heightFire;
 	public int weaponId;
+	public int upgradeLevel;
+	public BaseWeaponOption baseWeaponOption;
+	public MelleWeaponOption melleWeaponOption;
 	public float factorWeaponToCharacterPosition = 1f;
 
 	public GameObject myTarget = null;
@@ -93,7 +96,7 @@ public class Weapon : Photon.MonoBehaviour {
 				return;
 			}
 
-			if(targetGameUnitInfo != null && targetGameUnitInfo.hp <= 0)
+			if(targetGameUnitInfo != null && targetGameUnitInfo.HitPoints <= 0)
 			{
 				DestroyCurObj();
 				return;
@@ -373,8 +376,8 @@ public class Weapon : Photon.MonoBehaviour {
 
 		List<GameUnit> all_list = new List<GameUnit>();
 
-		all_list.AddRange(GetDamageUnitList(GameController.g_HumanEnemyList));
-		all_list.AddRange(GetDamageUnitList(GameController.g_BotList));
+		all_list.AddRange(GetDamageUnitList(GameController.enemyGameUnits));
+		all_list.AddRange(GetDamageUnitList(GameController.enemyPokemonGameUnits));
 
 		if(GameController.player != null && GameController.player.photonView.ownerId != ownerID)
 		{
@@ -383,10 +386,10 @@ public class Weapon : Photon.MonoBehaviour {
 			all_list.AddRange(GetDamageUnitList(uList));
 		}
 
-		if(GameController.tower != null && GameController.player.photonView.ownerId != ownerID)
+		if(GameController.player2 != null && GameController.player.photonView.ownerId != ownerID)
 		{
 			List<GameUnit> uList = new List<GameUnit>();
-			uList.Add(GameController.tower);
+			uList.Add(GameController.player2);
 			all_list.AddRange(GetDamageUnitList(uList));
 		}
 

@@ -13,9 +13,9 @@ public class WeaponManager : MonoBehaviour
 
     IEnumerator Start()
     {
-        if (MainMenuController.sharedController != null)
+        if (MainMenuController.instance != null)
         {
-            while (MainMenuController.sharedController == null)
+            while (MainMenuController.instance == null)
             {
                 yield return null;
             }
@@ -33,9 +33,9 @@ public class WeaponManager : MonoBehaviour
 
     void Init()
     {
-        if (MainMenuController.sharedController != null)
+        if (MainMenuController.instance != null)
         {
-            testObjectWeaponPlayer = MainMenuController.sharedController.ourPlayer.GetComponent<WeaponPlayer>();
+            testObjectWeaponPlayer = MainMenuController.instance.ourPlayer.GetComponent<WeaponPlayer>();
         }
         else
         {
@@ -100,7 +100,7 @@ public class WeaponManager : MonoBehaviour
 
         Weapon weapon = null;
 
-        if(PhotonNetwork.offlineMode || MainMenuController.sharedController != null)
+        if(PhotonNetwork.offlineMode || MainMenuController.instance != null)
         {
             weapon = (Instantiate(prefabWeapon.gameObject) as GameObject).GetComponent<Weapon>();
             weapon.AddAsChildToParentObj(targetCloin);

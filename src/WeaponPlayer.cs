@@ -70,7 +70,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
         IDStaffCurrent = 0;
         currentWeaponType = ShopItemTypes.WeaponPremium;
         SetNextGameWeapon(3);
-        ScrollEvents.isVisibleWeaponChanging = true;
+        ScrollEvents.NeedsRefresh = true;
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
 
     public static string GetWeaponGameName()
     {
-        var sttr = Settings.g_catName[(int)currentWeaponType];
+        var sttr = Settings.selectedItems[(int)currentWeaponType];
         Debug.Log(sttr);
         return sttr;
     }
@@ -174,9 +174,9 @@ public class WeaponPlayer : Photon.MonoBehaviour
             return;
         }
 
-        if(GameTutorialController.sharedController != null)
+        if(GameTutorialController.instance != null)
         {
-            GameTutorialController.sharedController.isWeaponSwipe = true;
+            GameTutorialController.instance.isWeaponSwipe = true;
         }
 
         int nextWeaponIndex = -1;
@@ -195,9 +195,9 @@ public class WeaponPlayer : Photon.MonoBehaviour
 
         if (nextWeaponIndex >= 0)
         {
-            if (!string.IsNullOrEmpty(Settings.g_catName[nextWeaponIndex]))
+            if (!string.IsNullOrEmpty(Settings.selectedItems[nextWeaponIndex]))
             {
-                CreateWeapon(Settings.g_catName[nextWeaponIndex], (ShopItemTypes)nextWeaponIndex);
+                CreateWeapon(Settings.selectedItems[nextWeaponIndex], (ShopItemTypes)nextWeaponIndex);
             }
             else
             {
@@ -216,9 +216,9 @@ public class WeaponPlayer : Photon.MonoBehaviour
             return;
         }
 
-        if(GameTutorialController.sharedController != null)
+        if(GameTutorialController.instance != null)
         {
-            GameTutorialController.sharedController.isWeaponSwipe = true;
+            GameTutorialController.instance.isWeaponSwipe = true;
         }
 
         int nextWeaponIndex = -1;
@@ -237,9 +237,9 @@ public class WeaponPlayer : Photon.MonoBehaviour
 
         if (nextWeaponIndex >= 0)
         {
-            if (!string.IsNullOrEmpty(Settings.g_catName[nextWeaponIndex]))
+            if (!string.IsNullOrEmpty(Settings.selectedItems[nextWeaponIndex]))
             {
-                CreateWeapon(Settings.g_catName[nextWeaponIndex], (ShopItemTypes)nextWeaponIndex);
+                CreateWeapon(Settings.selectedItems[nextWeaponIndex], (ShopItemTypes)nextWeaponIndex);
             }
             else
             {

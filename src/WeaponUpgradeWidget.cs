@@ -28,22 +28,22 @@ public partial class WeaponUpgradeWidget : MonoBehaviour
 
     void OnDisable()
     {
-        this.weaponNameLabel.bar = string.Empty;
-        this.damageLabel.bar = string.Empty;
-        this.speedLabel.bar = string.Empty;
-        this.mobilityLabel.bar = string.Empty;
-        this.distanceLabel.bar = string.Empty;
-        this.priceLabel.bar = string.Empty;
+        this.weaponNameLabel.text = string.Empty;
+        this.damageLabel.text = string.Empty;
+        this.speedLabel.text = string.Empty;
+        this.mobilityLabel.text = string.Empty;
+        this.distanceLabel.text = string.Empty;
+        this.priceLabel.text = string.Empty;
     }
 
     void Update()
     {
-        if (WindowShopGun.avo == null || WindowShopGun.avo.chooseProductItem == null)
+        if (WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
         {
             return;
         }
 
-        if (WindowShopGun.avo.chooseProductItem != this.shownItem)
+        if (WindowShopGun.instance.chooseProductItem != this.shownItem)
         {
             this.UpdateInfo();
         }
@@ -51,12 +51,12 @@ public partial class WeaponUpgradeWidget : MonoBehaviour
 
     public void UpdateInfo(bool isUpdateBuyButton = true)
     {
-        if (WindowShopGun.avo == null || WindowShopGun.avo.chooseProductItem == null)
+        if (WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
         {
             return;
         }
 
-        this.shownItem = WindowShopGun.avo.chooseProductItem;
+        this.shownItem = WindowShopGun.instance.chooseProductItem;
         Weapon weapon = this.shownItem.prefabInstance.GetComponent<Weapon>();
         if (weapon == null)
         {
@@ -64,36 +64,36 @@ public partial class WeaponUpgradeWidget : MonoBehaviour
         }
 
         // Weapon Name
-        this.weaponNameLabel.bar = this.shownItem.titleName;
+        this.weaponNameLabel.text = this.shownItem.titleName;
 
         // Damage
         int minDamage = 0;
         int maxDamage = 0;
         int level = 0;
 
-        if (weapon.apw != Weapon.State.Instance)
+        if (weapon.howUse != HowUseWeapon.DirectStrike)
         {
-            float valueKf = AbilityModification.GetValueKf(weapon.ࡹ.arrConfigAbility[0], weapon.aqj, level);
-            minDamage = Mathf.RoundToInt(weapon.ࡹ.arrConfigAbility[0].minValue * valueKf);
-            maxDamage = Mathf.RoundToInt(weapon.ࡹ.arrConfigAbility[0].maxValue * valueKf);
+            float valueKf = AbilityModification.GetValueKf(weapon.baseWeaponOption.arrConfigAbility[0], weapon.upgradeLevel, level);
+            minDamage = Mathf.RoundToInt(weapon.baseWeaponOption.arrConfigAbility[0].minValue * valueKf);
+            maxDamage = Mathf.RoundToInt(weapon.baseWeaponOption.arrConfigAbility[0].maxValue * valueKf);
         }
         else
         {
-            float valueKf = AbilityModification.GetValueKf(weapon.apy.ࡹ.arrConfigAbility[0], weapon.aqj, level);
-            minDamage = Mathf.RoundToInt(weapon.apy.ࡹ.arrConfigAbility[0].minValue * valueKf);
-            maxDamage = Mathf.RoundToInt(weapon.apy.ࡹ.arrConfigAbility[0].maxValue * valueKf);
+            float valueKf = AbilityModification.GetValueKf(weapon.melleWeaponOption.baseWeaponOption.arrConfigAbility[0], weapon.upgradeLevel, level);
+            minDamage = Mathf.RoundToInt(weapon.melleWeaponOption.baseWeaponOption.arrConfigAbility[0].minValue * valueKf);
+            maxDamage = Mathf.RoundToInt(weapon.melleWeaponOption.baseWeaponOption.arrConfigAbility[0].maxValue * valueKf);
         }
 
-        this.damageLabel.bar = "DAMAGE: " + minDamage + "-" + maxDamage;
+        this.damageLabel.text = "DAMAGE: " + minDamage + "-" + maxDamage;
 
         // Speed
-        this.speedLabel.bar = "SPEED: " + Mathf.RoundToInt(20f / weapon.aqe);
+        this.speedLabel.text = "SPEED: " + Mathf.RoundToInt(20f / weapon.timeBetweenAttack);
 
         // Mobility
-        this.mobilityLabel.bar = "MOBILITY: " + Mathf.RoundToInt(5f * weapon.ࢹ);
+        this.mobilityLabel.text = "MOBILITY: " + Mathf.RoundToInt(5f * weapon.factorWeaponToCharacterPosition);
 
         // Distance
-        this.distanceLabel.bar = "DISTANCE: " + Mathf.RoundToInt(weapon.ࡿ);
+        this.distanceLabel.text = "DISTANCE: " + Mathf.RoundToInt(weapon.maxRaduisAttack);
 
         if (isUpdateBuyButton)
         {
@@ -106,20 +106,20 @@ public partial class WeaponUpgradeWidget : MonoBehaviour
         if (ShopController.instance.VerificationBuyProductItem(this.shownItem))
         {
             this.buyOrUpgradeButton.gameObject.SetActive(true);
-            this.buyOrUpgradeButton.ࢧ = !ShopController.instance.chooseProdObj.lockSign.activeSelf;
-            this.buyOrUpgradeLabel.bar = this.textBuy;
-            this.priceLabel.bar = this.shownItem.price.ToString();
+            this.buyOrUpgradeButton.isEnabled = !ShopController.instance.chooseProdObj.lockSign.activeSelf;
+            this.buyOrUpgradeLabel.text = this.textBuy;
+            this.priceLabel.text = this.shownItem.price.ToString();
             this.coinPic.SetActive(this.shownItem.typePrice == TypePrice.Coins);
             this.crystalPic.SetActive(this.shownItem.typePrice == TypePrice.Crystal);
         }
         else
         {
             this.buyOrUpgradeButton.gameObject.SetActive(false);
-            this.buyOrUpgradeButton.ࢧ = false;
-            this.buyOrUpgradeLabel.bar = string.Empty;
+            this.buyOrUpgradeButton.isEnabled = false;
+            this.buyOrUpgradeLabel.text = string.Empty;
             this.coinPic.SetActive(false);
             this.crystalPic.SetActive(false);
-            this.priceLabel.bar = string.Empty;
+            this.priceLabel.text = string.Empty;
         }
 
         this.UpdateInfo(false);

@@ -20,21 +20,21 @@ public partial class WeaponWidget : MonoBehaviour
 
     void OnDisable()
     {
-        this.weaponNameLabel.bar = string.Empty;
-        this.damageLabel.bar = string.Empty;
-        this.speedLabel.bar = string.Empty;
-        this.mobilityLabel.bar = string.Empty;
-        this.distanceLabel.bar = string.Empty;
+        this.weaponNameLabel.text = string.Empty;
+        this.damageLabel.text = string.Empty;
+        this.speedLabel.text = string.Empty;
+        this.mobilityLabel.text = string.Empty;
+        this.distanceLabel.text = string.Empty;
     }
 
     void Update()
     {
-        if (WindowShopGun.avo == null || WindowShopGun.avo.chooseProductItem == null)
+        if (WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
         {
             return;
         }
 
-        if (WindowShopGun.avo.chooseProductItem != this.equippedItem)
+        if (WindowShopGun.instance.chooseProductItem != this.equippedItem)
         {
             this.UpdateInfo();
         }
@@ -42,16 +42,16 @@ public partial class WeaponWidget : MonoBehaviour
 
     public void UpdateInfo()
     {
-        if (WindowShopGun.avo == null || WindowShopGun.avo.chooseProductItem == null)
+        if (WindowShopGun.instance == null || WindowShopGun.instance.chooseProductItem == null)
         {
             return;
         }
 
-        if (!string.IsNullOrEmpty(Settings.aps[(int)ShopController.instance.currentShopItemType]))
+        if (!string.IsNullOrEmpty(Settings.selectedItems[(int)ShopController.instance.currentShopItemType]))
         {
             for (int i = 0; i < ShopController.instance.listItemProducts.Count; i++)
             {
-                if (ShopController.instance.listItemProducts[i].idItems == Settings.aps[(int)ShopController.instance.currentShopItemType])
+                if (ShopController.instance.listItemProducts[i].idItems == Settings.selectedItems[(int)ShopController.instance.currentShopItemType])
                 {
                     this.equippedItem = ShopController.instance.listItemProducts[i];
                     break;
@@ -60,45 +60,45 @@ public partial class WeaponWidget : MonoBehaviour
         }
         else
         {
-            this.equippedItem = WindowShopGun.avo.chooseProductItem;
+            this.equippedItem = WindowShopGun.instance.chooseProductItem;
         }
 
-        Weapon weapon = MainMenuController.aln.ourPlayer.gameObject.GetComponentInChildren<Weapon>();
+        Weapon weapon = MainMenuController.instance.ourPlayer.gameObject.GetComponentInChildren<Weapon>();
         if (weapon == null)
         {
             return;
         }
 
         // Weapon Name
-        this.weaponNameLabel.bar = this.equippedItem.titleName;
+        this.weaponNameLabel.text = this.equippedItem.titleName;
 
         // Damage
         int minDamage = 0;
         int maxDamage = 0;
 
-        if (weapon.apw != Weapon.State.Instance)
+        if (weapon.howUse != HowUseWeapon.DirectStrike)
         {
-            float valueKf = AbilityModification.GetValueKf(weapon.ࡹ.arrConfigAbility[0], weapon.aqj, 0);
-            minDamage = Mathf.RoundToInt(weapon.ࡹ.arrConfigAbility[0].minValue * valueKf);
-            maxDamage = Mathf.RoundToInt(weapon.ࡹ.arrConfigAbility[0].maxValue * valueKf);
+            float valueKf = AbilityModification.GetValueKf(weapon.baseWeaponOption.arrConfigAbility[0], weapon.upgradeLevel, 0);
+            minDamage = Mathf.RoundToInt(weapon.baseWeaponOption.arrConfigAbility[0].minValue * valueKf);
+            maxDamage = Mathf.RoundToInt(weapon.baseWeaponOption.arrConfigAbility[0].maxValue * valueKf);
         }
         else
         {
-            float valueKf = AbilityModification.GetValueKf(weapon.apy.ࡹ.arrConfigAbility[0], weapon.aqj, 0);
-            minDamage = Mathf.RoundToInt(weapon.apy.ࡹ.arrConfigAbility[0].minValue * valueKf);
-            maxDamage = Mathf.RoundToInt(weapon.apy.ࡹ.arrConfigAbility[0].maxValue * valueKf);
+            float valueKf = AbilityModification.GetValueKf(weapon.melleWeaponOption.baseWeaponOption.arrConfigAbility[0], weapon.upgradeLevel, 0);
+            minDamage = Mathf.RoundToInt(weapon.melleWeaponOption.baseWeaponOption.arrConfigAbility[0].minValue * valueKf);
+            maxDamage = Mathf.RoundToInt(weapon.melleWeaponOption.baseWeaponOption.arrConfigAbility[0].maxValue * valueKf);
         }
 
-        this.damageLabel.bar = "DAMAGE: " + minDamage + "-" + maxDamage;
+        this.damageLabel.text = "DAMAGE: " + minDamage + "-" + maxDamage;
 
         // Speed
-        this.speedLabel.bar = "SPEED: " + Mathf.RoundToInt(20f / weapon.aqe);
+        this.speedLabel.text = "SPEED: " + Mathf.RoundToInt(20f / weapon.timeBetweenAttack);
 
         // Mobility
-        this.mobilityLabel.bar = "MOBILITY: " + Mathf.RoundToInt(5f * weapon.ࢹ);
+        this.mobilityLabel.text = "MOBILITY: " + Mathf.RoundToInt(5f * weapon.factorWeaponToCharacterPosition);
 
         // Distance
-        this.distanceLabel.bar = "DISTANCE: " + Mathf.RoundToInt(weapon.ࡿ);
+        this.distanceLabel.text = "DISTANCE: " + Mathf.RoundToInt(weapon.maxRaduisAttack);
 
         this.weaponSetButton.CheckSetButtonState();
     }

@@ -1,0 +1,4 @@
+public partial class BankWindow
+{
+	public UIButton myButtonCrystal, myButtonCoin;
+}

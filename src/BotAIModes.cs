@@ -1,0 +1,6 @@
+public enum BotAIModes
+{
+	LookingForTarget,
+	MovingToTarget,
+	AttackingTarget
+}

@@ -1,0 +1,4 @@
+public partial class BtnInfoPlayer
+{
+	public UILabel lbNom, lbName, lbKill;
+}

@@ -1,0 +1,4 @@
+public partial class CategoryButton
+{
+	public UITexture itemIcon;
+}

@@ -1,0 +1,5 @@
+public enum CharacterAnimationEnum
+{
+	Stand,
+	Walk
+}

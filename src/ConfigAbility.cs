@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ConfigAbility
+{
+	public float minValue;
+	public float maxValue;
+}

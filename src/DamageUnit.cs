@@ -1,0 +1,5 @@
+public class DamageUnit
+{
+	public int damage;
+	public int attackerViewId;
+}

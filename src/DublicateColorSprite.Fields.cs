@@ -1,0 +1,5 @@
+public partial class DublicateColorSprite
+{
+	UIWidget aok;
+	public UIWidget dublicateColorWidget;
+}

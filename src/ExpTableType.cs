@@ -1,0 +1,5 @@
+public enum ExpTableType
+{
+	Player,
+	Pet
+}

@@ -1,0 +1,5 @@
+public enum GameUnitType
+{
+	Player,
+	Pokemon
+}

@@ -1,0 +1,4 @@
+public static class IndicatorLoading
+{
+	public static bool isLoading;
+}

@@ -1,0 +1,4 @@
+public partial class JoystickController
+{
+	public UISprite OuterSprite, InnerSprite;
+}

@@ -1,0 +1,5 @@
+public partial class LevelLoader
+{
+	public UISlider progressLoading;
+	public static bool isLoading;
+}

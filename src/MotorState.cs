@@ -1,0 +1,6 @@
+public enum MotorState
+{
+	Idle,
+	Run,
+	Jump
+}

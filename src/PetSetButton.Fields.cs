@@ -1,0 +1,4 @@
+public partial class PetSetButton
+{
+	public UILabel labelText;
+}

@@ -1,0 +1,4 @@
+public partial class PetUpgradeWidget
+{
+	public UILabel labelPetName, labelType, labelHealth, labelDamage, labelMobility;
+}

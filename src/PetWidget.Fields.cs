@@ -1,0 +1,4 @@
+public partial class PetWidget
+{
+	public UILabel labelPetName, labelType, labelHealth, labelDamage, labelMobility, priceLabel;
+}

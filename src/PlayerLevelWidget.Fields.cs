@@ -1,0 +1,5 @@
+public partial class PlayerLevelWidget
+{
+	public UISprite fillSprite;
+	public UILabel labelLevel;
+}

@@ -1,0 +1,5 @@
+public partial class PlayerMainLevelWidget
+{
+	public UISprite fillSprite;
+	public UILabel labelLevel, labelExp, labelName;
+}

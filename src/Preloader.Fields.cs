@@ -1,0 +1,4 @@
+public partial class Preloader
+{
+	public UISlider progressLoading;
+}

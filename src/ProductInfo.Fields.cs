@@ -1,0 +1,4 @@
+public partial class ProductInfo
+{
+	public UILabel LabelAmount;
+}

@@ -1,0 +1,5 @@
+public partial class ProductItem
+{
+	public UILabel lockLevel;
+	public UITexture itemIcon;
+}

@@ -1,0 +1,6 @@
+public enum RotateObjectTypes
+{
+	PetPlatform,
+	PlayerPlatform,
+	WeaponPlatform
+}

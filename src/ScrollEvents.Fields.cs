@@ -1,0 +1,5 @@
+public partial class ScrollEvents
+{
+	public UIButton[] Buttons = new UIButton[2];
+	public UIWidget OuterSprite;
+}

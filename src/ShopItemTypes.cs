@@ -1,0 +1,10 @@
+public enum ShopItemTypes
+{
+	WeaponMelee,
+	WeaponRange,
+	WeaponPremium,
+	Armor,
+	Skin,
+	Pet,
+	All
+}

@@ -1,0 +1,5 @@
+public static class TutorialMenu
+{
+	public static int currentStepTutorial;
+	public static int currentTypeTutorial;
+}

@@ -1,0 +1,5 @@
+public enum TypeCountTarget
+{
+	Single,
+	AllInRadius
+}

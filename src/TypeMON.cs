@@ -1,0 +1,6 @@
+public enum TypeMON
+{
+	CloseDD,
+	RangeDD,
+	Tank
+}

@@ -1,0 +1,6 @@
+public enum TypeMaleBot
+{
+	MaleMelee,
+	MaleRange,
+	Pet
+}

@@ -1,0 +1,5 @@
+public enum TypePrice
+{
+	Coins,
+	Crystal
+}

@@ -1,0 +1,5 @@
+public enum TypeShootProjectile
+{
+	Standart,
+	ShootWithTracking
+}

@@ -1,0 +1,5 @@
+public enum TypeTrackingProjectile
+{
+	TrackUpdate,
+	TrackUpdateAndTrigger
+}

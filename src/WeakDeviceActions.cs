@@ -1,0 +1,5 @@
+public enum WeakDeviceActions
+{
+	destroy,
+	disable
+}

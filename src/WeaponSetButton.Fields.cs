@@ -1,0 +1,4 @@
+public partial class WeaponSetButton
+{
+	public UILabel label;
+}

@@ -1,0 +1,4 @@
+public partial class WeaponWidget
+{
+	public UILabel weaponNameLabel, damageLabel, speedLabel, mobilityLabel, distanceLabel;
+}

@@ -1,0 +1,5 @@
+public enum whatDoAfterBuy
+{
+	buyGun,
+	buyNewItemWithAbilities
+}

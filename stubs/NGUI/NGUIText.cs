@@ -1,0 +1,12 @@
+// Stand-in for NGUI: NGUIText, only its Alignment enum.
+public static class NGUIText
+{
+	public enum Alignment
+	{
+		Automatic,
+		Left,
+		Center,
+		Right,
+		Justified
+	}
+}

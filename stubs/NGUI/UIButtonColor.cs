@@ -1,0 +1,13 @@
+// Stand-in for NGUI: UIButtonColor, the base of UIButton that holds the button state.
+public class UIButtonColor : UnityEngine.MonoBehaviour
+{
+	public enum State
+	{
+		Normal,
+		Hover,
+		Pressed,
+		Disabled
+	}
+
+	public State state;
+}

@@ -1,0 +1,21 @@
+// Stand-in for NGUI: UIWidget, a plain holder of colour, alpha, size and depth.
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+	public Color color = Color.white;
+	public int width = 100;
+	public int height = 100;
+	public int depth;
+
+	public float alpha
+	{
+		get { return color.a; }
+		set { color.a = value; }
+	}
+
+	public Vector2 localSize
+	{
+		get { return new Vector2(width, height); }
+	}
+}
