@@ -1,8 +1,5 @@
-using System;
-using System.Collections.Generic;
 using PokemonData;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Game.Host
 {
