@@ -14,6 +14,7 @@ public class IndicatorsMoneyWindow : BaseWindow
 
     void Start()
     {
+        UpdateLabelCoinsAndCrystal();
     }
 
     void Update()

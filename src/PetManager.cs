@@ -146,7 +146,7 @@ public class PetManager : MonoBehaviour
 
     void Start()
     {
-
+        UpdatePetInfos();
     }
 
     void OnDestroy()
