@@ -83,7 +83,7 @@ namespace Game.Host
 			{
 				table.PlayersBgs.Add(Widget<UISprite>(table.gameObject, "Own" + (i + 1), 0, 150 - 60 * i));
 				table.PlayersName.Add(Label(table.gameObject, "Name" + (i + 1), -100, 150 - 60 * i));
-				table.PlayersPoint.Add(Label(table.gameObject, "Kills" + (i + 1), 100, 150 - 60 * i));
+				table.PlayersPoint.Add(Label(table.PlayersName[i].gameObject, "Kills" + (i + 1), 200, 0)); // under its name: hidden with it
 			}
 			Button(statistics.gameObject, "BtnExit", 0, -250, statistics, "OnBtnExitClick", "EXIT");
 			LevelUpWindow levelUp = Dialog<LevelUpWindow>("LevelUpWindow");

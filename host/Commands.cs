@@ -203,7 +203,7 @@ namespace Game.Host
 
 		static string Player()
 		{
-			return "player " + Unit(GameController.player);
+			return "player " + Unit(GameController.player) + (GameController.player != null && RPG_Camera.instance != null ? string.Format(CultureInfo.InvariantCulture, " facing {0:0} camera {1:0}", GameController.player.gameObject.transform.eulerAngles.y, RPG_Camera.instance.transform.eulerAngles.y) : "");
 		}
 
 		public static string Show()
@@ -229,6 +229,16 @@ namespace Game.Host
 				{
 					s.AppendFormat(CultureInfo.InvariantCulture, "\n  bar {0}: {1} hp {2:0.00} armor {3:0.00} level {4:0.00} icon {5}", b.name, b.nameLabel.text, b.healthBar.value, b.armorBar.value, b.levelBar.value, b.icon.spriteName);
 				}
+			}
+			MainMenuController m = MainMenuController.instance;
+			if (m != null && m.ourPlayer != null)
+			{
+				PetPlatformController front = m.petPlatforms.First(p => p.index == 0);
+				s.AppendFormat(CultureInfo.InvariantCulture, "\n  lobby: model {0} holding {7}, music {1}, background {2}, weapon preview turned {3:0}, pet platforms {4} (front {5}, turned {6:0})",
+					m.ourPlayer.GetComponent<Animator>().GetBool("IsDeath") ? "in death pose" : "standing", Settings.isMusicOn ? "on" : "off",
+					GameObject.Find("Background") != null ? "shown" : "hidden", Mathf.DeltaAngle(0f, PlatformWeapon.instance.transform.eulerAngles.y),
+					string.Join(",", m.petPlatforms.Select(p => p.instancePet != null ? p.instancePet.name.Replace("_1(Clone)", "") : "-")),
+					front.startIndex + 1, Mathf.DeltaAngle(0f, front.transform.eulerAngles.y), m.ourPlayer.GetComponentInChildren<Weapon>()?.name ?? "nothing");
 			}
 			if (GameController.instance != null)
 			{

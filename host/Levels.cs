@@ -260,11 +260,17 @@ namespace Game.Host
 			{
 				labels[i] = Label(info, names[i], 0, 150 - 30 * i);
 			}
-			weapon.weaponNameLabel = upgrade.weaponNameLabel = labels[0];
-			weapon.damageLabel = upgrade.damageLabel = labels[1];
-			weapon.speedLabel = upgrade.speedLabel = labels[2];
-			weapon.mobilityLabel = upgrade.mobilityLabel = labels[3];
-			weapon.distanceLabel = upgrade.distanceLabel = labels[4];
+			upgrade.weaponNameLabel = labels[0];
+			upgrade.damageLabel = labels[1];
+			upgrade.speedLabel = labels[2];
+			upgrade.mobilityLabel = labels[3];
+			upgrade.distanceLabel = labels[4];
+			// the equipped weapon's stats (the model's weapon) in their own column
+			weapon.weaponNameLabel = Label(info, "EquippedName", -250, 150);
+			weapon.damageLabel = Label(info, "EquippedDamage", -250, 120);
+			weapon.speedLabel = Label(info, "EquippedSpeed", -250, 90);
+			weapon.mobilityLabel = Label(info, "EquippedMobility", -250, 60);
+			weapon.distanceLabel = Label(info, "EquippedDistance", -250, 30);
 			upgrade.priceLabel = labels[5];
 			upgrade.buyOrUpgradeLabel = labels[6];
 			upgrade.buyOrUpgradeButton = Button(info, "BtnBuy", 0, -100, upgrade, "OnBtnBuyOrUpgrade");
@@ -308,8 +314,9 @@ namespace Game.Host
 			BankController controller = b.AddComponent<BankController>();
 			bank.winCoinsObj = Go("CoinProducts", b);
 			bank.winCrytalsObj = Go("CrystalProducts", b);
-			bank.myButtonCoin = Button(b, "BtnCoinsTab", -200, 250, bank, "CoinsClick", "COINS");
-			bank.myButtonCrystal = Button(b, "BtnCrystalsTab", 200, 250, bank, "CrystalsClick", "CRYSTALS");
+			// the tab shown first is crystals (OnEnable); CrystalsClick leaves it and shows the coins, CoinsClick goes back
+			bank.myButtonCoin = Button(b, "BtnCoinsTab", -200, 250, bank, "CrystalsClick", "COINS");
+			bank.myButtonCrystal = Button(b, "BtnCrystalsTab", 200, 250, bank, "CoinsClick", "CRYSTALS");
 			Button(b, "BtnBack", -550, 300, bank, "BackToMenu", "BACK");
 			for (int i = 0; i < bankTable.Length; i++)
 			{

@@ -473,7 +473,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
         {
             foreach (AddSettingsWeaponMod addSettingsWeapon in weapons)
             {
-                if (addSettingsWeapon.applyProbability + weaponIterator >= randomValue)
+                if (addSettingsWeapon.applyProbability + weaponIterator > randomValue)
                 {
                     return addSettingsWeapon;
                 }

@@ -32,6 +32,7 @@ public class BotAI : Photon.MonoBehaviour
 	private void SelectRandomPetAndWeapon()
 	{
 		int index = UnityEngine.Random.Range(0, ShopPreloader.primaryList.Count);
+		this.motor.curWeaponPlayer = null;
 		for (int i = 0; i < 3; i++)
 		{
 			this.weaponPlayer.CreateWeapon(ShopPreloader.primaryList[index], (ShopItemTypes)i);

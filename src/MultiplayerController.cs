@@ -50,6 +50,7 @@ public sealed class MultiplayerController : MonoBehaviour
         }
         else
         {
+            instance.disconnectWindow = disconnectWindow; // the kept controller takes this menu's window
             Destroy(gameObject);
         }
 

@@ -379,14 +379,14 @@ public class Weapon : Photon.MonoBehaviour {
 		all_list.AddRange(GetDamageUnitList(GameController.enemyGameUnits));
 		all_list.AddRange(GetDamageUnitList(GameController.enemyPokemonGameUnits));
 
-		if(GameController.player != null && GameController.player.photonView.ownerId != ownerID)
+		if(GameController.player != null && GameController.player.photonView.viewID != ownerID)
 		{
 			List<GameUnit> uList = new List<GameUnit>();
 			uList.Add(GameController.player);
 			all_list.AddRange(GetDamageUnitList(uList));
 		}
 
-		if(GameController.player2 != null && GameController.player.photonView.ownerId != ownerID)
+		if(GameController.player2 != null && GameController.player2.photonView.viewID != ownerID)
 		{
 			List<GameUnit> uList = new List<GameUnit>();
 			uList.Add(GameController.player2);

@@ -113,7 +113,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
         {
             return;
         }
-        currentWeaponType = weap_type;
+        if (!GetComponent<CharacterMotor>().isBot) currentWeaponType = weap_type;
 
         //Find Weapon
         BaseStoredItem targetItem = ItemLoader.FindByItemId(path_to_weapon, weap_type);

@@ -20,6 +20,8 @@ public class WindowShopGun : BaseWindow
 	{
 		bool isPet = ShopController.instance.currentShopItemType == ShopItemTypes.Pet;
 		MainMenuController.instance.SetPetsForShop(isPet);
+		GetComponentInChildren<WeaponWidget>(true).gameObject.SetActive(!isPet);
+		GetComponentInChildren<PetWidget>(true).gameObject.SetActive(isPet);
 		if (isPet)
 		{
 			MainMenuController.instance.HidePlayerPlatforms();

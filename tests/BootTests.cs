@@ -14,6 +14,7 @@ namespace Game.Tests
 			Assert.True(PhotonNetwork.offlineMode);
 			Assert.False(string.IsNullOrEmpty(Settings.selectedItems[(int)ShopItemTypes.WeaponMelee]));
 			Assert.False(string.IsNullOrEmpty(Settings.selectedPets[0]));
+			Assert.True(ProtectedPrefs.LoadBool(Settings.selectedItems[(int)ShopItemTypes.WeaponMelee]) && ProtectedPrefs.LoadBool(Settings.selectedPets[0]));
 			World.Menu();
 			Assert.True(Settings.isGameTutorialDone());
 		}

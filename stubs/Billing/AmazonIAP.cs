@@ -8,6 +8,6 @@ public static class AmazonIAP
 
 	public static void initiatePurchaseRequest(string sku)
 	{
-		AmazonIAPManager.Answer(true, new string[] { sku });
+		BillingAnswer.Later(() => AmazonIAPManager.Answer(true, new string[] { sku }));
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Amazon billing plugin: AmazonIAPManager's static events, raised at once as the store's answers.
+// Stand-in for the Prime31 Amazon billing plugin: AmazonIAPManager's static events, raised as the store's answers (a purchase's a second later).
 // Every purchase fails as unpaid unless a test sets payForTest.
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ public static class GoogleIAB
 
 	public static void purchaseProduct(string sku)
 	{
-		GoogleIABManager.Answer(2, new string[] { sku });
+		BillingAnswer.Later(() => GoogleIABManager.Answer(2, new string[] { sku }));
 	}
 
 	public static void consumeProduct(string sku)

@@ -22,9 +22,10 @@ public class PhotonView : MonoBehaviour
 		}
 	}
 
+	// scene views (owner 0) and the local player's; a view given another owner stands for a remote client's
 	public bool isMine
 	{
-		get { return true; }
+		get { return ownerId == 0 || ownerId == PhotonNetwork.player.ID; }
 	}
 
 	public PhotonPlayer owner
