@@ -61,7 +61,7 @@ namespace UnityEngine
 		}
 
 		static MonoBehaviour[] MBs() => comps.OfType<MonoBehaviour>().ToArray();
-		static void Each(string n) { foreach (var b in MBs()) if (b.on && b.started && !b.dead) b.Call(n); }
+		static void Each(string n) { foreach (var b in MBs()) if (b.on && b.started && !b.dead && !dq.Exists(d => (d.o == b || d.o == b.gameObject) && d.t <= Time.t + 1e-6)) b.Call(n); } // destroyed this frame: no more updates
 
 		internal static AsyncOperation Load(int i) { level = i; return lop = new AsyncOperation(); }
 
