@@ -31,7 +31,7 @@ namespace Game.Host
 			Scenes.Install();
 			Application.LoadLevel(0);
 			TextReader input = script != null ? File.OpenText(script) : Console.In;
-			for (string line; !commands.quit && !EngineLoop.quitRequested && (line = input.ReadLine()) != null;)
+			for (string line; !commands.quit && (line = input.ReadLine()) != null;)
 			{
 				string output = commands.Run(line);
 				if (output != null)

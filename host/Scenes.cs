@@ -88,7 +88,6 @@ namespace Game.Host
 					EngineLoop.levelNames[i] = names[i];
 				}
 			}
-			LayerMask.layerNames[EnvLayer] = "Environment";
 		}
 
 		static GameObject Go(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)

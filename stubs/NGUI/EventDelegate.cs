@@ -1,4 +1,4 @@
-// Stand-in for NGUI: EventDelegate, a handler wired to a widget event (a C# action, or a script's method by name as the inspector wires it).
+// Stand-in for NGUI: EventDelegate, a handler wired to a widget event (a script's method by name, as the inspector wires it).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,12 +9,6 @@ public class EventDelegate
 {
 	public MonoBehaviour target;
 	public string methodName;
-	Action call;
-
-	public EventDelegate(Action call)
-	{
-		this.call = call;
-	}
 
 	public EventDelegate(MonoBehaviour target, string methodName)
 	{
@@ -24,11 +18,6 @@ public class EventDelegate
 
 	public bool Execute()
 	{
-		if (call != null)
-		{
-			call();
-			return true;
-		}
 		MethodInfo m = target == null ? null : target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 		if (m == null)
 		{

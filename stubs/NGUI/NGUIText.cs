@@ -5,8 +5,6 @@ public static class NGUIText
 	{
 		Automatic,
 		Left,
-		Center,
-		Right,
-		Justified
+		Center
 	}
 }

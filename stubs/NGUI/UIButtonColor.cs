@@ -4,8 +4,6 @@ public class UIButtonColor : UnityEngine.MonoBehaviour
 	public enum State
 	{
 		Normal,
-		Hover,
-		Pressed,
 		Disabled
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UIWidget, a plain holder of colour, alpha, size and depth.
+// Stand-in for NGUI: UIWidget, a plain holder of colour, alpha and size.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -6,7 +6,6 @@ public class UIWidget : MonoBehaviour
 	public Color color = Color.white;
 	public int width = 100;
 	public int height = 100;
-	public int depth;
 
 	public float alpha
 	{

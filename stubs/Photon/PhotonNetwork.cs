@@ -96,20 +96,12 @@ public static class PhotonNetwork
 		get { return offline || currentRoom != null; }
 	}
 
-	public static PhotonPlayer masterClient
-	{
-		get { return isMasterClient ? localPlayer : null; }
-	}
 
 	public static PhotonPlayer[] playerList
 	{
 		get { return currentRoom != null ? new PhotonPlayer[] { localPlayer } : new PhotonPlayer[0]; }
 	}
 
-	public static PhotonPlayer[] otherPlayers
-	{
-		get { return new PhotonPlayer[0]; }
-	}
 
 	public static double time
 	{
@@ -174,10 +166,6 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	public static RoomInfo[] GetRoomList()
-	{
-		return lobbyJoined ? rooms.Where(r => r.visible && r.lobby.Same(lobby)).ToArray<RoomInfo>() : new RoomInfo[0];
-	}
 
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
 	{
@@ -201,28 +189,6 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	public static bool JoinRoom(string roomName)
-	{
-		if (offline)
-		{
-			Enter(new Room(roomName, null), false);
-			return true;
-		}
-		if (!OnMaster())
-		{
-			return false;
-		}
-		Room room = rooms.FirstOrDefault(r => r.name == roomName && r.open && HasSpace(r));
-		if (room == null)
-		{
-			Send("OnPhotonJoinRoomFailed", Fail(32758, "Game does not exist"));
-		}
-		else
-		{
-			Enter(room, false);
-		}
-		return true;
-	}
 
 	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0, MatchmakingMode matchingType = MatchmakingMode.FillRoom, TypedLobby typedLobby = null, string sqlLobbyFilter = null)
 	{

@@ -12,10 +12,6 @@ public class PhotonPlayer
 		this.name = name;
 	}
 
-	public bool isMasterClient
-	{
-		get { return PhotonNetwork.masterClient == this; }
-	}
 
 	public static PhotonPlayer Find(int ID)
 	{

@@ -13,15 +13,6 @@ public class PhotonStream
 		data = incomingData == null ? new List<object>() : new List<object>(incomingData);
 	}
 
-	public bool isReading
-	{
-		get { return !isWriting; }
-	}
-
-	public int Count
-	{
-		get { return data.Count; }
-	}
 
 	public void SendNext(object obj)
 	{

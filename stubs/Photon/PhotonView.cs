@@ -56,10 +56,6 @@ public class PhotonView : MonoBehaviour
 		return PhotonNetwork.FindView(viewID);
 	}
 
-	public static PhotonView Get(Component component)
-	{
-		return component.GetComponent<PhotonView>();
-	}
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static Dictionary<int, Action> levelBuilders = new Dictionary<int, Action>();
 		public static Dictionary<int, string> levelNames = new Dictionary<int, string>();
 		public static List<Exception> exceptions = new List<Exception>();
-		public static bool quitRequested;
 		internal static List<GameObject> objs = new List<GameObject>();
 		internal static List<Component> comps = new List<Component>();
 		internal static List<Coroutine> cos = new List<Coroutine>();
@@ -31,7 +30,7 @@ namespace UnityEngine
 			foreach (var g in objs.ToArray()) if (g.transform.p is null) Kill(g);
 			objs.Clear(); comps.Clear(); cos.Clear(); invs.Clear(); dq.Clear(); exceptions.Clear(); Physics.pairs.Clear(); Resources.reg.Clear(); Input.Clear();
 			level = -1; lop = null; deferred = asset = frame = Time.frameCount = 0; Time.t = 0; Time.realtimeSinceStartup = Time.deltaTime = 0; Time.timeScale = 1;
-			Application.loadedLevel = 0; quitRequested = false; PlayerPrefs.d = null;
+			Application.loadedLevel = 0; PlayerPrefs.d = null;
 		}
 
 		public static void BuildAssets(Action build) { asset++; try { build(); } finally { asset--; } }
@@ -246,33 +245,26 @@ namespace UnityEngine
 		{
 			var (m, k) = EngineLoop.Find(GetType(), n, a != null);
 			if (!(m?.Invoke(this, k == 0 ? null : new[] { a }) is IEnumerator e)) return null;
-			var c = StartCoroutine(e);
-			if (c != null) c.n = n;
-			return c;
+			return StartCoroutine(e);
 		}
 		public void StopCoroutine(IEnumerator e) => Stop(c => c.root == e);
-		public void StopCoroutine(string n) => Stop(c => c.n == n);
-		public void StopCoroutine(Coroutine k) => Stop(c => c == k);
 		public void StopAllCoroutines() => Stop(c => true);
 		void Stop(Func<Coroutine, bool> f) { foreach (var c in EngineLoop.cos) if (c.o == (object)this && f(c)) c.done = true; }
 		public void Invoke(string n, float t) => InvokeRepeating(n, t, 0);
 		public void InvokeRepeating(string n, float t, float r) => EngineLoop.invs.Add(new Inv { o = this, n = n, t = Time.t + t, r = r });
-		public void CancelInvoke() => EngineLoop.invs.RemoveAll(i => i.o == (object)this);
 		public void CancelInvoke(string n) => EngineLoop.invs.RemoveAll(i => i.o == (object)this && i.n == n);
-		public bool IsInvoking() => EngineLoop.invs.Exists(i => i.o == (object)this);
 		public bool IsInvoking(string n) => EngineLoop.invs.Exists(i => i.o == (object)this && i.n == n);
-		public static void print(object m) => Debug.Log(m);
 	}
 
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float s) => this.s = s; }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction { public bool isDone, allowSceneActivation = true; public float progress; public int priority; }
+	public class AsyncOperation : YieldInstruction { public bool isDone; public float progress; }
 	public class ResourceRequest : AsyncOperation { public Object asset; }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour o; internal IEnumerator root; internal Stack<IEnumerator> s = new Stack<IEnumerator>();
-		internal string n; internal object w; internal int f; internal double u; internal bool done;
+		internal object w; internal int f; internal double u; internal bool done;
 	}
 
 	public static class Time
@@ -287,11 +279,8 @@ namespace UnityEngine
 	{
 		public static int loadedLevel;
 		public static string loadedLevelName => EngineLoop.levelNames.TryGetValue(loadedLevel, out var n) ? n : loadedLevel.ToString();
-		public static bool isLoadingLevel => EngineLoop.level >= 0;
 		public static void LoadLevel(int i) => EngineLoop.Load(i);
 		public static AsyncOperation LoadLevelAsync(int i) => EngineLoop.Load(i);
-		public static void Quit() { EngineLoop.quitRequested = true; Debug.Log("Application.Quit"); }
-		public static void OpenURL(string u) => Debug.Log("OpenURL " + u);
 	}
 
 	public static class Resources
@@ -300,11 +289,9 @@ namespace UnityEngine
 		public static void Register(string path, Object asset) => reg[path] = asset;
 		public static Object Load(string p) => Load(p, typeof(Object));
 		public static Object Load(string p, Type t) => reg.TryGetValue(p, out var o) ? As(o, t) : null;
-		public static T Load<T>(string p) where T : Object => (T)Load(p, typeof(T));
 		public static T[] LoadAll<T>(string f) where T : Object => reg.Where(k => f == "" || k.Key.StartsWith(f.TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase))
 			.Select(k => As(k.Value, typeof(T))).Where(o => o != null).Cast<T>().ToArray();
 		public static ResourceRequest LoadAsync(string p, Type t) => new ResourceRequest { asset = Load(p, t), isDone = true, progress = 1 };
-		public static ResourceRequest LoadAsync(string p) => LoadAsync(p, typeof(Object));
 		public static ResourceRequest LoadAsync<T>(string p) where T : Object => LoadAsync(p, typeof(T));
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1 };
 		static Object As(Object o, Type t) => o == null ? null : t.IsInstanceOfType(o) ? o : o is GameObject g && typeof(Component).IsAssignableFrom(t) ? g.GetComponent(t) : null;
@@ -334,13 +321,9 @@ namespace UnityEngine
 		static string G(string k, char c) => D.TryGetValue(k, out var v) && v[0] == c ? v.Substring(1) : null;
 		static void S(string k, char c, string v) { D[k] = c + v; Save(); }
 		public static int GetInt(string k, int def = 0) => G(k, 'i') is string v ? int.Parse(v, C) : def;
-		public static float GetFloat(string k, float def = 0) => G(k, 'f') is string v ? float.Parse(v, C) : def;
 		public static string GetString(string k, string def = "") => G(k, 's') ?? def;
 		public static void SetInt(string k, int v) => S(k, 'i', v.ToString(C));
-		public static void SetFloat(string k, float v) => S(k, 'f', v.ToString("R", C));
 		public static void SetString(string k, string v) => S(k, 's', v);
-		public static bool HasKey(string k) => D.ContainsKey(k);
-		public static void DeleteKey(string k) { D.Remove(k); Save(); }
 		public static void DeleteAll() { D.Clear(); Save(); }
 		public static void Save() { if (fp != null) File.WriteAllLines(fp, D.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value))); }
 	}

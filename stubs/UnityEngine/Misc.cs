@@ -9,18 +9,16 @@ namespace UnityEngine
 		public static void Log(object m, Object c = null) => Console.WriteLine(m ?? "Null");
 		public static void LogWarning(object m, Object c = null) => Console.WriteLine("Warning: " + m);
 		public static void LogError(object m, Object c = null) => Console.WriteLine("Error: " + m);
-		public static void LogException(Exception e, Object c = null) => LogError(e);
 		public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0, bool t = true) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c = default, float d = 0, bool t = true) { }
 	}
 
-	public static class Screen { public static int width = 1280, height = 720; public static float dpi = 160; }
+	public static class Screen { public static int width = 1280, height = 720; }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 	public enum KeyCode { None, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, Mouse0 = 323, Mouse1, Mouse2 }
 	public struct Touch { public int fingerId, tapCount; public Vector2 position, deltaPosition; public float deltaTime; public TouchPhase phase; }
 
-	/// <summary>Fed by the host: SetTouches, PressKey/ReleaseKey, SetMouseButton, mousePosition.</summary>
+	/// <summary>Fed by the host: SetTouches, PressKey/ReleaseKey, mousePosition.</summary>
 	public static class Input
 	{
 		static Touch[] ts = new Touch[0];
@@ -28,17 +26,13 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static Touch[] touches => (Touch[])ts.Clone();
 		public static int touchCount => ts.Length;
-		public static Touch GetTouch(int i) => ts[i];
 		public static bool GetKey(KeyCode k) => held.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => down.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => up.Contains(k);
 		public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
-		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
 		public static void SetTouches(params Touch[] t) => ts = t ?? new Touch[0];
 		public static void PressKey(KeyCode k) { held.Add(k); pd.Add(k); }
 		public static void ReleaseKey(KeyCode k) { if (held.Remove(k)) pu.Add(k); }
-		public static void SetMouseButton(int b, bool d) { if (d) PressKey(KeyCode.Mouse0 + b); else ReleaseKey(KeyCode.Mouse0 + b); }
 		internal static void Frame() { down.Clear(); down.UnionWith(pd); pd.Clear(); up.Clear(); up.UnionWith(pu); pu.Clear(); }
 		internal static void Clear() { ts = new Touch[0]; foreach (var s in new[] { held, down, up, pd, pu }) s.Clear(); mousePosition = default; }
 	}
@@ -47,20 +41,15 @@ namespace UnityEngine
 	public class TouchScreenKeyboard
 	{
 		public static TouchScreenKeyboard last;
-		public string text; public bool done, active = true;
+		public string text; public bool done;
 		public static TouchScreenKeyboard Open(string text) => last = new TouchScreenKeyboard { text = text };
 	}
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5, depth;
+		public float fieldOfView = 60, nearClipPlane = 0.3f, orthographicSize = 5;
 		public bool orthographic;
-		public int cullingMask = -1;
-		public Color backgroundColor;
 		public static Camera main => EngineLoop.comps.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
-		public float aspect => (float)Screen.width / Screen.height;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 		// pixels per world unit at distance 1 (perspective) or anywhere (orthographic)
 		float F => Screen.height / 2f / (orthographic ? orthographicSize : Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2));
 		public Vector3 WorldToScreenPoint(Vector3 p)
@@ -85,8 +74,6 @@ namespace UnityEngine
 		Dictionary<string, float> ps = new Dictionary<string, float>();
 		List<(string k, int n, string m, object a)> ev = new List<(string, int, string, object)>();
 		List<(int f, string m, object a)> pend = new List<(int, string, object)>();
-		public float speed = 1;
-		public bool applyRootMotion;
 		internal override void Cloned() { ps = new Dictionary<string, float>(ps); ev = ev.ToList(); pend = new List<(int, string, object)>(); }
 		public void AddClipEvent(string key, int frames, string message, object arg = null) => ev.Add((key, frames, message, arg));
 		public void SetBool(string n, bool v) { bool w = GetBool(n); ps[n] = v ? 1 : 0; if (v && !w) Fire(n); }
@@ -95,8 +82,6 @@ namespace UnityEngine
 		public float GetFloat(string n) => ps.TryGetValue(n, out var v) ? v : 0;
 		public void SetInteger(string n, int v) => ps[n] = v;
 		public int GetInteger(string n) => (int)GetFloat(n);
-		public void SetTrigger(string n) => Fire(n);
-		public void ResetTrigger(string n) { }
 		public void CrossFade(string s, float d, int layer = -1, float t = 0) => Play(s);
 		public void Play(string s, int layer = -1, float t = 0) { Fire(s); int i = s.LastIndexOf('.'); if (i >= 0) Fire(s.Substring(i + 1)); }
 		void Fire(string k) { foreach (var e in ev) if (e.k == k) pend.Add((Time.frameCount + e.n, e.m, e.a)); }
@@ -110,27 +95,19 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true, castShadows = true, receiveShadows = true, useLightProbes;
+		public bool castShadows = true, useLightProbes;
 		Material m; bool own;
-		public Material sharedMaterial { get => m; set { m = value; own = false; } }
 		// As in Unity, the renderer's own copy is made on first access.
 		public Material material { get { if (!own) { m = m == null ? new Material((Shader)null) : new Material(m); own = true; } return m; } set { m = value; own = true; } }
 		internal override void Cloned() => own = false;
 	}
-	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 	public class LineRenderer : Renderer
 	{
 		Vector3[] ps = new Vector3[0];
-		public bool useWorldSpace = true;
-		public float startWidth, endWidth;
-		public Color startColor, endColor;
 		public int positionCount { get => ps.Length; set => Array.Resize(ref ps, value); }
 		public void SetVertexCount(int n) => positionCount = n;
 		public void SetPosition(int i, Vector3 v) => ps[i] = v;
-		public Vector3 GetPosition(int i) => ps[i];
-		public void SetWidth(float a, float b) { startWidth = a; endWidth = b; }
-		public void SetColors(Color a, Color b) { startColor = a; endColor = b; }
 		internal override void Cloned() { base.Cloned(); ps = (Vector3[])ps.Clone(); }
 	}
 
@@ -142,34 +119,24 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader; public Texture mainTexture; public Color color = Color.white;
-		Dictionary<string, object> vs = new Dictionary<string, object>();
 		public Material(Shader s) => shader = s;
-		public Material(Material m) { shader = m.shader; mainTexture = m.mainTexture; color = m.color; vs = new Dictionary<string, object>(m.vs); name = m.name; }
-		public void SetFloat(string n, float f) => vs[n] = f;
-		public float GetFloat(string n) => vs.TryGetValue(n, out var o) && o is float f ? f : 0;
-		public void SetColor(string n, Color c) => vs[n] = c;
-		public void SetTexture(string n, Texture t) => vs[n] = t;
-		internal override void Cloned() => vs = new Dictionary<string, object>(vs);
+		public Material(Material m) { shader = m.shader; mainTexture = m.mainTexture; color = m.color; name = m.name; }
+		public void SetFloat(string n, float f) { }
 	}
 	public class Texture : Object { public int width, height; }
 	public class Texture2D : Texture { public Texture2D(int w, int h) { width = w; height = h; } }
 
-	public class AudioClip : Object { public float length; }
-	public class AudioListener : Behaviour { public static float volume = 1; }
+	public class AudioClip : Object { }
+	public class AudioListener : Behaviour { }
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip; public float volume = 1; public bool loop, mute, isPlaying;
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
 		public void PlayOneShot(AudioClip c, float v = 1) { }
 	}
 
 	public class ParticleSystem : Component
 	{
-		bool p = true;
-		public bool isPlaying => p && go.activeInHierarchy;
-		public void Play(bool withChildren = true) => p = true;
-		public void Stop(bool withChildren = true) => p = false;
+		public void Play(bool withChildren = true) { }
+		public void Stop(bool withChildren = true) { }
 	}
 
 	public static class RenderSettings { public static Color ambientLight; }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal bool dead;
 		string nm;
 		public virtual string name { get => nm; set => nm = value; }
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => id;
@@ -24,7 +23,6 @@ namespace UnityEngine
 		public static void Destroy(Object o, float t = 0) { if (o != null) EngineLoop.dq.Add((o, Time.t + t)); }
 		public static void DestroyImmediate(Object o, bool allowAssets = false) => EngineLoop.Kill(o);
 		public static void DontDestroyOnLoad(Object o) { var g = o as GameObject ?? (o as Component)?.gameObject; if (g != null) g.transform.root.go.ddol = true; }
-		public static Object Instantiate(Object o) => EngineLoop.Clone(o, null, default);
 		public static Object Instantiate(Object o, Vector3 p, Quaternion r) => EngineLoop.Clone(o, p, r);
 		public static T Instantiate<T>(T o) where T : Object => (T)EngineLoop.Clone(o, null, default);
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
@@ -61,21 +59,13 @@ namespace UnityEngine
 		public T[] GetComponents<T>() => cs.OfType<T>().ToArray();
 		public T GetComponentInChildren<T>(bool inc = false) => GetComponentsInChildren<T>(inc).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool inc = false) { var l = new List<GameObject>(); Tree(l, inc); return l.SelectMany(g => g.cs.OfType<T>()).ToArray(); }
-		public T GetComponentInParent<T>() { for (var t = transform; t is not null; t = t.p) { var c = t.go.GetComponent<T>(); if (c != null) return c; } return default; }
 		internal void Tree(List<GameObject> l, bool inc = true) { if (inc || Chain) { l.Add(this); foreach (var k in transform.ch) k.go.Tree(l, inc); } }
 		public bool CompareTag(string t) => tag == t;
 		public static GameObject Find(string n) => EngineLoop.objs.FirstOrDefault(g => g.name == n && g.activeInHierarchy);
-		public static GameObject FindWithTag(string t) => FindGameObjectWithTag(t);
 		public static GameObject FindGameObjectWithTag(string t) => FindGameObjectsWithTag(t).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string t) => EngineLoop.objs.Where(g => g.tag == t && g.activeInHierarchy).ToArray();
 		public void SendMessage(string n, SendMessageOptions o) => SendMessage(n, null, o);
 		public void SendMessage(string n, object a = null, SendMessageOptions o = 0) { if (!Send(n, a) && o == 0) Debug.LogError("SendMessage " + n + " has no receiver!"); }
-		public void BroadcastMessage(string n, object a = null, SendMessageOptions o = 0)
-		{
-			var l = new List<GameObject>(); Tree(l, false); bool r = false;
-			foreach (var g in l) r |= g.Send(n, a);
-			if (!r && o == 0) Debug.LogError("BroadcastMessage " + n + " has no receiver!");
-		}
 		internal bool Send(string n, object a)
 		{
 			if (!activeInHierarchy) return true;
@@ -94,14 +84,10 @@ namespace UnityEngine
 		public override string name { get => go.name; set => go.name = value; }
 		public string tag { get => go.tag; set => go.tag = value; }
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool i = false) => go.GetComponentInChildren<T>(i);
 		public T[] GetComponentsInChildren<T>(bool i = false) => go.GetComponentsInChildren<T>(i);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public bool CompareTag(string t) => go.tag == t;
-		public void SendMessage(string n, object a = null, SendMessageOptions o = 0) => go.SendMessage(n, a, o);
-		public void BroadcastMessage(string n, object a = null, SendMessageOptions o = 0) => go.BroadcastMessage(n, a, o);
 	}
 
 	public class Behaviour : Component
@@ -130,10 +116,8 @@ namespace UnityEngine
 		public Vector3 up => rotation * Vector3.up;
 		public Transform parent { get => p; set => SetParent(value); }
 		public Transform root => p is null ? this : p.root;
-		public int childCount => ch.Count;
 		public Transform GetChild(int i) => ch[i];
 		public IEnumerator GetEnumerator() => ch.ToArray().GetEnumerator();
-		public Transform Find(string n) { var t = this; foreach (var s in n.Split('/')) if ((t = t.ch.FirstOrDefault(c => c.name == s)) is null) return null; return t; }
 		public bool IsChildOf(Transform t) => ReferenceEquals(this, t) || p is not null && p.IsChildOf(t);
 		public void SetParent(Transform np, bool w = true)
 		{
@@ -148,21 +132,12 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 v) { if (p is not null) v = p.InverseTransformPoint(v); return Div(Quaternion.Inverse(lr) * (v - lp), ls); }
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public void LookAt(Transform t, Vector3 u = default) => LookAt(t.position, u);
 		public void LookAt(Vector3 t, Vector3 u = default) { var d = t - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, u == Vector3.zero ? Vector3.up : u); }
-		public void Rotate(Vector3 e, Space s = Space.Self) => rotation = s == Space.Self ? rotation * Quaternion.Euler(e) : Quaternion.Euler(e) * rotation;
-		public void Rotate(float x, float y, float z, Space s = Space.Self) => Rotate(new Vector3(x, y, z), s);
-		public void Translate(Vector3 v, Space s = Space.Self) => position += s == Space.Self ? TransformDirection(v) : v;
 		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x != 0 ? a.x / b.x : 0, b.y != 0 ? a.y / b.y : 0, b.z != 0 ? a.z / b.z : 0);
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-	public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-	public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-	public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-	public class SerializeField : Attribute { }
-	public class HideInInspector : Attribute { }
+	public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } }
 }
