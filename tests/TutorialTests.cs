@@ -39,9 +39,11 @@ namespace Game.Tests
 			World.RunUntil(() => bot.gameUnitInfo.HitPoints == 0, 2);
 			Assert.Equal(1, GameController.player.gameUnitInfo.KillCount);
 			World.RunUntil(() => At(7), 15);
+			string weapon = GameController.player.characterMotor.curWeaponPlayer.name;
 			c.Run("drag WeaponScroll 60 0");
 			World.RunUntil(() => T.tutorialCurrentStep == 8, 1);
 			Assert.True(T.isWeaponSwipe);
+			Assert.NotEqual(weapon, GameController.player.characterMotor.curWeaponPlayer.name);
 			Assert.Contains("clicked", c.Run("tap PetButton1"));
 			World.RunUntil(() => T.tutorialCurrentStep == 9 && GameController.enemyGameUnits?.Count == 1, 3);
 			Assert.NotNull(GameController.player2);
