@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game.Host
 {
-	// dotnet run --project host -- [--prefs FILE] [--clean] [--script FILE] [--step SECONDS]
+	// dotnet run --project host -- [--prefs FILE] [--clean] [--script FILE] [--step SECONDS] [--weak-device]
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -19,8 +19,9 @@ namespace Game.Host
 					case "--prefs": prefs = args[++i]; break;
 					case "--script": script = args[++i]; break;
 					case "--clean": clean = true; break;
+					case "--weak-device": Settings.isWeakDevice = true; break;
 					case "--step": commands.step = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
-					default: Console.Error.WriteLine("usage: Host [--prefs FILE] [--clean] [--script FILE] [--step SECONDS]"); return 2;
+					default: Console.Error.WriteLine("usage: Host [--prefs FILE] [--clean] [--script FILE] [--step SECONDS] [--weak-device]"); return 2;
 				}
 			}
 			if (clean && File.Exists(prefs))

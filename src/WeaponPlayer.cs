@@ -52,7 +52,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
             characterMotor = GetComponent<CharacterMotor>();
         }
 
-        if (isInitWeaponOurPlayer || PhotonNetwork.offlineMode || BotController.isTestBotsInGame)
+        if (isInitWeaponOurPlayer || PhotonNetwork.offlineMode || BotController.isTestBotsInGame || (PhotonNetwork.inRoom && photonView.isMine))
         {
             if (!characterMotor.isTutorialBot && !characterMotor.isBot)
             {

@@ -75,6 +75,11 @@ namespace Game.Tests
 			Assert.Equal(PhotonNetwork.player, GameController.player.photonView.owner);
 			StatisticsPlayers.instance.StatisticsUpdate();
 			Assert.Equal("Ann", StatisticsPlayers.players.Single().Name);
+			// the own player is armed online too (its weapon instantiated over the network), and fires
+			World.RunUntil(() => GameController.player.characterMotor.curWeaponPlayer != null, 5);
+			Assert.Same(GameController.player.characterMotor.positionWeapon.transform, GameController.player.characterMotor.curWeaponPlayer.transform.parent);
+			c.Run("tap FireButton");
+			World.RunUntil(() => true);
 
 			c.Run("tap BtnMenu");
 			c.Run("tap BtnExit");
