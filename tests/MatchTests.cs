@@ -79,7 +79,7 @@ namespace Game.Tests
 			World.RunUntil(() => GameController.player.characterMotor.curWeaponPlayer != null, 5);
 			Assert.Same(GameController.player.characterMotor.positionWeapon.transform, GameController.player.characterMotor.curWeaponPlayer.transform.parent);
 			c.Run("tap FireButton");
-			World.RunUntil(() => true);
+			Assert.Empty(EngineLoop.exceptions);
 
 			c.Run("tap BtnMenu");
 			c.Run("tap BtnExit");
