@@ -137,9 +137,10 @@ namespace Game.Host
 
 		public static GameObject Find(string name)
 		{
-			int n = 1, hash = name.LastIndexOf('#');
-			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+			int k, n = 1, hash = name.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out k))
 			{
+				n = k;
 				name = name.Substring(0, hash);
 			}
 			// the shown objects first (a hidden window's button of the same name comes after)

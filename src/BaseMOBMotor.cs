@@ -340,7 +340,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
 
     void UpdateDamageReciver()
     {
-        if (gameUnitInfo.HitPoints <= 0)
+        if (gameUnitInfo.HitPoints <= 0 && !baseMOBAnimation.animator.GetBool("IsDeath"))
         {
             navMeshAgent.Stop();
             baseMOBAnimation.Death();

@@ -125,6 +125,8 @@ public class CharacterAnimation : Photon.MonoBehaviour {
 					shieldSphere.SetActive(false);
 				}
 			}
+
+			UpdateDrawLine();
 		}
 	}
 	

@@ -3,7 +3,7 @@ using UnityEngine;
 public class CharacterInputController : Photon.MonoBehaviour {
 	
 	public CharacterMotor aMotor;
-	private int moveFingerId;
+	private int moveFingerId = -1;
 	private Vector2 newPos;
 	private Vector2 lastPos;
 	

@@ -240,7 +240,7 @@ public class CharacterMotor : Photon.MonoBehaviour
         }
         else
         {
-            photonView.RPC("GetLevelStartTime", PhotonTargets.All);
+            photonView.RPC("GetLevelStartTime", PhotonTargets.MasterClient);
         }
     }
 
@@ -705,6 +705,7 @@ public class CharacterMotor : Photon.MonoBehaviour
 
         lastAttackedTarget = lastTarget.gameUnitInfo;
         isTargetWasAttacked = true;
+        tmpLastAttackedTargetTime = Time.time;
 
         baseMOBAI.isOffensiveMode = true;
         baseMOBAI.SetTarget(lastTarget);

@@ -85,6 +85,10 @@ public class GameController : MonoBehaviour
 
 			this.UpdateBotSpawn();
 		}
+		else
+		{
+			this.IsMasterLastFrame = false;
+		}
 	}
 
 	private void UpdateBotSpawn()
@@ -300,7 +304,7 @@ public class GameController : MonoBehaviour
 			if (PhotonNetwork.isMasterClient)
 			{
 				yield return null;
-				instance.StartCoroutine("SetPlayerColor", player.photonView.viewID);
+				instance.StartCoroutine("SetPlayerColor", go.GetPhotonView().viewID);
 			}
 		}
 	}

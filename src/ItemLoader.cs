@@ -15,7 +15,8 @@ public class ItemLoader : MonoBehaviour
 		
 		BaseStoredItem[] items = ShopPreloader.instance.GetItems(type);
 		
-		Sorting(items,0,items.Length - 1);
+		if (items.Length > 0)
+			Sorting(items,0,items.Length - 1);
 		for(int i = 0; i < items.Length; i++)
 		{
 			GameObject go = Instantiate(buttonItemPrefab) as GameObject;

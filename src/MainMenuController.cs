@@ -175,12 +175,14 @@ public class MainMenuController : MonoBehaviour
 
     public void MovePlayerToShopPosition()
     {
-        StartCoroutine(MovePlayerToShopPositionWithDelay());
+        StopCoroutine("MovePlayerToStartPositionWithDelay");
+        StartCoroutine("MovePlayerToShopPositionWithDelay");
     }
 
     public void MovePlayerToStartPosition()
     {
-        StartCoroutine(MovePlayerToStartPositionWithDelay());
+        StopCoroutine("MovePlayerToShopPositionWithDelay");
+        StartCoroutine("MovePlayerToStartPositionWithDelay");
     }
 
     IEnumerator MovePlayerToShopPositionWithDelay()

@@ -244,7 +244,7 @@ public sealed class MultiplayerController : MonoBehaviour
         string C0str = "C0==" + lvl;
 
         double timestamp = PhotonNetwork.time - 120d;
-        string C1str = "C1>=" + timestamp;
+        string C1str = "C1>=" + timestamp.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         string C2str = "C2==" + locationID;
         

@@ -108,7 +108,7 @@ public class StatisticsPlayers : MonoBehaviour
         }
         else
         {
-            if (GameController.player.photonView.owner == null)
+            if (GameController.player == null || GameController.player.photonView.owner == null)
             {
                 return;
             }

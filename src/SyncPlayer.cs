@@ -178,7 +178,7 @@ public class SyncPlayer : Photon.MonoBehaviour
         float sqrMagnitude = (vector - vector2).sqrMagnitude;
         float num = Mathf.Abs(interpolatedPosition.y - cachedTransform.position.y);
         float y = cachedTransform.position.y;
-        vector2 = ((!(sqrMagnitude < 0.25f) && !(sqrMagnitude > 20f)) ? Vector2.MoveTowards(vector2, vector, 40f) : vector);
+        vector2 = ((!(sqrMagnitude < 0.25f) && !(sqrMagnitude > 20f)) ? Vector2.MoveTowards(vector2, vector, Time.deltaTime * 40f) : vector);
         y = ((!(num < 2f) && !(num > 20f)) ? Mathf.MoveTowards(y, interpolatedPosition.y, Time.deltaTime * 100f) : interpolatedPosition.y);
         cachedTransform.position = new Vector3(vector2.x, y, vector2.y);
     }

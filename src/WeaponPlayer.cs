@@ -81,7 +81,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
         if (curWeapon != null)
         {
             curWeapon.gameObject.transform.parent = null;
-            if (!PhotonNetwork.offlineMode)
+            if (!PhotonNetwork.offlineMode && MainMenuController.instance == null)
             {
                 PhotonNetwork.Destroy(curWeapon.gameObject);
             }

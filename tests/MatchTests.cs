@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using ExitGames.Client.Photon;
@@ -68,7 +69,10 @@ namespace Game.Tests
 		{
 			Commands c = Online();
 			c.Run("tap BtnArena2");
-			World.RunUntil(() => Application.loadedLevel == 4 && GameController.player != null);
+			World.RunUntil(() => Application.loadedLevel == 4);
+			Assert.Null(GameController.player);
+			StatisticsPlayers.instance.StatisticsUpdate(); // the scoreboard before the own player is spawned
+			World.RunUntil(() => GameController.player != null);
 			Room room = PhotonNetwork.room;
 			Assert.Equal(new object[] { 0, 4 }, new[] { room.customProperties["C0"], room.customProperties["C2"] });
 			Assert.IsType<double>(room.customProperties["C1"]);
@@ -158,6 +162,8 @@ namespace Game.Tests
 		[Fact]
 		public void RandomRoomJoinsOnlyAFittingRoomAndAFailedCreateShowsRoomExists()
 		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for the decimal point
 			Commands c = Online();
 			double now = PhotonNetwork.time;
 			AddRoom("other arena", 0, now, 4);
@@ -174,6 +180,7 @@ namespace Game.Tests
 			World.RunUntil(() => PhotonNetwork.room != null);
 			Assert.Same(fit, PhotonNetwork.room);
 			Assert.Equal(4, PhotonNetwork.rooms.Count);
+			CultureInfo.CurrentCulture = culture;
 		}
 
 		[Fact]
@@ -215,8 +222,11 @@ namespace Game.Tests
 			World.RunUntil(() => Time.time >= tB + 0.04f);
 			float f = (Time.time - delay - tA) / (tB - tA);
 			Assert.InRange(f, 0.2f, 0.8f);
-			Assert.Equal(4 * f, go.transform.position.x, 2);
-			Assert.Equal(2 * f, go.transform.position.z, 2);
+			// the copy follows the interpolated point at 40 units a second (it lags behind it, no snap)
+			Vector3 p = go.transform.position;
+			Assert.Equal(40f * (Time.time - tB), p.magnitude, 2);
+			Assert.Equal(0.5f, p.z / p.x, 2);
+			Assert.True(p.x < 4 * f);
 			Assert.Equal(80 * f, go.transform.eulerAngles.y, 1);
 			World.RunUntil(() => Time.time >= tB + delay + 0.1f);
 			Assert.Equal(new Vector3(4, 0, 2), go.transform.position);

@@ -245,9 +245,11 @@ namespace UnityEngine
 		{
 			var (m, k) = EngineLoop.Find(GetType(), n, a != null);
 			if (!(m?.Invoke(this, k == 0 ? null : new[] { a }) is IEnumerator e)) return null;
-			return StartCoroutine(e);
+			var c = StartCoroutine(e); if (c != null) c.n = n;
+			return c;
 		}
 		public void StopCoroutine(IEnumerator e) => Stop(c => c.root == e);
+		public void StopCoroutine(string n) => Stop(c => c.n == n);
 		public void StopAllCoroutines() => Stop(c => true);
 		void Stop(Func<Coroutine, bool> f) { foreach (var c in EngineLoop.cos) if (c.o == (object)this && f(c)) c.done = true; }
 		public void Invoke(string n, float t) => InvokeRepeating(n, t, 0);
@@ -263,7 +265,7 @@ namespace UnityEngine
 	public class ResourceRequest : AsyncOperation { public Object asset; }
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal MonoBehaviour o; internal IEnumerator root; internal Stack<IEnumerator> s = new Stack<IEnumerator>();
+		internal MonoBehaviour o; internal IEnumerator root; internal string n; internal Stack<IEnumerator> s = new Stack<IEnumerator>();
 		internal object w; internal int f; internal double u; internal bool done;
 	}
 
