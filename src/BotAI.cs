@@ -31,11 +31,11 @@ public class BotAI : Photon.MonoBehaviour
 	
 	private void SelectRandomPetAndWeapon()
 	{
-		int index = UnityEngine.Random.Range(0, ShopPreloader.primaryList.Count);
+		int index = UnityEngine.Random.Range(0, ShopPreloader.allStoreItemIds.Count);
 		this.motor.curWeaponPlayer = null;
 		for (int i = 0; i < 3; i++)
 		{
-			this.weaponPlayer.CreateWeapon(ShopPreloader.primaryList[index], (ShopItemTypes)i);
+			this.weaponPlayer.CreateWeapon(ShopPreloader.allStoreItemIds[index], (ShopItemTypes)i);
 			if (this.motor.curWeaponPlayer != null)
 			{
 				break;
@@ -43,12 +43,12 @@ public class BotAI : Photon.MonoBehaviour
 		}
 		if (this.motor.curWeaponPlayer == null)
 		{
-			Debug.LogError("Weapon problem=" + ShopPreloader.primaryList[index]);
+			Debug.LogError("Weapon problem=" + ShopPreloader.allStoreItemIds[index]);
 		}
 		this.petInfo = null;
 		this.summonsLeft = 1;
-		index = UnityEngine.Random.Range(0, ShopPreloader.secondaryList.Count);
-		this.petInfo = PetManager.instance.GetPetInfoByName(ShopPreloader.primaryLookup[ShopPreloader.secondaryList[index]] + "(Clone)");
+		index = UnityEngine.Random.Range(0, ShopPreloader.allStorePetItemIds.Count);
+		this.petInfo = PetManager.instance.GetPetInfoByName(ShopPreloader.dictItemIdPrefabName[ShopPreloader.allStorePetItemIds[index]] + "(Clone)");
 	}
 	
 	private void OnDestroy()

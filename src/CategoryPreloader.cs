@@ -14,8 +14,8 @@ public class CategoryPreloader : MonoBehaviour
         baseStoredItems = Resources.LoadAll<BaseStoredItem>(resourcePath);
         for (int i = 0; i < baseStoredItems.Length; i++)
         {
-            ShopPreloader.primaryLookup.Add(baseStoredItems[i].idItem, baseStoredItems[i].prefab.name);
-            ShopPreloader.secondaryLookup.Add(baseStoredItems[i].prefab.name + "(Clone)", baseStoredItems[i].titleName);
+            ShopPreloader.dictItemIdPrefabName.Add(baseStoredItems[i].idItem, baseStoredItems[i].prefab.name);
+            ShopPreloader.dictionaryPrefabNameItemName.Add(baseStoredItems[i].prefab.name + "(Clone)", baseStoredItems[i].titleName);
             StartCoroutine(CheckItem(i));
 
             if (baseStoredItems[i].isGiveOnFirstStart == true)
@@ -31,9 +31,9 @@ public class CategoryPreloader : MonoBehaviour
         if (level >= baseStoredItems[i].playerMinimumLevel) //Если уровень игрока недостаточен, то скипаем предмет
         {  
             if (baseStoredItems[i].shopItemType != ShopItemTypes.Pet)
-                ShopPreloader.primaryList.Add(baseStoredItems[i].idItem);
+                ShopPreloader.allStoreItemIds.Add(baseStoredItems[i].idItem);
             else
-                ShopPreloader.secondaryList.Add(baseStoredItems[i].idItem);
+                ShopPreloader.allStorePetItemIds.Add(baseStoredItems[i].idItem);
         }
     }
 }

@@ -357,7 +357,7 @@ public class GameWindow : BaseWindow
             ourPetStateBar.SetArmorProgress(GameController.player2.gameUnitInfo.ArmorFraction);
             ourPetStateBar.SetLevelProgress(GameController.player2.gameUnitInfo.levelProgress);
             ourPetStateBar.SetIcon(GameController.player2.gameUnitInfo.iconName);
-            string petName = ShopPreloader.secondaryLookup[GameController.player2.gameObject.name];
+            string petName = ShopPreloader.dictionaryPrefabNameItemName[GameController.player2.gameObject.name];
             ourPetStateBar.SetName(petName);
         }
 
@@ -385,7 +385,7 @@ public class GameWindow : BaseWindow
             string enemyName;
             if (enemyInfo.gameUnit.baseMOBMotor != null)
             {
-                enemyName = ShopPreloader.secondaryLookup[enemyInfo.gameObject.name];
+                enemyName = ShopPreloader.dictionaryPrefabNameItemName[enemyInfo.gameObject.name];
             }
             else if (PhotonNetwork.offlineMode)
             {
@@ -411,7 +411,7 @@ public class GameWindow : BaseWindow
             string enemyName;
             if (enemyPet.gameUnit.baseMOBMotor != null)
             {
-                enemyName = ShopPreloader.secondaryLookup[enemyPet.gameObject.name];
+                enemyName = ShopPreloader.dictionaryPrefabNameItemName[enemyPet.gameObject.name];
             }
             else if (PhotonNetwork.offlineMode)
             {

@@ -7,21 +7,21 @@ public class ShopPreloader : MonoBehaviour
 
     public CategoryPreloader[] categoryPreloaders;
 
-    public static Dictionary<string, string> primaryLookup = null;
+    public static Dictionary<string, string> dictItemIdPrefabName = null;
 
-    public static Dictionary<string, string> secondaryLookup = null;
+    public static Dictionary<string, string> dictionaryPrefabNameItemName = null;
 
-    public static List<string> primaryList = null;
+    public static List<string> allStoreItemIds = null;
 
-    public static List<string> secondaryList = null;
+    public static List<string> allStorePetItemIds = null;
 
     private void Awake()
     {
         ShopPreloader.instance = this;
-        ShopPreloader.primaryLookup = new Dictionary<string, string>();
-        ShopPreloader.secondaryLookup = new Dictionary<string, string>();
-        ShopPreloader.primaryList = new List<string>();
-        ShopPreloader.secondaryList = new List<string>();
+        ShopPreloader.dictItemIdPrefabName = new Dictionary<string, string>();
+        ShopPreloader.dictionaryPrefabNameItemName = new Dictionary<string, string>();
+        ShopPreloader.allStoreItemIds = new List<string>();
+        ShopPreloader.allStorePetItemIds = new List<string>();
         for (int i = 0; i < this.categoryPreloaders.Length; ++i)
         {
             this.categoryPreloaders[i].Load();

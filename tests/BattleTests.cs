@@ -160,7 +160,7 @@ namespace Game.Tests
 			Assert.Equal(1f, hud.ourPlayerStateBar.healthBar.value, 2);
 			Assert.Equal("Icon_Player", hud.ourPlayerStateBar.icon.spriteName);
 			Assert.Equal(1f, hud.ourPetStateBar.healthBar.value, 2);
-			Assert.Equal(ShopPreloader.secondaryLookup[GameController.player2.gameObject.name], hud.ourPetStateBar.nameLabel.text);
+			Assert.Equal(ShopPreloader.dictionaryPrefabNameItemName[GameController.player2.gameObject.name], hud.ourPetStateBar.nameLabel.text);
 			Assert.Equal(bot.offlineName, hud.enemyStateBars[0].nameLabel.text);
 			Assert.Equal(0f, hud.enemyStateBars[0].armorBar.value, 2);
 			Assert.Matches(@"^0[23]:\d\d$", hud.timerLabel.text);

@@ -255,7 +255,7 @@ namespace Game.Tests
 			GameUnit bot = Bot(0);
 			BotAI ai = bot.gameObject.GetComponent<BotAI>();
 			Assert.NotNull(bot.characterMotor.curWeaponPlayer);
-			Assert.Contains(bot.characterMotor.curWeaponPlayer.name.Replace("(Clone)", ""), ShopPreloader.primaryList.Select(id => ShopPreloader.primaryLookup[id]));
+			Assert.Contains(bot.characterMotor.curWeaponPlayer.name.Replace("(Clone)", ""), ShopPreloader.allStoreItemIds.Select(id => ShopPreloader.dictItemIdPrefabName[id]));
 			World.RunUntil(() => Get(ai, "target") != null && ai.navAgent.velocity.sqrMagnitude > 0, 5);
 			GameUnit target = (GameUnit)Get(ai, "target");
 			Assert.Equal(target.gameObject.transform.position, ai.navAgent.destination);
@@ -273,9 +273,9 @@ namespace Game.Tests
 			GameUnit bot = Bot(0);
 			BotAI ai = bot.gameObject.GetComponent<BotAI>();
 			string next = bot.characterMotor.curWeaponPlayer.name == "staff_ice(Clone)" ? "staff_fire" : "staff_ice";
-			ShopPreloader.primaryList.RemoveAll(id => id != next);
-			ShopPreloader.secondaryList.RemoveAll(id => id != "Squirtle");
-			ShopPreloader.secondaryList.Add("Squirtle");
+			ShopPreloader.allStoreItemIds.RemoveAll(id => id != next);
+			ShopPreloader.allStorePetItemIds.RemoveAll(id => id != "Squirtle");
+			ShopPreloader.allStorePetItemIds.Add("Squirtle");
 			bot.gameUnitInfo.HitPoints = 0;
 			World.RunUntil(() => bot.gameUnitInfo.HitPoints > 0, 10);
 			EngineLoop.Run(0.1f);
