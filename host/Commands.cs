@@ -243,7 +243,7 @@ namespace Game.Host
 			}
 			if (GameController.instance != null)
 			{
-				s.Append("\n  " + Player() + "\n  pet " + Unit(GameController.player2));
+				s.Append("\n  " + Player() + "\n  pet " + Unit(GameController.playerPet));
 				foreach (GameUnit u in GameController.enemyGameUnits ?? new List<GameUnit>())
 				{
 					s.Append("\n  enemy " + Unit(u));

@@ -231,7 +231,7 @@ public abstract class BaseMOBAI : Photon.MonoBehaviour
 			{
 				units.AddRange(GameController.enemyPokemonGameUnits);
 			}
-			units.Add(GameController.player2);
+			units.Add(GameController.playerPet);
 		}
 		if (players)
 		{

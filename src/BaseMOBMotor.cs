@@ -90,7 +90,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
                 if (GameController.player.photonView.viewID == masterPhotonViewId)
                 {
                     //Мой пет
-                    GameController.player2 = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
+                    GameController.playerPet = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
                 }
                 else if (IsAddToOtherPokemonList && GameController.enemyGameUnits != null)
                 {
@@ -130,7 +130,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
 
         if (GameController.player != null && GameController.player.photonView.viewID == masterPhotonViewId)
         {
-            GameController.player2 = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
+            GameController.playerPet = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
         }
         else if (IsAddToOtherPokemonList && GameController.enemyGameUnits != null)
         {
@@ -150,7 +150,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
     {
         if (GameController.player != null && GameController.player.gameUnitInfo.gameUnit == masterGameUnit)
         {
-            GameController.player2 = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
+            GameController.playerPet = new GameUnit(gameObject, GameUnitType.Pokemon, GameController.player);
         }
         else if (IsAddToOtherPokemonList && GameController.enemyGameUnits != null)
         {

@@ -134,7 +134,7 @@ public class CharacterAnimation : Photon.MonoBehaviour {
 	{
 		if (photonView.isMine)
 		{
-			return GameController.player2 != null && GameController.player2.gameUnitInfo.HitPoints > 0;
+			return GameController.playerPet != null && GameController.playerPet.gameUnitInfo.HitPoints > 0;
 		}
 		else
 		{

@@ -98,7 +98,7 @@ public class CharacterModeTPS : CharacterModeBase
 		for (int i = 0; i < hits.Length; ++i)
 		{
 			if(hits[i].collider.gameObject == GameController.player.gameObject
-			   || (GameController.player2 != null && hits[i].collider.gameObject == GameController.player2.gameObject)
+			   || (GameController.playerPet != null && hits[i].collider.gameObject == GameController.playerPet.gameObject)
 			   || hits[i].collider.gameObject.CompareTag("Projectile"))
 			{
 				continue;

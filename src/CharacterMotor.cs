@@ -183,7 +183,7 @@ public class CharacterMotor : Photon.MonoBehaviour
         }
         else
         {
-            GameController.player2 = null;
+            GameController.playerPet = null;
             
             resurrectPoint = transform.position;
             if (!PhotonNetwork.offlineMode)
@@ -488,18 +488,18 @@ public class CharacterMotor : Photon.MonoBehaviour
     /// </summary>
     private void UpdatePetMode()
     {
-        if (GameController.player2 == null)
+        if (GameController.playerPet == null)
         {
             return;
         }
 
-        if (GameController.player2.baseMOBAI.isOffensiveMode)
+        if (GameController.playerPet.baseMOBAI.isOffensiveMode)
         {
-            GameController.player2.baseMOBAI.modeRadius = offensivePetRadius * offensivePetRadius;
+            GameController.playerPet.baseMOBAI.modeRadius = offensivePetRadius * offensivePetRadius;
         }
         else
         {
-            GameController.player2.baseMOBAI.modeRadius = defensivePetRadius * defensivePetRadius;
+            GameController.playerPet.baseMOBAI.modeRadius = defensivePetRadius * defensivePetRadius;
         }
     }
 
@@ -668,7 +668,7 @@ public class CharacterMotor : Photon.MonoBehaviour
             return Vector3.zero;
         }
 
-        if (GameController.player2 != null && hit.collider.gameObject == GameController.player2.gameObject)
+        if (GameController.playerPet != null && hit.collider.gameObject == GameController.playerPet.gameObject)
         {
             origin = hit.collider.gameObject.transform.position;
         }

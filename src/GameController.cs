@@ -27,7 +27,7 @@ public class GameController : MonoBehaviour
 	public int? killMeViewId = null;
 
 	public static GameUnit player;
-	public static GameUnit player2;
+	public static GameUnit playerPet;
 
 	private bool IsMasterLastFrame;
 	public Highlighter ObjHighlighter;
@@ -127,14 +127,14 @@ public class GameController : MonoBehaviour
 		enemyGameUnits = null;
 		enemyPokemonGameUnits = null;
 		player = null;
-		player2 = null;
+		playerPet = null;
 	}
 
 	public void SetIndicatorAttack()
 	{
 		GameObject go = Instantiate(this.attackPrefabIndic) as GameObject;
-		go.transform.position = player2.gameObject.transform.position + Vector3.up * Mathf.Max(PetManager.instance.petInfoCurrentPet.height, 3);
-		go.transform.parent = player2.gameObject.transform;
+		go.transform.position = playerPet.gameObject.transform.position + Vector3.up * Mathf.Max(PetManager.instance.petInfoCurrentPet.height, 3);
+		go.transform.parent = playerPet.gameObject.transform;
 	}
 
 	public bool IsPresentPhotonViewId(int viewId)
@@ -146,7 +146,7 @@ public class GameController : MonoBehaviour
 		}
 
 		// если это TargetType.Player
-		if (player2 != null && player2.photonView.viewID == viewId)
+		if (playerPet != null && playerPet.photonView.viewID == viewId)
 		{
 			return true;
 		}

@@ -566,7 +566,7 @@ public partial class GameTutorialController : MonoBehaviour
             ShowMessage(messages[messageIdx], "Tutorial");
         }
         // вызвали питомца
-        if (GameController.player2 != null && GameController.player2.photonView != null)
+        if (GameController.playerPet != null && GameController.playerPet.photonView != null)
         {
             stepDone[tutorialCurrentStep] = true;
         }

@@ -136,7 +136,7 @@ public class GameUnit
 
 		PlayerInfoHUD playerInfoHUD = WorldHUD.instance.AddPlayerInfo(this);
 
-		if (this == GameController.player2)
+		if (this == GameController.playerPet)
 		{
 			playerInfoHUD.healthBar.spriteName = "healthBar_2";
 		}

@@ -318,7 +318,7 @@ public class GameUnitInfo : Photon.MonoBehaviour
         {
             return GameController.player;
         }
-        if (GameController.player2 != null && GameController.player2.photonView == view)
+        if (GameController.playerPet != null && GameController.playerPet.photonView == view)
         {
             return GameController.player;
         }

@@ -159,8 +159,8 @@ public class GameWindow : BaseWindow
 
         while (deltaTime > 0.0f)
         {
-            if (GameController.player2 != null &&
-                GameController.player2.gameUnitInfo.HitPointsFraction > 0.0f)
+            if (GameController.playerPet != null &&
+                GameController.playerPet.gameUnitInfo.HitPointsFraction > 0.0f)
             {
                 deltaTime -= Time.deltaTime;
             }
@@ -345,19 +345,19 @@ public class GameWindow : BaseWindow
         }
 
         // player pet state bar
-        if (GameController.player2 == null ||
-        GameController.player2.gameObject == null ||
+        if (GameController.playerPet == null ||
+        GameController.playerPet.gameObject == null ||
         GameController.instance.isBattleStarted == false)
         {
             ourPetStateBar.SetHealthProgress(0.0f);
         }
         else
         {
-            ourPetStateBar.SetHealthProgress(GameController.player2.gameUnitInfo.HitPointsFraction);
-            ourPetStateBar.SetArmorProgress(GameController.player2.gameUnitInfo.ArmorFraction);
-            ourPetStateBar.SetLevelProgress(GameController.player2.gameUnitInfo.levelProgress);
-            ourPetStateBar.SetIcon(GameController.player2.gameUnitInfo.iconName);
-            string petName = ShopPreloader.dictionaryPrefabNameItemName[GameController.player2.gameObject.name];
+            ourPetStateBar.SetHealthProgress(GameController.playerPet.gameUnitInfo.HitPointsFraction);
+            ourPetStateBar.SetArmorProgress(GameController.playerPet.gameUnitInfo.ArmorFraction);
+            ourPetStateBar.SetLevelProgress(GameController.playerPet.gameUnitInfo.levelProgress);
+            ourPetStateBar.SetIcon(GameController.playerPet.gameUnitInfo.iconName);
+            string petName = ShopPreloader.dictionaryPrefabNameItemName[GameController.playerPet.gameObject.name];
             ourPetStateBar.SetName(petName);
         }
 
@@ -370,7 +370,7 @@ public class GameWindow : BaseWindow
             enemyInfo = GameController.player.characterMotor.lastTargetProp.gameUnitInfo;
         }
 
-        GameUnitInfo enemyPet = GameController.player2 != null ? GameController.player2.baseMOBAI.attackedGameUnitInfo : null;
+        GameUnitInfo enemyPet = GameController.playerPet != null ? GameController.playerPet.baseMOBAI.attackedGameUnitInfo : null;
 
         if (enemyInfo == null || GameController.instance.isBattleStarted == false)
         {
@@ -532,8 +532,8 @@ public class GameWindow : BaseWindow
 
     void UpdatePetAttackButtons()
     {
-        if (GameController.player2 != null && 
-            GameController.player2.baseMOBMotor.weapons.Length > 0)
+        if (GameController.playerPet != null && 
+            GameController.playerPet.baseMOBMotor.weapons.Length > 0)
         {
             btnPetAttackMode.gameObject.SetActive(true);
         }
@@ -585,8 +585,8 @@ public class GameWindow : BaseWindow
 
     public void RotatePlayerToPet()
     {
-        if( GameController.player2 != null && GameController.player != null)
-            GameController.player.characterMotor.LookAt(GameController.player2.gameObject.transform.position);
+        if( GameController.playerPet != null && GameController.player != null)
+            GameController.player.characterMotor.LookAt(GameController.playerPet.gameObject.transform.position);
     }
 
     public void RotatePlayerToEnemy()

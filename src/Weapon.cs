@@ -386,10 +386,10 @@ public class Weapon : Photon.MonoBehaviour {
 			all_list.AddRange(GetDamageUnitList(uList));
 		}
 
-		if(GameController.player2 != null && GameController.player2.photonView.viewID != ownerID)
+		if(GameController.playerPet != null && GameController.playerPet.photonView.viewID != ownerID)
 		{
 			List<GameUnit> uList = new List<GameUnit>();
-			uList.Add(GameController.player2);
+			uList.Add(GameController.playerPet);
 			all_list.AddRange(GetDamageUnitList(uList));
 		}
 

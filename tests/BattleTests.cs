@@ -108,8 +108,8 @@ namespace Game.Tests
 			Arena();
 			GameUnit bot = Bot(5, 5);
 			c.Run("tap PetButton1");
-			World.RunUntil(() => GameController.player2 != null && GameController.player2.gameUnitInfo.HitPoints > 0, 3);
-			GameUnit pet = GameController.player2;
+			World.RunUntil(() => GameController.playerPet != null && GameController.playerPet.gameUnitInfo.HitPoints > 0, 3);
+			GameUnit pet = GameController.playerPet;
 			Hit(Player, 500, bot);
 			Hit(Player, 500, bot);
 			Assert.Equal(0, Player.gameUnitInfo.HitPoints);
@@ -151,7 +151,7 @@ namespace Game.Tests
 			Arena();
 			GameUnit bot = Bot(0, 2f);
 			c.Run("tap PetButton1");
-			World.RunUntil(() => GameController.player2 != null && Player.characterMotor.lastTargetProp == bot, 3);
+			World.RunUntil(() => GameController.playerPet != null && Player.characterMotor.lastTargetProp == bot, 3);
 			Hit(Player, 20, bot);
 			Hit(bot, 60, Player);
 			Wait(0.1f);
@@ -160,7 +160,7 @@ namespace Game.Tests
 			Assert.Equal(1f, hud.ourPlayerStateBar.healthBar.value, 2);
 			Assert.Equal("Icon_Player", hud.ourPlayerStateBar.icon.spriteName);
 			Assert.Equal(1f, hud.ourPetStateBar.healthBar.value, 2);
-			Assert.Equal(ShopPreloader.dictionaryPrefabNameItemName[GameController.player2.gameObject.name], hud.ourPetStateBar.nameLabel.text);
+			Assert.Equal(ShopPreloader.dictionaryPrefabNameItemName[GameController.playerPet.gameObject.name], hud.ourPetStateBar.nameLabel.text);
 			Assert.Equal(bot.offlineName, hud.enemyStateBars[0].nameLabel.text);
 			Assert.Equal(0f, hud.enemyStateBars[0].armorBar.value, 2);
 			Assert.Matches(@"^0[23]:\d\d$", hud.timerLabel.text);
@@ -209,8 +209,8 @@ namespace Game.Tests
 			Arena();
 			GameUnit bot = Bot(5, 5);
 			c.Run("tap PetButton1");
-			World.RunUntil(() => GameController.player2 != null && GameController.player2.gameUnitInfo.HitPoints > 0, 3);
-			GameUnit pet = GameController.player2;
+			World.RunUntil(() => GameController.playerPet != null && GameController.playerPet.gameUnitInfo.HitPoints > 0, 3);
+			GameUnit pet = GameController.playerPet;
 			Hit(bot, 500, pet);
 			Hit(bot, 500, pet);
 			Assert.Equal((1, 0), (Player.gameUnitInfo.KillCount, pet.gameUnitInfo.KillCount));

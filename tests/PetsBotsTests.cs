@@ -34,8 +34,8 @@ namespace Game.Tests
 		static GameUnit Mon(string name, Vector3 at)
 		{
 			GameObject go = GameController.player.characterMotor.CreateMON("MOB/MON/" + name + "/" + name + "_1", at);
-			World.RunUntil(() => GameController.player2 != null && GameController.player2.gameObject == go, 1);
-			return GameController.player2;
+			World.RunUntil(() => GameController.playerPet != null && GameController.playerPet.gameObject == go, 1);
+			return GameController.playerPet;
 		}
 
 		static int Life(GameUnit u) { return u.gameUnitInfo.HitPoints + u.gameUnitInfo.ArmorPoints; }
@@ -80,10 +80,10 @@ namespace Game.Tests
 				Assert.Equal("Icon_Pikachu", w.PetButtons[0].normalSprite);
 				c.Run("tap PetButton1");
 				EngineLoop.Run(0.3f);
-				Assert.Null(GameController.player2);
+				Assert.Null(GameController.playerPet);
 				Assert.NotEmpty(Object.FindObjectsOfType<SummonSettings>());
-				World.RunUntil(() => GameController.player2 != null, 0.5f);
-				GameUnit pet = GameController.player2;
+				World.RunUntil(() => GameController.playerPet != null, 0.5f);
+				GameUnit pet = GameController.playerPet;
 				Assert.Equal("Pikachu_1(Clone)", pet.gameObject.name);
 				Assert.False(pet.baseMOBAI.isOffensiveMode);
 				Assert.True(w.PetHPBacks[0].gameObject.activeSelf);
@@ -117,38 +117,38 @@ namespace Game.Tests
 				PetInfo pikachu = PetManager.instance.petInfos[0], charmander = PetManager.instance.petInfos[1];
 				Assert.Equal("Icon_Charmander", w.PetButtons[1].normalSprite);
 				c.Run("tap PetButton1");
-				World.RunUntil(() => GameController.player2 != null, 1);
+				World.RunUntil(() => GameController.playerPet != null, 1);
 				EngineLoop.Run(0.1f);
-				GameController.player2.gameUnitInfo.HitPoints = 0;
-				World.RunUntil(() => GameController.player2.gameObject == null, 4);
+				GameController.playerPet.gameUnitInfo.HitPoints = 0;
+				World.RunUntil(() => GameController.playerPet.gameObject == null, 4);
 				c.Run("tap PetButton2");
-				World.RunUntil(() => GameController.player2.gameObject != null, 1);
+				World.RunUntil(() => GameController.playerPet.gameObject != null, 1);
 				EngineLoop.Run(0.1f);
-				GameUnit second = GameController.player2;
+				GameUnit second = GameController.playerPet;
 				second.gameUnitInfo.HitPoints = 50;
 				c.Run("tap PetButton1");
 				EngineLoop.Run(1);
-				Assert.Same(second, GameController.player2);
+				Assert.Same(second, GameController.playerPet);
 
 				World.RunUntil(() => w.PetButtonFill[0].fillAmount >= 1f, 30);
 				EngineLoop.Run(0.1f);
 				c.Run("tap PetButton1");
-				World.RunUntil(() => GameController.player2 != second && GameController.player2.gameObject != null, 1);
+				World.RunUntil(() => GameController.playerPet != second && GameController.playerPet.gameObject != null, 1);
 				EngineLoop.Run(0.1f);
 				Assert.Equal(0, pikachu.lifeCount);
-				Assert.Equal(pikachu.maxHitPoints, GameController.player2.gameUnitInfo.HitPoints);
+				Assert.Equal(pikachu.maxHitPoints, GameController.playerPet.gameUnitInfo.HitPoints);
 				Assert.Equal(50, charmander.hitPoints);
-				GameController.player2.gameUnitInfo.HitPoints = 0;
-				World.RunUntil(() => GameController.player2.gameObject == null, 4);
+				GameController.playerPet.gameUnitInfo.HitPoints = 0;
+				World.RunUntil(() => GameController.playerPet.gameObject == null, 4);
 				EngineLoop.Run(0.1f);
 				Assert.Equal(UIButtonColor.State.Disabled, w.PetButtons[0].state);
 
 				World.RunUntil(() => w.PetButtonFill[1].fillAmount >= 1f, 5);
 				EngineLoop.Run(0.1f);
 				c.Run("tap PetButton2");
-				World.RunUntil(() => GameController.player2.gameObject != null, 1);
+				World.RunUntil(() => GameController.playerPet.gameObject != null, 1);
 				EngineLoop.Run(0.1f);
-				Assert.Equal(50, GameController.player2.gameUnitInfo.HitPoints);
+				Assert.Equal(50, GameController.playerPet.gameUnitInfo.HitPoints);
 			}
 			finally { AppManager.botsMayAct = true; }
 		}
@@ -160,8 +160,8 @@ namespace Game.Tests
 			{
 				Commands c = Arena(false);
 				c.Run("tap PetButton1");
-				World.RunUntil(() => GameController.player2 != null, 1);
-				BaseMOBAI ai = GameController.player2.baseMOBAI;
+				World.RunUntil(() => GameController.playerPet != null, 1);
+				BaseMOBAI ai = GameController.playerPet.baseMOBAI;
 				GameUnitInfo master = GameController.player.gameUnitInfo;
 
 				PutAhead(Bot(0).gameObject, 20);

@@ -46,7 +46,7 @@ namespace Game.Tests
 			Assert.NotEqual(weapon, GameController.player.characterMotor.curWeaponPlayer.name);
 			Assert.Contains("clicked", c.Run("tap PetButton1"));
 			World.RunUntil(() => T.tutorialCurrentStep == 9 && GameController.enemyGameUnits?.Count == 1, 3);
-			Assert.NotNull(GameController.player2);
+			Assert.NotNull(GameController.playerPet);
 			c.Run("wait 0.5");
 			Assert.Contains("touched", c.Run("tap PetAttackButton"));
 			World.RunUntil(() => T.tutorialCurrentStep == 10, 10);
