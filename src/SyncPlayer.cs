@@ -57,7 +57,7 @@ public class SyncPlayer : Photon.MonoBehaviour
         useHistory = true;
         if (photonView == null || photonView.observed != this)
         {
-            Debug.LogWarning(string.Concat(this, " is not observed by this object's photonView!"));
+            Debug.LogWarning(this + " is not observed by this object's photonView!");
         }
     }
 
@@ -67,7 +67,7 @@ public class SyncPlayer : Photon.MonoBehaviour
         {
             base.enabled = false;
         }
-        interpolationDelay = 2.0 / (double)PhotonNetwork.sendRate;
+        interpolationDelay = 2.0 / PhotonNetwork.sendRate;
     }
 
     private void Update()
@@ -131,37 +131,37 @@ public class SyncPlayer : Photon.MonoBehaviour
 
     private void UpdateTransformUsingHistory(double renderTime)
     {
-        int num = -1;
-        int num2 = historyIndex;
-        int num3 = historyIndex - 1;
-        if (num3 < 0)
+        int olderIndex = -1;
+        int newerIndex = historyIndex;
+        int searchIndex = historyIndex - 1;
+        if (searchIndex < 0)
         {
-            num3 = history.Length - 1;
+            searchIndex = history.Length - 1;
         }
-        while (num3 != historyIndex)
+        while (searchIndex != historyIndex)
         {
-            if (history[num3].timestamp < renderTime)
+            if (history[searchIndex].timestamp < renderTime)
             {
-                num = num3;
+                olderIndex = searchIndex;
                 break;
             }
-            num2 = num3;
-            num3--;
-            if (num3 < 0)
+            newerIndex = searchIndex;
+            searchIndex--;
+            if (searchIndex < 0)
             {
-                num3 = history.Length - 1;
+                searchIndex = history.Length - 1;
             }
         }
-        if (num != -1 && num2 != -1)
+        if (olderIndex != -1 && newerIndex != -1)
         {
-            double num4 = history[num].timestamp;
-            double num5 = history[num2].timestamp;
-            float t = (float)((renderTime - num4) / (num5 - num4));
-            velocity = (history[num2].state.position - history[num].state.position) * PhotonNetwork.sendRate;
+            double olderTime = history[olderIndex].timestamp;
+            double newerTime = history[newerIndex].timestamp;
+            float t = (float)((renderTime - olderTime) / (newerTime - olderTime));
+            velocity = (history[newerIndex].state.position - history[olderIndex].state.position) * PhotonNetwork.sendRate;
             extrapolationTime = 0f;
-            lastUsedIndex = num2;
-            interpolatedPosition = Vector3.Lerp(history[num].state.position, history[num2].state.position, t);
-            cachedTransform.rotation = Quaternion.Lerp(history[num].state.rotation, history[num2].state.rotation, t);
+            lastUsedIndex = newerIndex;
+            interpolatedPosition = Vector3.Lerp(history[olderIndex].state.position, history[newerIndex].state.position, t);
+            cachedTransform.rotation = Quaternion.Lerp(history[olderIndex].state.rotation, history[newerIndex].state.rotation, t);
         }
         else if (extrapolationTime < 0.5f)
         {
@@ -173,13 +173,13 @@ public class SyncPlayer : Photon.MonoBehaviour
 
     private void MoveToTarget()
     {
-        Vector2 vector = new Vector2(interpolatedPosition.x, interpolatedPosition.z);
-        Vector2 vector2 = new Vector2(cachedTransform.position.x, cachedTransform.position.z);
-        float sqrMagnitude = (vector - vector2).sqrMagnitude;
-        float num = Mathf.Abs(interpolatedPosition.y - cachedTransform.position.y);
+        Vector2 targetXZ = new Vector2(interpolatedPosition.x, interpolatedPosition.z);
+        Vector2 currentXZ = new Vector2(cachedTransform.position.x, cachedTransform.position.z);
+        float sqrDistanceXZ = (targetXZ - currentXZ).sqrMagnitude;
+        float heightDifference = Mathf.Abs(interpolatedPosition.y - cachedTransform.position.y);
         float y = cachedTransform.position.y;
-        vector2 = ((!(sqrMagnitude < 0.25f) && !(sqrMagnitude > 20f)) ? Vector2.MoveTowards(vector2, vector, Time.deltaTime * 40f) : vector);
-        y = ((!(num < 2f) && !(num > 20f)) ? Mathf.MoveTowards(y, interpolatedPosition.y, Time.deltaTime * 100f) : interpolatedPosition.y);
-        cachedTransform.position = new Vector3(vector2.x, y, vector2.y);
+        currentXZ = ((!(sqrDistanceXZ < 0.25f) && !(sqrDistanceXZ > 20f)) ? Vector2.MoveTowards(currentXZ, targetXZ, Time.deltaTime * 40f) : targetXZ);
+        y = ((!(heightDifference < 2f) && !(heightDifference > 20f)) ? Mathf.MoveTowards(y, interpolatedPosition.y, Time.deltaTime * 100f) : interpolatedPosition.y);
+        cachedTransform.position = new Vector3(currentXZ.x, y, currentXZ.y);
     }
 }
