@@ -26,7 +26,7 @@ public class CharacterInputController : Photon.MonoBehaviour {
 		
 		UpdateTouches();
 
-		CheckChangeCamera();
+		CheckPetKeys();
 
 		if (JoystickController.instance != null)
 		{
@@ -40,7 +40,7 @@ public class CharacterInputController : Photon.MonoBehaviour {
 		aMotor.DeltaRotation = (lastPos - newPos) * 0.3f;
 	}
 	
-	private void CheckChangeCamera()
+	private void CheckPetKeys()
 	{
 		if (Input.GetKeyDown(KeyCode.Alpha0)
 		    )

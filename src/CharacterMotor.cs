@@ -323,7 +323,7 @@ public class CharacterMotor : Photon.MonoBehaviour
             {
                 GameWindow.instance.timerEndTime = PhotonNetwork.time;
 
-                if (!(_tmpTime + 30 >= Time.time))
+                if (_tmpTime + 30 < Time.time)
                 {
                     _tmpTime = Time.time;
                     ExitGames.Client.Photon.Hashtable h = PhotonNetwork.room.customProperties;
@@ -837,10 +837,10 @@ public class CharacterMotor : Photon.MonoBehaviour
                 int killmePhotonViewId = gameUnitInfo.lastAttackerViewId;
                 if (GameController.enemyPokemonGameUnits != null)
                 {
-                    var ggg = GameController.enemyPokemonGameUnits.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
-                    if (ggg != null)
+                    var killerPet = GameController.enemyPokemonGameUnits.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
+                    if (killerPet != null)
                     {
-                        killmePhotonViewId = ggg.parentGameUnit.photonView.viewID;
+                        killmePhotonViewId = killerPet.parentGameUnit.photonView.viewID;
                     }
                 }
                 GameController.instance.killMeViewId = killmePhotonViewId;
@@ -868,10 +868,10 @@ public class CharacterMotor : Photon.MonoBehaviour
 
                         if (GameController.enemyGameUnits != null)
                         {
-                            var ggg = GameController.enemyGameUnits.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
-                            if (ggg != null)
+                            var killer = GameController.enemyGameUnits.FirstOrDefault(p => p.photonView.viewID == killmePhotonViewId);
+                            if (killer != null)
                             {
-                                actorName = ggg.offlineName;
+                                actorName = killer.offlineName;
                             }
                         }
 
@@ -1132,9 +1132,9 @@ public class CharacterMotor : Photon.MonoBehaviour
         {
             Vector3 posA = targetToCheck.gameObject.transform.position - transform.position - Vector3.up * 0.7f;
             float dist = Mathf.Clamp(posA.magnitude, 0, AimRayDistance);
-            float cos = 45 - 30 * (dist / AimRayDistance);
+            float coneAngle = 45 - 30 * (dist / AimRayDistance);
 
-            if (IsInCone(targetToCheck.gameObject, cos, 60) && IsRayCast(targetToCheck.gameObject, posA.magnitude + 1f))
+            if (IsInCone(targetToCheck.gameObject, coneAngle, 60) && IsRayCast(targetToCheck.gameObject, posA.magnitude + 1f))
             {
                 return distance;
             }

@@ -30,7 +30,7 @@ public class PetPlatformController : MonoBehaviour
 
         isMoving = false;
 
-        bool isChanges = isShop ?
+        bool isInPlace = isShop ?
                          (transform.position - MainMenuController.petShopPos[index]).sqrMagnitude < 0.01f :
                          (transform.position - MainMenuController.instance.petStartPositions[index]).sqrMagnitude < 0.01f;
 
@@ -65,7 +65,7 @@ public class PetPlatformController : MonoBehaviour
             }
         }
 
-        if (isVisible && !isChanges)
+        if (isVisible && !isInPlace)
         {
             previousIndex = index;
 
