@@ -67,12 +67,12 @@ public class GameUnitExp
             Init();
         }
         exp = Mathf.Clamp(exp, 0, MaxExp[(int)tableType]);
-        int num = expTables[(int)tableType].Length - 1;
-        for (int num2 = num; num2 > 0; num2--)
+        int lastLevel = expTables[(int)tableType].Length - 1;
+        for (int level = lastLevel; level > 0; level--)
         {
-            if (exp >= expTables[(int)tableType][num2])
+            if (exp >= expTables[(int)tableType][level])
             {
-                return num2;
+                return level;
             }
         }
         return 0;
@@ -81,14 +81,14 @@ public class GameUnitExp
     public static float GetProgressToNextLevel(int exp, ExpTableType tableType)
     {
         int levelByExp = GetLevelByExp(exp, tableType);
-        int num = levelByExp + 1;
-        if (num >= expTables[(int)tableType].Length)
+        int nextLevel = levelByExp + 1;
+        if (nextLevel >= expTables[(int)tableType].Length)
         {
             return 0f;
         }
-        float num2 = exp - expTables[(int)tableType][levelByExp];
-        float num3 = expTables[(int)tableType][num] - expTables[(int)tableType][levelByExp];
-        return num2 / num3;
+        float expInLevel = exp - expTables[(int)tableType][levelByExp];
+        float levelExpSpan = expTables[(int)tableType][nextLevel] - expTables[(int)tableType][levelByExp];
+        return expInLevel / levelExpSpan;
     }
 
     public static int GetExpForLevel(int level, ExpTableType tableType)

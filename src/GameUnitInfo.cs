@@ -26,25 +26,25 @@ public class GameUnitInfo : Photon.MonoBehaviour
 
     public static int CalcLevelParams(int baseValue, int unitLevel)
     {
-        return Mathf.RoundToInt((float)baseValue * Mathf.Pow(1.1f, (float)(unitLevel - 1)));
+        return Mathf.RoundToInt(baseValue * Mathf.Pow(1.1f, unitLevel - 1));
     }
 
     private void Start()
     {
-        if ((bool)mobAnimation && expTableType == ExpTableType.Player)
+        if (mobAnimation && expTableType == ExpTableType.Player)
         {
             expTableType = ExpTableType.Pet;
             if (PhotonNetwork.offlineMode || photonView.isMine)
             {
                 petInfo = PetManager.instance.GetPetInfoByName(base.gameObject.name);
-                if ((bool)petInfo.indicatorHP)
+                if (petInfo.indicatorHP)
                 {
                     petInfo.indicatorHP.gameObject.SetActive(true);
                     petInfo.petActiveSprite.spriteName = "pet_CallSelector";
                 }
             }
         }
-        if (photonView.isMine && (bool)characterAnimation)
+        if (photonView.isMine && characterAnimation)
         {
             LoadPlayerExp();
         }
@@ -58,7 +58,7 @@ public class GameUnitInfo : Photon.MonoBehaviour
 
     private void OnDestroy()
     {
-        if (expTableType == ExpTableType.Pet && (PhotonNetwork.offlineMode || photonView.isMine) && (bool)petInfo.indicatorHP)
+        if (expTableType == ExpTableType.Pet && (PhotonNetwork.offlineMode || photonView.isMine) && petInfo.indicatorHP)
         {
             petInfo.indicatorHP.gameObject.SetActive(false);
             petInfo.petActiveSprite.spriteName = "healthShield";
@@ -67,14 +67,14 @@ public class GameUnitInfo : Photon.MonoBehaviour
 
     private void Update()
     {
-        int num = 0;
+        int enemyCount = 0;
         if (GameController.enemyGameUnits != null)
         {
-            num = GameController.enemyGameUnits.Count;
+            enemyCount = GameController.enemyGameUnits.Count;
         }
-        if (lastMobCount != num)
+        if (lastMobCount != enemyCount)
         {
-            lastMobCount = num;
+            lastMobCount = enemyCount;
             if (photonView.isMine && GameController.player.gameUnitInfo == this)
             {
                 UpdateHitPoints(hitPoints, mustBeShown: false);
@@ -90,10 +90,10 @@ public class GameUnitInfo : Photon.MonoBehaviour
         }
         set
         {
-            int num = Mathf.Clamp(value, 0, maxArmorPoints);
-            if (num != armorPoints)
+            int clamped = Mathf.Clamp(value, 0, maxArmorPoints);
+            if (clamped != armorPoints)
             {
-                UpdateArmorPoints(num, mustBeShown: true);
+                UpdateArmorPoints(clamped, mustBeShown: true);
             }
         }
     }
@@ -111,10 +111,10 @@ public class GameUnitInfo : Photon.MonoBehaviour
         }
         set
         {
-            int num = Mathf.Clamp(value, 0, maxHitPoints);
-            if (num != hitPoints)
+            int clamped = Mathf.Clamp(value, 0, maxHitPoints);
+            if (clamped != hitPoints)
             {
-                UpdateHitPoints(num, mustBeShown: true);
+                UpdateHitPoints(clamped, mustBeShown: true);
             }
         }
     }
@@ -148,12 +148,12 @@ public class GameUnitInfo : Photon.MonoBehaviour
 
     private void ShowHealthChangeHUD(int change)
     {
-        if (!(WorldHUD.instance == null) && change < 0)
+        if (WorldHUD.instance != null && change < 0)
         {
-            string text = ((change < 0) ? "[FF0000]" : "[00FF00]");
+            string color = ((change < 0) ? "[FF0000]" : "[00FF00]");
             if (MainMenuController.instance == null)
             {
-                WorldHUD.instance.AddPlayerFlyHUD(gameUnit, text + change, 0.5f);
+                WorldHUD.instance.AddPlayerFlyHUD(gameUnit, color + change, 0.5f);
             }
         }
     }
@@ -176,10 +176,10 @@ public class GameUnitInfo : Photon.MonoBehaviour
     private void GetNewLevel(int newLevel)
     {
         LevelUpWindow.coinsReward = GameUnitExp.CoinRewardByLevel[level];
-        LevelUpWindow.crystalsReward = 10;
+        LevelUpWindow.crystalsReward = GameUnitExp.DefaultCrystalReward;
         LevelUpWindow.level = newLevel;
         Settings.CoinsCount = ProtectedPrefs.LoadInt("CoinsCount_") + GameUnitExp.CoinRewardByLevel[level];
-        Settings.CrystalCount = ProtectedPrefs.LoadInt("CrystalCount_") + 10;
+        Settings.CrystalCount = ProtectedPrefs.LoadInt("CrystalCount_") + GameUnitExp.DefaultCrystalReward;
         WindowManager.instance.ShowWindow(typeof(LevelUpWindow), false);
     }
 
@@ -237,10 +237,10 @@ public class GameUnitInfo : Photon.MonoBehaviour
         {
             return;
         }
-        int num = points - armorPoints;
-        if (showChange && num != 0)
+        int change = points - armorPoints;
+        if (showChange && change != 0)
         {
-            ShowHealthChangeHUD(num);
+            ShowHealthChangeHUD(change);
         }
         armorPoints = points;
     }
@@ -265,15 +265,15 @@ public class GameUnitInfo : Photon.MonoBehaviour
         {
             return;
         }
-        int num = points - hitPoints;
-        if (showChange && num != 0)
+        int change = points - hitPoints;
+        if (showChange && change != 0)
         {
-            ShowHealthChangeHUD(num);
+            ShowHealthChangeHUD(change);
         }
         hitPoints = points;
-        if (expTableType == ExpTableType.Pet && photonView.isMine && (bool)petInfo.indicatorHP && !gameUnit.parentGameUnit.characterMotor.isBot)
+        if (expTableType == ExpTableType.Pet && photonView.isMine && petInfo.indicatorHP && !gameUnit.parentGameUnit.characterMotor.isBot)
         {
-            petInfo.indicatorHP.value = (float)hitPoints / (1f * (float)maxHitPoints);
+            petInfo.indicatorHP.value = (float)hitPoints / (float)maxHitPoints;
         }
         if (hitPoints <= 0)
         {
@@ -324,11 +324,11 @@ public class GameUnitInfo : Photon.MonoBehaviour
         }
         if (GameController.enemyGameUnits != null)
         {
-            foreach (GameUnit rareMob in GameController.enemyGameUnits)
+            foreach (GameUnit enemy in GameController.enemyGameUnits)
             {
-                if (rareMob.photonView == view)
+                if (enemy.photonView == view)
                 {
-                    return (rareMob.parentGameUnit != null) ? rareMob.parentGameUnit : rareMob;
+                    return (enemy.parentGameUnit != null) ? enemy.parentGameUnit : enemy;
                 }
             }
         }
