@@ -9,7 +9,7 @@ public partial class ScrollEvents : MonoBehaviour
 
 
 	private int activeFingerId = 0; 
-	private Vector2 touchAreaSize = Vector3.zero;
+	private Vector2 touchAreaSize = Vector2.zero;
 	private Vector2 buttonScreenPosition;
 	private bool isInitialized = false;
 	private float touchStartX = 0f;
@@ -49,7 +49,7 @@ public partial class ScrollEvents : MonoBehaviour
 			this.screenBottomLeft = UICamera.mainCamera.WorldToScreenPoint(this.BottomLeft.position);
 			this.screenBottomRight = UICamera.mainCamera.WorldToScreenPoint(this.BottomRight.position);
 			this.touchAreaSize = new Vector2(this.screenTopRight.x - this.screenTopLeft.x, this.screenTopRight.y - this.screenBottomRight.y);
-			this.buttonScreenPosition = (Vector2)((this.screenTopLeft + this.screenBottomRight) * 0.5f);
+			this.buttonScreenPosition = (this.screenTopLeft + this.screenBottomRight) * 0.5f;
 			Debug.Log("_btnPosition" + this.buttonScreenPosition + "  center.position" + this.center.position);
 		}
 		this.Buttons[0].transform.localPosition = Vector3.zero;
@@ -58,14 +58,12 @@ public partial class ScrollEvents : MonoBehaviour
 		{
 			this.ButtonScale(i);
 		}
-		yield break;
 	}
 	
 	private IEnumerator WaitOneFraine()
 	{
 		yield return new WaitForEndOfFrame();
-		this.touchAreaSize = new Vector2((float)this.OuterSprite.width, (float)this.OuterSprite.height);
-		yield break;
+		this.touchAreaSize = new Vector2(this.OuterSprite.width, this.OuterSprite.height);
 	}
 	
 	private void Update()
@@ -84,7 +82,7 @@ public partial class ScrollEvents : MonoBehaviour
 			if (UICamera.mainCamera != null)
 			{
 				this.isInitialized = true;
-				this.buttonScreenPosition = (Vector2)UICamera.mainCamera.WorldToScreenPoint(base.transform.position);
+				this.buttonScreenPosition = UICamera.mainCamera.WorldToScreenPoint(base.transform.position);
 			}
 		}
 		if (!this.isSwitching)
@@ -150,9 +148,8 @@ public partial class ScrollEvents : MonoBehaviour
 				{
 					newIndex = 0;
 				}
-				int index = newIndex;
 				this.Buttons[this.currentIndex].transform.localPosition = Vector3.zero;
-				this.Buttons[index].gameObject.SetActive(false);
+				this.Buttons[newIndex].gameObject.SetActive(false);
 			}
 		}
 	}
@@ -181,16 +178,15 @@ public partial class ScrollEvents : MonoBehaviour
 	{
 		float delta = touchX - this.lastTouchX;
 		this.lastTouchX = touchX;
-		int newIndex;
+		int otherIndex;
 		if (this.currentIndex == 0)
 		{
-			newIndex = 1;
+			otherIndex = 1;
 		}
 		else
 		{
-			newIndex = 0;
+			otherIndex = 0;
 		}
-		int otherIndex = newIndex;
 		this.Buttons[this.currentIndex].gameObject.transform.localPosition += new Vector3(delta, 0f, 0f);
 		float x = this.Buttons[this.currentIndex].gameObject.transform.localPosition.x;
 		if (!this.isDragged && Mathf.Abs(this.Buttons[this.currentIndex].transform.localPosition.x) > 2f)
@@ -220,8 +216,7 @@ public partial class ScrollEvents : MonoBehaviour
 	private void ButtonScale(int buttonIndex)
 	{
 		float x = this.Buttons[buttonIndex].gameObject.transform.localPosition.x;
-		float scale;
-		scale = 1f - Mathf.Abs(x / 200f);
+		float scale = 1f - Mathf.Abs(x / 200f);
 		this.Buttons[buttonIndex].gameObject.transform.localScale = new Vector3(scale, scale, scale);
 	}
 	
@@ -236,17 +231,16 @@ public partial class ScrollEvents : MonoBehaviour
 		{
 			newIndex = 0;
 		}
-		int index = newIndex;
 		this.isSwitching = true;
-		this.Buttons[index].gameObject.SetActive(true);
-		this.Buttons[index].transform.localPosition = this.Buttons[this.currentIndex].transform.localPosition + new Vector3(100f, 0f, 0f);
-		this.currentIndex = index;
+		this.Buttons[newIndex].gameObject.SetActive(true);
+		this.Buttons[newIndex].transform.localPosition = this.Buttons[this.currentIndex].transform.localPosition + new Vector3(100f, 0f, 0f);
+		this.currentIndex = newIndex;
 		Debug.Log("BtnClick");
 	}
 	
 	private void CheeckTouches()
 	{
-		Touch[] allTouches = UnityEngine.Input.touches;
+		Touch[] allTouches = Input.touches;
 		this.CheckFinger(allTouches);
 	}
 	
