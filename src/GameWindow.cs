@@ -50,7 +50,7 @@ public class GameWindow : BaseWindow
 
     public static bool isRedFromTimer;
 
-    int disableKeyboardControlsTimer;
+    int finalStatisticsStepsLeft;
     bool isGameTutorialDone;
 
     private bool isProgressAnimated;
@@ -73,7 +73,7 @@ public class GameWindow : BaseWindow
 
     void OnEnable()
     {
-        disableKeyboardControlsTimer = 5;
+        finalStatisticsStepsLeft = 5;
         isGameTutorialDone = Settings.isGameTutorialDone();
     }
 
@@ -90,15 +90,15 @@ public class GameWindow : BaseWindow
 
         if (Settings.isUIHPBarEnabled)
         {
-            int forceVisible = 1;
-            HealthWidget.alpha = forceVisible;
-            EnemyHealthWidget.alpha = forceVisible;
+            int alpha = 1;
+            HealthWidget.alpha = alpha;
+            EnemyHealthWidget.alpha = alpha;
         }
         else
         {
-            int forceVisible = 0;
-            HealthWidget.alpha = forceVisible;
-            EnemyHealthWidget.alpha = forceVisible;
+            int alpha = 0;
+            HealthWidget.alpha = alpha;
+            EnemyHealthWidget.alpha = alpha;
         }
 
         if (Settings.isUIChatEnabled)
@@ -265,44 +265,44 @@ public class GameWindow : BaseWindow
                 {
                     if (!PhotonNetwork.offlineMode)
                     {
-                        if (disableKeyboardControlsTimer == 5)
+                        if (finalStatisticsStepsLeft == 5)
                         {
                             if (StatisticsPlayers.instance != null)
                             {
                                 StatisticsPlayers.instance.StatisticsUpdate();
-                                disableKeyboardControlsTimer--;
+                                finalStatisticsStepsLeft--;
                             }
                         }
-                        if (disableKeyboardControlsTimer == 4 && actualTime >= limitTime - 4)
+                        if (finalStatisticsStepsLeft == 4 && actualTime >= limitTime - 4)
                         {
                             if (StatisticsPlayers.instance != null)
                             {
                                 StatisticsPlayers.instance.FinalStatistics();
-                                disableKeyboardControlsTimer--;
+                                finalStatisticsStepsLeft--;
                             }
                         }
-                        if (disableKeyboardControlsTimer == 3 && actualTime >= limitTime - 3)
+                        if (finalStatisticsStepsLeft == 3 && actualTime >= limitTime - 3)
                         {
                             if (StatisticsPlayers.instance != null)
                             {
                                 StatisticsPlayers.instance.FinalStatistics();
-                                disableKeyboardControlsTimer--;
+                                finalStatisticsStepsLeft--;
                             }
                         }
-                        if (disableKeyboardControlsTimer == 2 && actualTime >= limitTime - 2)
+                        if (finalStatisticsStepsLeft == 2 && actualTime >= limitTime - 2)
                         {
                             if (StatisticsPlayers.instance != null)
                             {
                                 StatisticsPlayers.instance.FinalStatistics();
-                                disableKeyboardControlsTimer--;
+                                finalStatisticsStepsLeft--;
                             }
                         }
-                        if (disableKeyboardControlsTimer == 1 && actualTime >= limitTime - 1)
+                        if (finalStatisticsStepsLeft == 1 && actualTime >= limitTime - 1)
                         {
                             if (StatisticsPlayers.instance != null)
                             {
                                 StatisticsPlayers.instance.FinalStatistics();
-                                disableKeyboardControlsTimer--;
+                                finalStatisticsStepsLeft--;
                             }
                         }
                     }
