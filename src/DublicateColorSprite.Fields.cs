@@ -1,5 +1,5 @@
 public partial class DublicateColorSprite
 {
-	UIWidget aok;
+	UIWidget widget;
 	public UIWidget dublicateColorWidget;
 }

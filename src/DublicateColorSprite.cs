@@ -4,7 +4,7 @@ public partial class DublicateColorSprite : MonoBehaviour
 {
     void OnEnable()
     {
-        this.aok = base.GetComponent<UIWidget>();
+        this.widget = base.GetComponent<UIWidget>();
         this.LateUpdate();
     }
 
@@ -12,7 +12,7 @@ public partial class DublicateColorSprite : MonoBehaviour
     {
         if (this.dublicateColorWidget != null)
         {
-            this.aok.color = this.dublicateColorWidget.color;
+            this.widget.color = this.dublicateColorWidget.color;
         }
     }
 }
