@@ -31,7 +31,7 @@ public class DamageReciver : Photon.MonoBehaviour
         int finalDamage = damage;
         if (gameUnitInfo.gameUnit.childGameUnit != null && gameUnitInfo.gameUnit.childGameUnit.gameUnitInfo.HitPoints > 0 && GameController.instance.isInvul)
         {
-            finalDamage = (int)((float)damage * GameController.instance.valueInvul);
+            finalDamage = (int)(damage * GameController.instance.valueInvul);
         }
         if (gameUnitInfo.HitPoints > 0)
         {

@@ -88,7 +88,7 @@ public class GameUnit
 					addHeight = myCC.height + 3f;
 				else
 					addHeight = 3f;
-				GameController.instance.StartCoroutine(this.HighlightObject(addHeight * 1f));
+				GameController.instance.StartCoroutine(this.HighlightObject(addHeight));
 			}
 		}
 		else
@@ -101,21 +101,21 @@ public class GameUnit
 	{
 		while (this.IsHighlightActive && this.gameObject != null)
 		{
-			if (!(GameController.instance.ObjHighlighter).gameObject.activeSelf)
+			if (!GameController.instance.ObjHighlighter.gameObject.activeSelf)
 			{
-				(GameController.instance.ObjHighlighter).gameObject.SetActive(true);
+				GameController.instance.ObjHighlighter.gameObject.SetActive(true);
 
 				GameController.instance.ObjHighlighter.topTransform.localPosition = new Vector3(0, 0, -addHeight);
 			}
 
-			(GameController.instance.ObjHighlighter).transform.position = this.gameObject.transform.position + new Vector3(0, 0.1f, 0);
+			GameController.instance.ObjHighlighter.transform.position = this.gameObject.transform.position + new Vector3(0, 0.1f, 0);
 
 			Ray ray = new Ray(this.gameObject.transform.position + new Vector3(0, 0.1f, 0), Vector3.down);
 			RaycastHit hit;
 
 			if (Physics.Raycast(ray, out hit, 10, RPG_Camera.instance.LayerCast))
 			{
-				(GameController.instance.ObjHighlighter).transform.position = hit.point + new Vector3(0, 0.1f, 0);
+				GameController.instance.ObjHighlighter.transform.position = hit.point + new Vector3(0, 0.1f, 0);
 
 				GameController.instance.ObjHighlighter.topTransform.position = new Vector3(this.gameObject.transform.position.x,
 																						   this.gameObject.transform.position.y + addHeight,
@@ -124,7 +124,7 @@ public class GameUnit
 			yield return null;
 		}
 
-		(GameController.instance.ObjHighlighter).gameObject.SetActive(false);
+		GameController.instance.ObjHighlighter.gameObject.SetActive(false);
 	}
 
 	IEnumerator AddPlayerInfoAsync()

@@ -70,7 +70,7 @@ public class IndicatorsMoneyWindow : BaseWindow
 
     public void UpdateLabelCoinsAndCrystal()
     {
-        coinValueLabel.text = ((int)(Settings.CoinsCount)).ToString();
+        coinValueLabel.text = Settings.CoinsCount.ToString();
         crystalValueLabel.text = Settings.CrystalCount.ToString();
     }
 

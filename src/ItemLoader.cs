@@ -43,7 +43,7 @@ public class ItemLoader : MonoBehaviour
 	void Sorting(BaseStoredItem[] baseStoredItems,int start_index, int end_index)
 	{
 		int count_massive = end_index - start_index;
-		int temp_index = (int)(count_massive/2)+start_index;
+		int temp_index = (count_massive/2)+start_index;
 		
 		int numBasic = baseStoredItems[temp_index].orderNumber;
 		

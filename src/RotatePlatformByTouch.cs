@@ -20,7 +20,7 @@ public class RotatePlatformByTouch : MonoBehaviour {
 		
 		yield return new WaitForSeconds(0.15f);
 		
-		UIWidget widget = (UIWidget) GetComponent<UIWidget>();	
+		UIWidget widget = GetComponent<UIWidget>();	
 		Vector3 wndScreen = UICamera.currentCamera.WorldToScreenPoint(transform.position);
 
 		minX = wndScreen.x - widget.localSize.x/2;
