@@ -28,7 +28,7 @@ public class BtnEvents : MonoBehaviour
     ButtonsDisable();
     for (int i = 0; i < PetManager.LengthPetInfo; i++)
     {
-      Positionary(i);
+      SetButtonPosition(i);
     }
   }
 
@@ -78,14 +78,14 @@ public class BtnEvents : MonoBehaviour
   /// 設置位置決定
   /// </summary>
   /// <param name="num"></param>
-  void Positionary(int num)
+  void SetButtonPosition(int num)
   {
     // アクティブを戻す
     Btns[num].SetActive(true);
 
     UIButton uiBtn = GameWindow.instance.PetButtons[0];
     float _interval = uiBtn.GetComponent<UIWidget>().localSize.x * uiBtn.transform.localScale.x + 10;
-    float _xpos = ((float)num + 0.5f) * _interval - _interval * PetManager.LengthPetInfo * 0.5f;
+    float _xpos = (num + 0.5f) * _interval - _interval * PetManager.LengthPetInfo * 0.5f;
     Btns[num].transform.localPosition = new Vector3(_xpos, 0, 0);
   }
 }

@@ -700,14 +700,13 @@ public partial class GameTutorialController : MonoBehaviour
         messageIdx++;
 	}
 
-	IEnumerator ShowWindowsWithDelay(float time1)
+	IEnumerator ShowWindowsWithDelay(float timeLeft)
     {
-		float speed1 = time1;
-		float speedTime1 = speed1;
-		while (time1 > 0)
+		float fadeTime = timeLeft;
+		while (timeLeft > 0)
         {
-			time1 -= Time.deltaTime;
-			tutorialWidget.alpha = Mathf.Clamp01(1f - time1 / speedTime1);
+			timeLeft -= Time.deltaTime;
+			tutorialWidget.alpha = Mathf.Clamp01(1f - timeLeft / fadeTime);
 			yield return null;
 		}
 		tutorialWidget.alpha = 1f;
