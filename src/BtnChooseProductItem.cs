@@ -13,11 +13,11 @@ public class BtnChooseProductItem : MonoBehaviour {
     {
         if (3 < TutorialMenu.currentStepTutorial)
         {
-            TutorialMenu.currentTypeTutorial = 8;
+            TutorialMenu.currentTypeTutorial = TutorialStates.ENTER_NEW_WEAPON_MELEE_STATE;
         }
         else
         {
-            TutorialMenu.currentTypeTutorial = 3;
+            TutorialMenu.currentTypeTutorial = TutorialStates.CLICK_NEW_WEAPON_MELEE_STATE;
         }
         WindowShopGun.instance.ShowInfoProductItem(_productItem, 0);
     }
