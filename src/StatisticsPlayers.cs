@@ -56,7 +56,7 @@ public class StatisticsPlayers : MonoBehaviour
 
             foreach (MyTypeInfo info in StatisticsPlayers.players)
             {
-                if (info.Id.ToString() == unit.photonView.owner.ID.ToString())
+                if (info.Id == unit.photonView.owner.ID.ToString())
                 {
                     if (unit.gameUnitInfo.KillCount > 0)
                     {
@@ -85,12 +85,12 @@ public class StatisticsPlayers : MonoBehaviour
             StatisticsPlayers.ownPlayerIndex = list.Count - 1;
             if (GameController.enemyGameUnits != null)
             {
-                foreach (GameUnit current in GameController.enemyGameUnits)
+                foreach (GameUnit unit in GameController.enemyGameUnits)
                 {
                     list.Add(new MyTypeInfo
                     {
                         Name = "Bot " + list.Count,
-                        Points = current.gameUnitInfo.KillCount,
+                        Points = unit.gameUnitInfo.KillCount,
                         Id = list.Count.ToString()
                     });
                 }
@@ -114,40 +114,40 @@ public class StatisticsPlayers : MonoBehaviour
             }
 
             this.isFinal = false;
-            List<MyTypeInfo> list2 = new List<MyTypeInfo>();
+            List<MyTypeInfo> list = new List<MyTypeInfo>();
             if (GameController.player == null)
             {
                 return;
             }
 
-            list2.Add(new MyTypeInfo
+            list.Add(new MyTypeInfo
             {
                 Name = GameController.player.photonView.owner.name,
                 Points = GameController.player.gameUnitInfo.KillCount,
                 Id = GameController.player.photonView.owner.ID.ToString()
             });
 
-            StatisticsPlayers.ownPlayerIndex = list2.Count - 1;
+            StatisticsPlayers.ownPlayerIndex = list.Count - 1;
             if (GameController.enemyGameUnits != null)
             {
-                foreach (GameUnit current2 in GameController.enemyGameUnits)
+                foreach (GameUnit unit in GameController.enemyGameUnits)
                 {
-                    if (current2.photonView.owner != null)
+                    if (unit.photonView.owner != null)
                     {
-                        list2.Add(new MyTypeInfo
+                        list.Add(new MyTypeInfo
                         {
-                            Name = current2.photonView.owner.name,
-                            Points = current2.gameUnitInfo.KillCount,
-                            Id = current2.photonView.owner.ID.ToString()
+                            Name = unit.photonView.owner.name,
+                            Points = unit.gameUnitInfo.KillCount,
+                            Id = unit.photonView.owner.ID.ToString()
                         });
                     }
                 }
             }
 
-            if (list2.Count > 0)
+            if (list.Count > 0)
             {
                 StatisticsPlayers.players.Clear();
-                StatisticsPlayers.players = list2;
+                StatisticsPlayers.players = list;
             }
             else
             {
@@ -184,14 +184,14 @@ public class StatisticsPlayers : MonoBehaviour
                 }
 
                 int points = StatisticsPlayers.players[j].Points;
-                string value = StatisticsPlayers.players[j].Name;
-                string value2 = StatisticsPlayers.players[j].Id.ToString();
+                string playerName = StatisticsPlayers.players[j].Name;
+                string playerId = StatisticsPlayers.players[j].Id;
                 StatisticsPlayers.players[j].Points = StatisticsPlayers.players[i].Points;
                 StatisticsPlayers.players[j].Name = StatisticsPlayers.players[i].Name;
                 StatisticsPlayers.players[j].Id = StatisticsPlayers.players[i].Id;
                 StatisticsPlayers.players[i].Points = points;
-                StatisticsPlayers.players[i].Name = value;
-                StatisticsPlayers.players[i].Id = value2;
+                StatisticsPlayers.players[i].Name = playerName;
+                StatisticsPlayers.players[i].Id = playerId;
             }
         }
     }
