@@ -13,7 +13,7 @@ namespace Game.Host
 		public const int EnvLayer = 9;
 		public const int Menu = 1, Loading = 2, Arena1 = 3, Arena2 = 4, Tutorial = 8;
 
-		// player weapons (WeaponPlayer.weaponsMeele): path under Prefabs/Weapons, kind (M melee, S projectile, A area projectile),
+		// player weapons (WeaponPlayer.weaponPaths): path under Prefabs/Weapons, kind (M melee, S projectile, A area projectile),
 		// damage min max, seconds between attacks, reach, mobility factor, shop category (0 melee, 1 staffs, 2 guns),
 		// price, currency (c coins, k crystals), player level to buy, given at first start (1)
 		static readonly string[] weaponTable =

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class WeaponPlayer : Photon.MonoBehaviour
 {
-    public static List<string> weaponsMeele = new List<string> {
+    public static List<string> weaponPaths = new List<string> {
         "Range/staff_teslagun",
         "Range/staff_freezer",
         "Range/staff_mortira",
@@ -24,7 +24,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
 
     private Weapon curWeapon;
     public int IDStaffCurrent;
-    public string idWeapon = weaponsMeele[0];
+    public string idWeapon = weaponPaths[0];
     public Weapon weaponPrefab;
 
     private CharacterMotor characterMotor;
@@ -33,7 +33,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
 
     public string NameWeapon()
     {
-        return weaponsMeele[IDStaffCurrent];
+        return weaponPaths[IDStaffCurrent];
     }
 
     void Awake()
@@ -92,22 +92,22 @@ public class WeaponPlayer : Photon.MonoBehaviour
         }
 
         string weaponFolderPath = "Prefabs/Weapons/";
-        curWeapon = WeaponManager.instance.CreateWeapon(weaponFolderPath + weaponsMeele[IDStaffCurrent], gameObject);
+        curWeapon = WeaponManager.instance.CreateWeapon(weaponFolderPath + weaponPaths[IDStaffCurrent], gameObject);
         SetWeapon();
     }
 
     public static string GetWeaponGameName()
     {
-        var sttr = Settings.selectedItems[(int)currentWeaponType];
-        Debug.Log(sttr);
-        return sttr;
+        var weaponItemId = Settings.selectedItems[(int)currentWeaponType];
+        Debug.Log(weaponItemId);
+        return weaponItemId;
     }
 
     /// <summary>
     /// Loads a new weapon (cloned)
     /// </summary>
-    /// <param name="path_to_weapon"></param>
-    public void CreateWeapon(string path_to_weapon, ShopItemTypes weap_type)
+    /// <param name="itemId"></param>
+    public void CreateWeapon(string itemId, ShopItemTypes weap_type)
     {
         if (weap_type != ShopItemTypes.WeaponMelee && weap_type != ShopItemTypes.WeaponRange && weap_type != ShopItemTypes.WeaponPremium)
         {
@@ -116,7 +116,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
         if (!GetComponent<CharacterMotor>().isBot) currentWeaponType = weap_type;
 
         //Find Weapon
-        BaseStoredItem targetItem = ItemLoader.FindByItemId(path_to_weapon, weap_type);
+        BaseStoredItem targetItem = ItemLoader.FindByItemId(itemId, weap_type);
         if (targetItem == null)
         {
             return;
@@ -125,9 +125,9 @@ public class WeaponPlayer : Photon.MonoBehaviour
         //Check targetItemName
         ShopCategorySettings catSettings = BaseStoredItem.GetShopCatagorySettings(targetItem.shopItemType);
 
-        for (int i = 0; i < weaponsMeele.Count; i++)
+        for (int i = 0; i < weaponPaths.Count; i++)
         {
-            if (weaponsMeele[i] == catSettings.targetTypeName + "/" + targetItem.prefab.name)
+            if (weaponPaths[i] == catSettings.targetTypeName + "/" + targetItem.prefab.name)
             {
                 IDStaffCurrent = i;
                 break;
@@ -158,7 +158,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
         if (PhotonNetwork.offlineMode || BotController.isTestBotsInGame)
         {
             IDStaffCurrent++;
-            if (IDStaffCurrent > weaponsMeele.Count - 1)
+            if (IDStaffCurrent > weaponPaths.Count - 1)
             {
                 IDStaffCurrent = 0;
             }
@@ -258,7 +258,7 @@ public class WeaponPlayer : Photon.MonoBehaviour
             IDStaffCurrent--;
             if (IDStaffCurrent < 0)
             {
-                IDStaffCurrent = weaponsMeele.Count - 1;
+                IDStaffCurrent = weaponPaths.Count - 1;
             }
             CreateWeapon();
         }
