@@ -6,7 +6,7 @@ public class DestinationPointCollider : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (!(other.gameObject != GameController.player.gameObject) && !(GameTutorialController.instance == null))
+        if (other.gameObject == GameController.player.gameObject && GameTutorialController.instance != null)
         {
             GameTutorialController.instance.DestinationPointDone();
             base.enabled = false;

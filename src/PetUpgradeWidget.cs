@@ -59,21 +59,21 @@ public partial class PetUpgradeWidget : MonoBehaviour
 		int dmgMin = 0;
 		int dmgMax = 0;
 		
-		int flag = 1;
+		int addLevel = 1;
 		
 		if(ShopController.instance.VerificationBuyProductItem(ShopController.instance.chooseProdObj)){
-			flag = 0;
+			addLevel = 0;
 		}
 		
 		if(weaponDrone.howUse == HowUseWeapon.SendProjectile)
 		{
-			float kf = AbilityModification.GetValueKf(weaponDrone.baseWeaponOption.arrConfigAbility[0],weaponDrone.upgradeLevel,flag);
+			float kf = AbilityModification.GetValueKf(weaponDrone.baseWeaponOption.arrConfigAbility[0],weaponDrone.upgradeLevel,addLevel);
 			dmgMin = Mathf.RoundToInt(weaponDrone.baseWeaponOption.arrConfigAbility[0].minValue * kf);
 			dmgMax = Mathf.RoundToInt(weaponDrone.baseWeaponOption.arrConfigAbility[0].maxValue * kf);
 		}
 		else
 		{
-			float kf = AbilityModification.GetValueKf(weaponDrone.melleWeaponOption.baseWeaponOption.arrConfigAbility[0],weaponDrone.upgradeLevel,flag);
+			float kf = AbilityModification.GetValueKf(weaponDrone.melleWeaponOption.baseWeaponOption.arrConfigAbility[0],weaponDrone.upgradeLevel,addLevel);
 			dmgMin = Mathf.RoundToInt(weaponDrone.melleWeaponOption.baseWeaponOption.arrConfigAbility[0].minValue * kf);
 			dmgMax = Mathf.RoundToInt(weaponDrone.melleWeaponOption.baseWeaponOption.arrConfigAbility[0].maxValue * kf);
 		}

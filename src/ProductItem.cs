@@ -44,7 +44,7 @@ public partial class ProductItem : MonoBehaviour
 	public 		GameObject 			lockSign;
 	
 	public GameObject ownerObject;
-	bool upOwner = true;
+	bool wasEquipped = true;
 	
 	public BaseStoredItem baseStoredItem;
 	
@@ -110,9 +110,9 @@ public partial class ProductItem : MonoBehaviour
 			equippedSign.SetActive(equip);
 		}
 		
-		if(upOwner != equippedSign.activeSelf && !lockSign.activeSelf)
+		if(wasEquipped != equippedSign.activeSelf && !lockSign.activeSelf)
 			ownerObject.SetActive( ProtectedPrefs.LoadBool(idItems) && !equippedSign.activeSelf );
-		upOwner = equippedSign.activeSelf;
+		wasEquipped = equippedSign.activeSelf;
 	}
 	
 	public void ActivateBut()

@@ -341,7 +341,7 @@ public class Weapon : Photon.MonoBehaviour {
 				{
 					posOffset = colUnit.center;
 				}
-				else posOffset = new Vector3(0, 1, 0);
+				else posOffset = Vector3.up;
 				float dist = (listUnits[i].gameObject.transform.position + posOffset - transform.position).magnitude;
 				if(dist > maxRaduisRaycast)
 					continue;
@@ -492,10 +492,10 @@ public class Weapon : Photon.MonoBehaviour {
 	[RPC]
 	private void ShootToTargetOnline(int enemyGObjid)
 	{
-		PhotonView projectileView = PhotonView.Find(enemyGObjid);
-		if(projectileView != null)
+		PhotonView enemyPhotonView = PhotonView.Find(enemyGObjid);
+		if(enemyPhotonView != null)
 		{
-			StartProjectile(this, projectileView.gameObject, NOT_SELECT_POINT, chargeLevelOwner);
+			StartProjectile(this, enemyPhotonView.gameObject, NOT_SELECT_POINT, chargeLevelOwner);
 		}
 	}
 
