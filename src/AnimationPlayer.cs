@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AnimationPlayer : MonoBehaviour 
 {
-    public static string trainingAnim = "Base Layer.Death";
+    public static string deathAnim = "Base Layer.Death";
 
     public Animator AnimatorController;
     // флаг: игрок мёртв
@@ -38,7 +38,7 @@ public class AnimationPlayer : MonoBehaviour
     public void Death()
     {
         this.isDead = true;
-        AnimatorController.CrossFade(trainingAnim, 0.1f);
+        AnimatorController.CrossFade(deathAnim, 0.1f);
         AnimatorController.SetBool("IsDeath", true); 
     }
 

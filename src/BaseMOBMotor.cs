@@ -19,7 +19,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
     public GameObject positionWeapon;
     public AddSettingsWeaponMod[] weapons;
 
-    private int randomAttackType;
+    private int totalApplyProbability;
 
     public bool IsAddToOtherPokemonList = true;
 
@@ -69,7 +69,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
     {
         baseMOBAI = GetComponent<BaseMOBAI>();
         curState = MotorState.Idle;
-        randomAttackType = 0;
+        totalApplyProbability = 0;
 
         CreateAllWeapon();
         baseMOBAnimation.Idle();
@@ -334,7 +334,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
                 weap.weapon.transformPosForProjectile = PointForShoot;
             }
 
-            randomAttackType += weap.applyProbability;
+            totalApplyProbability += weap.applyProbability;
         }
     }
 
@@ -465,7 +465,7 @@ public class BaseMOBMotor : Photon.MonoBehaviour
 
     private AddSettingsWeaponMod GetAddSettingsWeapon()
     {
-        int randomValue = UnityEngine.Random.Range(0, randomAttackType);
+        int randomValue = UnityEngine.Random.Range(0, totalApplyProbability);
 
         int weaponIterator = 0;
 

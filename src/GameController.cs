@@ -35,7 +35,7 @@ public class GameController : MonoBehaviour
 
 	public List<GameObject> botList;
 
-	private float tickForServerList;
+	private float lastBotSpawnTime;
 	private bool isSpawnBots;
 	private LevelManager levelManager;
 
@@ -113,9 +113,9 @@ public class GameController : MonoBehaviour
 
 		if (enemyGameUnits == null || enemyGameUnits.Count < 3)
 		{
-			if (this.tickForServerList + 10 < Time.time)
+			if (this.lastBotSpawnTime + 10 < Time.time)
 			{
-				this.tickForServerList = Time.time;
+				this.lastBotSpawnTime = Time.time;
 				this.StartCoroutine(this.CreatePlayer(true));
 			}
 		}
@@ -250,10 +250,10 @@ public class GameController : MonoBehaviour
 		return Vector3.zero;
 	}
 
-	IEnumerator CreatePlayer(bool server)
+	IEnumerator CreatePlayer(bool isBot)
 	{
 		// если бот, то задержка создания в случайном отрезке времени
-		if (server)
+		if (isBot)
 		{
 			yield return new WaitForSeconds(UnityEngine.Random.value + 1f);
 		}
@@ -284,7 +284,7 @@ public class GameController : MonoBehaviour
 		}
 
 		// удалить скрипт управления человеком или роутом
-		if (!server)
+		if (!isBot)
 			Destroy(go.GetComponent<BotAI>());
 		else
 		{
@@ -297,7 +297,7 @@ public class GameController : MonoBehaviour
 		if (go != null)
 		{
 			// выношу сюда чтобы гарантировать передачу имени ровно после создания (баг из за лагов)
-			if (!server)
+			if (!isBot)
 				go.name = "OurPlayer";
 
 			//Если создана была игра
