@@ -89,7 +89,7 @@ public class PhotonView : MonoBehaviour
 		foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
 		{
 			object[] use = null;
-			MethodInfo m = PhotonNetwork.FindMethod(mb.GetType(), x => x.Name == methodName && x.IsDefined(typeof(RPCAttribute), true) && (use = Fits(x, args) ? args : Fits(x, withInfo) ? withInfo : null) != null);
+			MethodInfo m = PhotonNetwork.FindMethod(mb.GetType(), x => x.Name == methodName && x.IsDefined(typeof(RPC), true) && (use = Fits(x, args) ? args : Fits(x, withInfo) ? withInfo : null) != null);
 			if (m == null)
 			{
 				continue;
