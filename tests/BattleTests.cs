@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// jobs 5-8 and 13: the player in an offline arena (level 3), entered from the menu as the host does
+	// the player in an offline arena (level 3), entered from the menu as the host does
 	public class BattleTests : System.IDisposable
 	{
 		static Commands c;
@@ -50,7 +50,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_StickMovesSpaceJumpsAndLandsDragTurnsCameraFallReturnsToResurrectPoint()
+		public void StickMovesSpaceJumpsAndLandsDragTurnsCameraFallReturnsToResurrectPoint()
 		{
 			Arena();
 			Transform p = Player.gameObject.transform;
@@ -71,7 +71,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job6_AimPicksTargetInConeMeleeStrikesStaffSendsProjectile()
+		public void AimPicksTargetInConeMeleeStrikesStaffSendsProjectile()
 		{
 			Arena();
 			GameUnit bot = Bot(0, 1.5f);
@@ -80,8 +80,8 @@ namespace Game.Tests
 			Assert.True(GameController.instance.ObjHighlighter.gameObject.activeSelf);
 			ConfigAbility melee = Player.characterMotor.curWeaponPlayer.melleWeaponOption.baseWeaponOption.arrConfigAbility[0];
 			c.Run("tap FireButton");
-			World.RunUntil(() => bot.gameUnitInfo.ArmorPoints < 50, 2);
-			Assert.InRange(50 - bot.gameUnitInfo.ArmorPoints, (int)melee.minValue, (int)melee.maxValue);
+			World.RunUntil(() => bot.gameUnitInfo.ArmorPoints < bot.gameUnitInfo.maxArmorPoints, 2);
+			Assert.InRange(bot.gameUnitInfo.maxArmorPoints - bot.gameUnitInfo.ArmorPoints, (int)melee.minValue, (int)melee.maxValue);
 
 			// behind the player: out of the cone, no target
 			bot.gameObject.transform.position = Player.gameObject.transform.position - Player.gameObject.transform.forward * 3f;
@@ -103,7 +103,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_DeathKillsPetCreditsKillerChatsAndRespawnsAfterDelay()
+		public void DeathKillsPetCreditsKillerChatsAndRespawnsAfterDelay()
 		{
 			Arena();
 			GameUnit bot = Bot(5, 5);
@@ -130,11 +130,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job8_AddExpCrossingALevelShowsLevelUpAndAddsTheReward()
+		public void AddExpCrossingALevelShowsLevelUpAndAddsTheReward()
 		{
 			Arena();
 			int coins = Settings.CoinsCount, crystals = Settings.CrystalCount;
-			// the first commit has no caller of AddExp: called here on the local player as the game would
+			// nothing in the game calls AddExp: called here on the local player as the game would
 			Player.gameUnitInfo.AddExp(150);
 			EngineLoop.Step(0.02f);
 			Assert.Equal(150, Settings.PlayerExp);
@@ -146,7 +146,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job13_HudBarsTimerKillsSettingsPauseAndChat()
+		public void HudBarsTimerKillsSettingsPauseAndChat()
 		{
 			Arena();
 			GameUnit bot = Bot(0, 2f);
@@ -255,7 +255,7 @@ namespace Game.Tests
 			GameUnit bot = Bot(0, 1.5f);
 			World.RunUntil(() => Player.characterMotor.lastTargetProp == bot, 2);
 			c.Run("tap FireButton");
-			World.RunUntil(() => bot.gameUnitInfo.ArmorPoints < 50, 2);
+			World.RunUntil(() => bot.gameUnitInfo.ArmorPoints < bot.gameUnitInfo.maxArmorPoints, 2);
 			int armor = bot.gameUnitInfo.ArmorPoints;
 			c.Run("tap FireButton");
 			Wait(0.4f);
@@ -274,7 +274,7 @@ namespace Game.Tests
 			GameObject other = bot.characterMotor.CreateMON("MOB/MON/Bulbasaur/Bulbasaur_1", bot.gameObject.transform.position + Player.gameObject.transform.right * 1.5f);
 			World.RunUntil(() => Player.characterMotor.lastTargetProp == bot && Player.characterMotor.curWeaponPlayer.name.StartsWith("staff_stone"), 2);
 			c.Run("tap FireButton");
-			World.RunUntil(() => bot.gameUnitInfo.ArmorPoints < 50, 2);
+			World.RunUntil(() => bot.gameUnitInfo.ArmorPoints < bot.gameUnitInfo.maxArmorPoints, 2);
 			Wait(0.2f);
 			Assert.True(other.GetComponent<GameUnitInfo>().ArmorPoints < other.GetComponent<GameUnitInfo>().maxArmorPoints, "the unit beside the target is hit too");
 			Assert.Equal(Player.gameUnitInfo.maxArmorPoints, Player.gameUnitInfo.ArmorPoints);

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// jobs 3, 4, 19, 20: offline and online matches, the scoreboard, remote movement (SyncPlayer)
+	// offline and online matches, the scoreboard, remote movement (SyncPlayer)
 	public class MatchTests
 	{
 		static BaseWindow Top()
@@ -23,7 +23,7 @@ namespace Game.Tests
 			Commands c = World.Menu();
 			c.Run("tap BtnOffline");
 			c.Run("tap BtnArena1");
-			World.RunUntil(() => Application.loadedLevel == 3 && GameController.player != null);
+			World.RunUntil(() => Application.loadedLevel == Scenes.Arena1 && GameController.player != null);
 			World.RunUntil(() => (GameController.enemyGameUnits?.Count ?? 0) >= bots, 40);
 			return c;
 		}
@@ -69,7 +69,7 @@ namespace Game.Tests
 		{
 			Commands c = Online();
 			c.Run("tap BtnArena2");
-			World.RunUntil(() => Application.loadedLevel == 4);
+			World.RunUntil(() => Application.loadedLevel == Scenes.Arena2);
 			Assert.Null(GameController.player);
 			StatisticsPlayers.instance.StatisticsUpdate(); // the scoreboard before the own player is spawned
 			World.RunUntil(() => GameController.player != null);
@@ -188,7 +188,7 @@ namespace Game.Tests
 		{
 			Commands c = Online();
 			c.Run("tap BtnArena1");
-			World.RunUntil(() => Application.loadedLevel == 3 && GameController.player != null);
+			World.RunUntil(() => Application.loadedLevel == Scenes.Arena1 && GameController.player != null);
 			c.Run("stick 1 0 0.5");
 			c.Run("wait 1");
 			Transform t = GameController.player.gameObject.transform;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Jobs 14-18 and 21: shop, bank, music, level widgets, weak device, menu model pose; then the shop's rules
+	// shop, bank, music, level widgets, weak device, menu model pose; then the shop's rules
 	public class MenuTests
 	{
 		// runs host command lines; each must reach its object
@@ -43,7 +43,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job14_ShopBuysEquipsSetsAndShowsPetsOnTheCarousel()
+		public void ShopBuysEquipsSetsAndShowsPetsOnTheCarousel()
 		{
 			Commands c = Shop("BtnMelee", 700);
 			Do(c, "tap Kirka", "wait 0.2");
@@ -75,7 +75,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job15_BankPurchaseWaitsThenFailsUnpaidAndPaysOnlyForATest()
+		public void BankPurchaseWaitsThenFailsUnpaidAndPaysOnlyForATest()
 		{
 			Commands c = World.Menu();
 			Assert.Equal("0", IndicatorsMoneyWindow.instance.coinValueLabel.text);
@@ -102,7 +102,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job16_MusicToggleKeepsTheSettingAndRaisesCheckMusic()
+		public void MusicToggleKeepsTheSettingAndRaisesCheckMusic()
 		{
 			Commands c = World.Menu();
 			int raised = 0;
@@ -125,7 +125,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job17_LevelWidgetsShowTheSavedExperience()
+		public void LevelWidgetsShowTheSavedExperience()
 		{
 			Commands c = World.Menu();
 			Settings.PlayerExp = 350;
@@ -144,7 +144,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job18_WeakDeviceHidesOrDestroysTrackedContent()
+		public void WeakDeviceHidesOrDestroysTrackedContent()
 		{
 			try
 			{
@@ -165,7 +165,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job21_TappingTheMenuModelTogglesTheDeathPose()
+		public void TappingTheMenuModelTogglesTheDeathPose()
 		{
 			Commands c = World.Menu();
 			Animator model = MainMenuController.instance.ourPlayer.GetComponent<Animator>();

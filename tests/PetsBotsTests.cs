@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// jobs 9-12: weapon switch, pets, MOB AI kinds, bots
+	// weapon switch, pets, MOB AI kinds, bots
 	public class PetsBotsTests
 	{
 		// offline arena 1 from the menu, the player and bot 1 in; bots act only when asked
@@ -43,7 +43,7 @@ namespace Game.Tests
 		static object Get(object o, string field) { return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
 		[Fact]
-		public void Job9_SwipeCreatesNextEquippedCategoryOnPlayerEvenAfterABotArms()
+		public void SwipeCreatesNextEquippedCategoryOnPlayerEvenAfterABotArms()
 		{
 			try
 			{
@@ -69,7 +69,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_PetButtonSummonsPetWhichAttacksAimedTargetShowsHpAndIsDesummonedAtZero()
+		public void PetButtonSummonsPetWhichAttacksAimedTargetShowsHpAndIsDesummonedAtZero()
 		{
 			try
 			{
@@ -184,7 +184,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job11_MeleeClosesInAndStrikesRangeShootsOnlyInSightBossHuntsPetsFirst()
+		public void MeleeClosesInAndStrikesRangeShootsOnlyInSightBossHuntsPetsFirst()
 		{
 			try
 			{
@@ -249,7 +249,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job12_BotArmsWalksToTargetFiresSummonsAndSendsItsPet()
+		public void BotArmsWalksToTargetFiresSummonsAndSendsItsPet()
 		{
 			Arena(true);
 			GameUnit bot = Bot(0);
