@@ -273,7 +273,7 @@ public class GameUnitInfo : Photon.MonoBehaviour
         hitPoints = points;
         if (expTableType == ExpTableType.Pet && photonView.isMine && petInfo.indicatorHP && !gameUnit.parentGameUnit.characterMotor.isBot)
         {
-            petInfo.indicatorHP.value = (float)hitPoints / (float)maxHitPoints;
+            petInfo.indicatorHP.value = HitPointsFraction;
         }
         if (hitPoints <= 0)
         {
